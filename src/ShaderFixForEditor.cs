@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ShaderFixForEditor : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+}

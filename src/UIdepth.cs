@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Sets the sorting order once in Start. Later changes to order have no effect.
+/// </summary>
+public class UIdepth : MonoBehaviour {
+    public int order;
+    public bool isUI = true;
+    // Use this for initialization
+    void Start () {
+        if (isUI == true)
+        {
+            Canvas cas = GetComponent<Canvas>();
+            if (cas == null)
+            {
+                cas = gameObject.AddComponent<Canvas>();
+            }
+            // Overriding lets this Canvas use its own order instead of its parent canvas's.
+            cas.overrideSorting = true;
+            cas.sortingOrder = order;
+        }
+        else
+        {
+            // For non-UI objects, every child renderer gets the same order.
+            Renderer[] rans = GetComponentsInChildren<Renderer>();
+            for (int i = 0; i < rans.Length; i++)
+            {
+                rans[i].sortingOrder = order;
+            }
+        }
+    }
+    
+
+   
+}
