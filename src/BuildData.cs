@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using LuaFramework;
 
 /// <summary>
 /// Map building view. It holds the label, flag and background parts found under this object, and

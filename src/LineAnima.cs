@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using LuaFramework;
 
 /// <summary>
 /// One march line on the world map: the line image between a source and destination point, and
@@ -133,8 +134,8 @@ public class LineAnima : MonoBehaviour
 
             switch (MarchList[i].nMarchType)
             {
-                case (int)eMarchType.AttackCity:
-                case (int)eMarchType.AttackRebel:
+                case (int)MarchType.AttackCity:
+                case (int)MarchType.AttackRebel:
                     {
                         if (!MarchList[i].bStartDestory && (MarchList[i].EndTime - marchmager.GetCurServerTime()) < time * 2)
                         {
@@ -150,7 +151,7 @@ public class LineAnima : MonoBehaviour
                             {
                                 // These marches stay in the list with their animation done; the
                                 // break leaves the switch, and the entry is removed elsewhere.
-                                if (MarchList[i].nMarchType == (int)eMarchType.AttackCity && MarchList[i].nOccupyType == (int)WorldOccupyType.ReplaceJunior)
+                                if (MarchList[i].nMarchType == (int)MarchType.AttackCity && MarchList[i].nOccupyType == (int)BuildType.ReplaceJunior)
                                 {
                                     break;
                                 }
@@ -168,7 +169,7 @@ public class LineAnima : MonoBehaviour
                                     continue;
                                 }
 
-                                if (bIsMyPos && MarchList[i].nMarchType == (int)eMarchType.AttackCity && MarchList[i].nOccupyType == (int)WorldOccupyType.ReplaceRebel)
+                                if (bIsMyPos && MarchList[i].nMarchType == (int)MarchType.AttackCity && MarchList[i].nOccupyType == (int)BuildType.ReplaceRebel)
                                 {
                                     CreateAtkEffect("AtkEffect_Rebel", MarchList[i].MarchObj.transform.parent, vDest);
                                     if (data != null)
@@ -251,7 +252,7 @@ public class LineAnima : MonoBehaviour
             LuaFramework.WarMarchData data = MarchList[i];
             if (data.MarchObj.activeSelf)
             {
-                Rect rect = marchmager.GetCameraRect(1f);
+                Vector2[] rect = marchmager.GetCameraRect(1f);
                 if (!MathScr.IsInRect(rect, data.MarchObj.transform.localPosition, 1280f))
                 {
                     Util.Log("March out side");
@@ -265,7 +266,7 @@ public class LineAnima : MonoBehaviour
                 // 4000 ms lands 200 units along the line.
                 Vector3 vNew = vSrcLocal + vMove.normalized * data.fSpeed * (Time - data.StartTime) * 0.001f;
                 data.MarchObj.transform.localPosition = vNew;
-                Rect rect = marchmager.GetCameraRect(1f);
+                Vector2[] rect = marchmager.GetCameraRect(1f);
                 if (MathScr.IsInRect(rect, data.MarchObj.transform.localPosition, 1280f))
                 {
                     Util.Log("March in side");

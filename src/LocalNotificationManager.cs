@@ -21,7 +21,7 @@ public class LocalNotificationManager : MonoBehaviour
 
     void OnApplicationPause(bool isPause)
     {
-        if (null != gamemager && this.gamemager.GetGameState() >= (int)LuaFramework.GameManager.GameState.GS_CITY)
+        if (null != gamemager && this.gamemager.GetGameState() >= (int)GameState.Game_Playing)
         {
             if (isPause)
             {

@@ -117,7 +117,7 @@ public class NoviceGuideCtr : MonoBehaviour
         {
             if (btn == null)
             {
-                btn = Util.Get<Button>(gamemager.GUIRoot, "Canvas1/GuiCamera1/ExitGuide");
+                btn = Util.Get<Button>(GameCtr.GUIRoot, "Canvas1/GuiCamera1/ExitGuide");
                 if (btn != null)
                 {
                     btn.onClick.AddListener(exit_warning);
@@ -1327,7 +1327,7 @@ public class NoviceGuideCtr : MonoBehaviour
         // The 10 s exit-button timer and the fMaxRecord idle hint only run while nGameState is 0,
         // the game is in Play state and recording has been switched on.
         if (GameCtr != null && GameCtr.nGameState == 0
-            && GameCtr.GetGameState() == (int)GameManager.STATE.Play
+            && GameCtr.GetGameState() == (int)GameState.Game_Playing
             && bStartRecord)  // 开始记录跳转情况
         {
             float fUseTime = Time.time - fRecordStart;
@@ -1364,7 +1364,7 @@ public class NoviceGuideCtr : MonoBehaviour
 
         // This runs every frame while in Play state and the object is active, so pause_check on
         // the Lua side is called once per frame.
-        if (GameCtr.GetGameState() == (int)GameManager.STATE.Play && GameManager.IsGameObjectAct(gameObject))
+        if (GameCtr.GetGameState() == (int)GameState.Game_Playing && GameManager.IsGameObjectAct(gameObject))
         {
             PauseCheck();
         }
@@ -1378,18 +1378,18 @@ public class NoviceGuideCtr : MonoBehaviour
         // switches the game to Animate until EndCityAnima goes back to Play.
         var obj = Resources.Load("CityAtk") as GameObject;
         obj = Instantiate(obj);
-        obj.transform.SetParent(Util.Get<Transform>(gamemager.GUIRoot, "Canvas/ScrollView/Viewport/Content/Map"));
+        obj.transform.SetParent(Util.Get<Transform>(GameCtr.GUIRoot, "Canvas/ScrollView/Viewport/Content/Map"));
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localScale = Vector3.one;
         obj.transform.SetSiblingIndex(3);
         CityAtkCtr ctr = obj.GetComponent<CityAtkCtr>();
         StartCoroutine(ctr.Begnin(GameObject.FindGameObjectWithTag("GuiCamera").transform.localPosition, this));
-        GameCtr.SetCurGameState(GameManager.STATE.Animate);
+        GameCtr.SetCurGameState((int)GameState.Game_Animate);
     }
 
     public void EndCityAnima()
     {
-        GameCtr.SetCurGameState(GameManager.STATE.Play);
+        GameCtr.SetCurGameState((int)GameState.Game_Playing);
 		// If the guide has been handed over to bGuideGame mode, the animation's end does not
 		// resume the scripted guide.
 		if (bGuideGame)

@@ -1,3 +1,4 @@
+using LuaFramework;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
@@ -118,9 +119,7 @@ public class TypeWriteText : MonoBehaviour
         UIText.text = string.Empty;
         this.strBuilder.Length = 0;
         this.strText = this.textArray[0];
-        // Stopping by name only affects coroutines started by name; the coroutine started below is
-        // started by reference.
-        this.StopCoroutine("ShowText");
+        this.StopAllCoroutines();
         this.nIndex = 0;
         this.bCurTextShowComplete = false;
         if (this.gameObject.activeInHierarchy)
@@ -135,7 +134,7 @@ public class TypeWriteText : MonoBehaviour
     }
     public void StopShow()
     {
-        this.StopCoroutine("ShowText");
+        this.StopAllCoroutines();
     }
     /// <summary>
     /// bFirst adds the start delay plus 0.1 s before typing; later pages start at once.
@@ -215,7 +214,7 @@ public class TypeWriteText : MonoBehaviour
             }
 
             this.curTextIndex += 1;
-            this.StopCoroutine("ShowText");
+            this.StopAllCoroutines();
             UIText.text = string.Empty;
             this.strBuilder.Length = 0;
             this.strText = this.textArray[this.curTextIndex];
@@ -267,7 +266,7 @@ public class TypeWriteText : MonoBehaviour
     /// </summary>
     public void CompleteText()
     {
-        this.StopCoroutine("ShowText");
+        this.StopAllCoroutines();
         if (strText != string.Empty)
         {
             // Sets the raw page text, so color tags are shown whole rather than per letter.

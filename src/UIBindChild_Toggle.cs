@@ -1,3 +1,4 @@
+using LuaFramework;
 using System.Timers;
 using System.Collections;
 using UnityEngine;

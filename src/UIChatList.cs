@@ -1,3 +1,4 @@
+using LuaFramework;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,6 +54,7 @@ public class UIChatList : MonoBehaviour
                     if ((string)m2.Key == "ChildTrans")
                     {
                         data.ChildList.Add((RectTransform)m2.Value);
+                        data.ScrList.Add(((RectTransform)m2.Value).GetComponent<UiChatMember>());
                     }
                     else if ((string)m2.Key == "fHeigth")
                     {

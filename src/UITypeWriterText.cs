@@ -105,8 +105,7 @@ public class UITypeWriterText : Text
     /// </summary>
     void DelayShowText()
     {
-        // ShowText() makes a new enumerator, so this StopCoroutine does not stop the running one.
-        StopCoroutine(ShowText());
+        StopAllCoroutines();
         StartCoroutine(ShowText());
     }
 
@@ -125,7 +124,7 @@ public class UITypeWriterText : Text
     /// </summary>
     public void SetTextAllShow()
     {
-        StopCoroutine(ShowText());
+        StopAllCoroutines();
         base.text = allText;
         isDone = true;
     }

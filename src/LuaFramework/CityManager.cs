@@ -122,7 +122,7 @@ namespace LuaFramework
             citymager.bCreateCity = true;
             //这里设置加载剧情结束
             gamemager.SetGameLoadEndLog(GameStartTimeNode.Game_AllLoadOk);
-            gamemager.SetCurGameState((int)CurrentGameState.MainGameState);
+            gamemager.SetCurGameState((int)GameState.Game_Playing);
             citymager.GetMapRoot.gameObject.SetActive(true);
             //加载图片
             SetCityMapTexture(delegate (object[] ab)
@@ -914,7 +914,7 @@ namespace LuaFramework
         {
             InitBuild();
             gamemager.SetGameLoadEndLog(GameStartTimeNode.Game_AllLoadOk);
-            gamemager.SetCurGameState((int)CurrentGameState.MainGameState);
+            gamemager.SetCurGameState((int)GameState.Game_Playing);
             Resources.UnloadUnusedAssets();
             AnimaScr.PlayAnima();
         }
@@ -1145,7 +1145,7 @@ namespace LuaFramework
             // The zoom is reset to 1 before moving so the target lands at the expected screen
             // position.
             MoveScr.HandleScale(1f, vCenterScreen);
-            MoveScr.MoveTileToScreenPoint(vCenterScreen, vMovePos, (int)Scale1.Scale, (int)TimeValue.TimeZero);
+            MoveScr.MoveTileToScreenPoint(vCenterScreen, vMovePos, (int)TimeValue.TimeZero, (int)Scale1.Scale);
 
         }
         public void MapAutoMove(GameObject obj)
@@ -1176,7 +1176,7 @@ namespace LuaFramework
             vMovePos = obj.transform.localPosition;
             vMovePos.x += 2048f;
             vMovePos.y -= 1024f;
-            MoveScr.MoveTileToScreenPoint(vCenterScreen, vMovePos, (int)Scale1.Scale, (int)TimeValue.TimeZero); ;
+            MoveScr.MoveTileToScreenPoint(vCenterScreen, vMovePos, (int)TimeValue.TimeZero, (int)Scale1.Scale); ;
         }
         public void ResumeScale(GameObject obj)
         {
@@ -1313,7 +1313,7 @@ namespace LuaFramework
             // Destroy is carried out at the end of the frame, so unused assets are released a
             // second later, once the guide object is gone.
             Destroy(obj);
-            gamemager.SetCurGameState((int)CurrentGameState.MainGameState);            
+            gamemager.SetCurGameState((int)GameState.Game_Playing);            
             yield return new WaitForSeconds(1f);
             Resources.UnloadUnusedAssets();
         }

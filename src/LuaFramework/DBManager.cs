@@ -142,7 +142,7 @@ namespace LuaFramework
             #endregion
 
             byte[] dataFile = Encoding.UTF8.GetBytes(strBuild.ToString());
-            // bDeCompress is false, so this goes through the SQL update path rather than bundle
+            // bCache is false, so this goes through the SQL update path rather than bundle
             // loading, under the key "UY_local_version".
             SetDBCtr(DBCtrlType.Type_Updata, "UY_local_version", dataFile, null, null, false);
         }
@@ -563,19 +563,19 @@ namespace LuaFramework
             return strName;
         }
 
-        public void SetDBCtr(DBCtrlType nType, string strKey, byte[] byteArray, Action<DBCtrData> act, Action<AssetBundle> act2, bool bDeCompress = true)
+        public void SetDBCtr(DBCtrlType nType, string strKey, byte[] byteArray = null, Action<DBCtrData> act = null, Action<AssetBundle> act2 = null, bool bCache = false)
         {
             DBCtrData data = new DBCtrData();
             // The key is resolved and lowercased before any lookup, so bundle cache keys are
-            // always lowercase.
-            strKey = getABName(strKey); 
+            // always lowercase; a DB path to open is kept as it is.
+            strKey = nType == DBCtrlType.Type_Open ? strKey : getABName(strKey);
             data.strKey = strKey.ToLower();
             data.ByteData = byteArray;
             data.act1 = act;
             data.act2 = act2;
 
             data.nCtrType = nType;
-            data.bNeedDeCompress = bDeCompress;
+            data.bNeedDeCompress = bCache;
 
             switch(data.nCtrType)
             {
@@ -588,7 +588,7 @@ namespace LuaFramework
 
                     // A bundle that is already cached is handed back synchronously, and nothing is
                     // queued.
-                    if (bDeCompress && BundleList.ContainsKey(strKey))
+                    if (bCache && BundleList.ContainsKey(strKey))
                     {
                         if (act2 != null)
                         {
@@ -596,7 +596,7 @@ namespace LuaFramework
                         }
                         return;
                     }
-                    else if (bDeCompress)
+                    else if (bCache)
                     {
 
                         WWW_LoadList.Enqueue(data);
@@ -631,7 +631,7 @@ namespace LuaFramework
                     DataList.Clear();
                     data.strKey = strKey;
                     bDBOpen = true; 
-                    StartCoroutine(ProcessDBOrder());
+                    StartCoroutine("ProcessDBOrder");
                     break;
                 case DBCtrlType.Type_Close:
 
@@ -855,41 +855,18 @@ namespace LuaFramework
                         data.act1(data);
                     }
 
+                    // Orders parked behind this key go back to the queue in their order, so each
+                    // runs its own query once the key is free.
                     if (WaitResultList.ContainsKey(data.strKey))
                     {
                         while (WaitResultList[data.strKey].Count > 0)
                         {
-                            DBCtrData tempData = WaitResultList[data.strKey].Dequeue();
-                            if (tempData != null)
-                            {
-                                if (tempData.bNeedDeCompress)
-                                {
-                                    if (tempData.act2 != null)
-                                    {
-                                        if (BundleList.ContainsKey(data.strKey))
-                                        {
-                                            tempData.act2(BundleList[tempData.strKey]);
-                                        }
-                                        else
-                                        {
-                                            tempData.act2(null);
-                                        }
-                                    }
-                                }
-                                else if (tempData.act1 != null)
-                                {
-                                    // Waiters share the first reader's bytes instead of running
-                                    // their own query.
-                                    tempData.ByteData = data.ByteData;
-                                    tempData.act1(tempData);
-                                }
-                            }
+                            DataList.Enqueue(WaitResultList[data.strKey].Dequeue());
                         }
                         WaitResultList.Remove(data.strKey);
                     }
 
-                    // The key is released only after every waiter has been served, so a new order
-                    // for it runs a fresh query.
+                    // The key is released, so the next order for it runs its own query.
                     if (RunningList.Contains(data.strKey))
                     {
                         RunningList.Remove(data.strKey);
@@ -944,13 +921,10 @@ namespace LuaFramework
         private void OnDestroy()
         {
             bDBOpen = false;
-            // ProcessDBOrder is started with an IEnumerator, so stopping it by name has no effect.
-            // Clearing bDBOpen is what ends its loop.
             StopCoroutine("ProcessDBOrder");
             if (DBHandle != null)
             {
-                // The close coroutine is created but never started.
-                SQLiteExt.SQLiteCloseDatabase(this, DBHandle);
+                StartCoroutine(SQLiteExt.SQLiteCloseDatabase(this, DBHandle));
             }
             DBHandle = null;
             ClearBundle();

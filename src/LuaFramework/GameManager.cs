@@ -61,8 +61,8 @@ namespace LuaFramework {
 
         void Start() {
             GetPlayIntroVideoRecord();  //获取starting视频播放记录
-            if (!gamemager.m_bIsIntroVideo) {
-                gamemager.PlayIntroVideo();  //播放starting视频
+            if (!m_bIsIntroVideo) {
+                PlayIntroVideo();  //播放starting视频
             }
         }
 
@@ -761,7 +761,7 @@ namespace LuaFramework {
                     string strID = Encoding.UTF8.GetString(data.ByteData);
                     string[] strIDS = strID.Split(',');
                     if (func != null) {
-                        func.Call(strIDS[0], strIDS[1]);
+                        func.Call(strIDS[0], strIDS.Length > 1 ? strIDS[1] : string.Empty);
                     }
                 }
                 else {

@@ -225,9 +225,9 @@ namespace LuaFramework
             scr = GetFreeWarLine(data.nSrcX, data.nSrcY, data.nDestX, data.nDestY);
             scr.vSrcPos = data.vSrcPos;
             scr.vDestPos = data.vDestPos;
+            scr.LineScr.SetLineData(scr.vSrcPos, scr.vDestPos, this, GetLineType(data.nOwnID, data.nAllianceID));
             scr.AddNewMarchiObj(data, this.marchmager.GetCurServerTime());
            
-            scr.LineScr.SetLineData(scr.vSrcPos, scr.vDestPos, this, GetLineType(data.nOwnID, data.nAllianceID));
             LineList.Add(scr);
         }
 
@@ -649,18 +649,18 @@ namespace LuaFramework
         }
 
         /// <summary>
-        /// Swaps X with Y for both source and destination using add and subtract, e.g. (3, 7)
-        /// becomes (7, 3); the source and destination positions are swapped with each other.
+        /// Swaps source and destination (grid and positions) using add and subtract, so the
+        /// march heads back.
         /// </summary>
         public void SetBackPos()
         {
-            nSrcX = nSrcX + nSrcY;
-            nSrcY = nSrcX - nSrcY;
-            nSrcX = nSrcX - nSrcY;
+            nSrcX = nSrcX + nDestX;
+            nDestX = nSrcX - nDestX;
+            nSrcX = nSrcX - nDestX;
 
-            nDestX = nDestX + nDestY;
-            nDestY = nDestX - nDestY;
-            nDestX = nDestX - nDestY;
+            nSrcY = nSrcY + nDestY;
+            nDestY = nSrcY - nDestY;
+            nSrcY = nSrcY - nDestY;
 
             Vector3 temppos = this.vDestPos;
             vDestPos = vSrcPos;

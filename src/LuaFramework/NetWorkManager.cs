@@ -194,7 +194,7 @@ namespace LuaFramework
                 gamemager.SetServerIp(strSelIp);
                 gamemager.ResetGame();
                 Util.CallGlobalMethod("ReSetGame");
-                gamemager.SetCurGameState(GameState.Game_ConnectSever);						
+                gamemager.CurState = GameState.Game_ConnectSever;						
                 // The selected server is always reached on port 2016, whatever port was used
                 // before.
                 ConnectSever(strSelIp, 2016);
@@ -651,9 +651,7 @@ namespace LuaFramework
             fHeartRepeatTime = 10.0f;
             fCheckReconnectTime = 2.0f;
             bCheckNoConnect = false;
-            // Reset leaves the pool null and Awake does not run again, so any Receive handled by
-            // Update before a new pool is assigned fails at getMemBlock.
-            m_msgPool = null;
+            m_msgPool = new MemPool(100, 4096);
             fStartConnectTime = 0f;
             nLoopCount = 0;
             bShowRecvMsg = false;

@@ -1,3 +1,4 @@
+using LuaFramework;
 using UnityEngine;
 
 namespace Assets.LuaFramework {

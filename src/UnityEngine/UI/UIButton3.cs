@@ -1,3 +1,4 @@
+using LuaFramework;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

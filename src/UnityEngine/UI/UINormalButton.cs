@@ -1,3 +1,4 @@
+using LuaFramework;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.EventSystems;

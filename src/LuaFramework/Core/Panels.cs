@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The message box of the "loading_tips" prefab: shows a text of a given kind.
+/// </summary>
+public class LocalMsgBox : MonoBehaviour
+{
+    public MsgType nType = MsgType.None;
+
+    public void OPenMsg(string strMsg, MsgType type)
+    {
+        nType = type;
+        Text text = GetComponentInChildren<Text>();
+        if (text != null)
+        {
+            text.text = strMsg;
+        }
+        gameObject.SetActive(true);
+        Debug.Log("MsgBox " + type + ": " + strMsg);
+    }
+}
+
+/// <summary>
+/// The "waitpanel" prefab, shown while reconnecting; it covers the UI.
+/// </summary>
+public class WaitPanel : MonoBehaviour
+{
+    public void ShowReconnectWait()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void HideReconectWait()
+    {
+        gameObject.SetActive(false);
+    }
+}
+
+/// <summary>
+/// The test server list of Resources/ServerList (SelServer).
+/// </summary>
+public class SelServerUI : MonoBehaviour
+{
+    public void OpenUI()
+    {
+        gameObject.SetActive(true);
+    }
+}
+
+/// <summary>
+/// TUNE attribution. Like AdjustSdk, the calls do nothing outside the device build.
+/// </summary>
+public class TuneSdk
+{
+    public static void Login(string uid, string s1, string s2, string s3, string s4, string s5, string s6, int n1, int n2, int n3, int n4)
+    {
+    }
+
+    public static void Registration(string uid, string s1, string s2, string s3, string s4, string s5, string s6, int n1, int n2, int n3, int n4)
+    {
+    }
+
+    public static void Purchase(string priceId, float revenue, int count, string orderId, float price, string currency, string uid, string s1, string s2, string s3, int n1, int n2, int n3)
+    {
+    }
+}
+
+/// <summary>
+/// iOS in-app purchase; the iOS path is not built (channelSDK's iOS hooks are empty).
+/// </summary>
+public class IAPiOS
+{
+}
+
+public static class ExternFunction
+{
+    /// <summary>
+    /// Shows or hides t by its depth: z -3000 is out of view, about -10 is above the ground.
+    /// </summary>
+    public static void SetAct(Transform t, float z)
+    {
+        Vector3 pos = t.localPosition;
+        t.localPosition = new Vector3(pos.x, pos.y, z);
+    }
+}
