@@ -1,4 +1,5 @@
 using UnityEngine;
+using LuaFramework;
 
 public class LocalNotificationManager : MonoBehaviour
 {

@@ -1,7 +1,5 @@
-using System;
 using System.IO;
 using LuaFramework;
-using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -12,31 +10,17 @@ public class StartTests
     [Fact]
     public void StartBootsAndRestarts()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Lua"));
-        File.WriteAllText(Path.Combine(dir, "Lua", "load_first.lua"), "load_first = { startload = function() print('startload') end }");
-        var log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            Start.Configure(Path.Combine(dir, "persistent"), Path.Combine(AppContext.BaseDirectory, "StreamingAssets"), dir);
-            Start.BuildScene();
-            Player.Run(2f, 1f / 30f);
-            string first = log.ToString();
-            Assert.True(File.Exists(Path.Combine(dir, "persistent", "DataFile.db")));
-            foreach (string step in new[] { "Game_CheckDB", "Game_RePlaceDB", "Game_LoadBaseLua", "Game_LoadLUADll", "startload" })
-                Assert.Contains(step, first);
+        using var scene = new TestScene(("load_first", "load_first = { startload = function() print('startload') end }"));
+        scene.Run(2f);
+        string first = scene.Log;
+        Assert.True(File.Exists(Path.Combine(scene.Dir, "persistent", "DataFile.db")));
+        foreach (string step in new[] { "Game_CheckDB", "Game_RePlaceDB", "Game_LoadBaseLua", "Game_LoadLUADll", "startload" })
+            Assert.Contains(step, first);
 
-            AppFacade.RestartApp();
-            Player.Run(2f, 1f / 30f);
-            string again = log.ToString().Substring(first.Length);
-            foreach (string step in new[] { "Game_Start", "Game_CheckDB", "Game_LoadBaseLua", "startload" })
-                Assert.Contains(step, again);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        AppFacade.RestartApp();
+        scene.Run(2f);
+        string again = scene.Log.Substring(first.Length);
+        foreach (string step in new[] { "Game_Start", "Game_CheckDB", "dbopenok", "Game_LoadBaseLua", "startload" })
+            Assert.Contains(step, again);
     }
 }

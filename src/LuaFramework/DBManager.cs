@@ -685,8 +685,7 @@ namespace LuaFramework
                         }
                     }
 
-                    // With no open handle, every order except Open is dequeued and dropped without
-                    // a result. Its callback never fires, and its key stays in RunningList.
+                    // With no open handle, every order except Open comes back failed.
                     if (DBHandle != null)
                     {
                         // Success is cleared before every query so a result left from an earlier
@@ -793,8 +792,8 @@ namespace LuaFramework
                             {
                                 DBHandle = null;
                             }
-                            ResultDataList.Enqueue(data);
                         }
+                        ResultDataList.Enqueue(data);
                     }
                 }
                 yield return 1;

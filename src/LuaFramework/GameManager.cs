@@ -20,7 +20,7 @@ namespace LuaFramework {
         public const float m_KBSize = 1024.0f * 1024.0f;
         public bool m_bIsIntroVideo = false;
 
-        public string strLocalIP = "192.168.1.15";
+        public string strLocalIP = AppConst.strLocalIP;
         private List<string> downloadFiles = new List<string>();
 
         public bool bLocalServer;

@@ -19,10 +19,5 @@ namespace LuaFramework
         {
             return AppFacade.Instance.GetManager<NetworkManager>("NetworkManager");
         }
-
-        public static PanelManager GetPanelManager()
-        {
-            return AppFacade.Instance.GetManager<PanelManager>("PanelManager");
-        }
     }
 }

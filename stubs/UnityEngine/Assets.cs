@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: assets (Sprite, Texture2D, Material, Shader, Font, TextAsset), Resources,
+// Stand-in for the Unity engine: assets (Texture2D, Sprite, Font, TextAsset), Resources,
 // AssetBundle (a zip file whose entries are its assets), WWW and WWWForm.
 using System;
 using System.Collections.Generic;

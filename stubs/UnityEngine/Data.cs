@@ -7,14 +7,15 @@ using System.Text.Json;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41 }
 
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Path.GetFullPath("persistent");
         public static string streamingAssetsPath { get; set; } = Path.GetFullPath("StreamingAssets");
         public static string dataPath { get; set; } = Path.GetFullPath(".");
-        // The program runs as a Linux player; the SDK code takes its non-mobile, non-editor branches.
+        // The program runs as a Linux player: not an editor, so the SDK wrappers make their native calls (to the
+        // Java stand-ins, which do nothing), and not a phone, so FJSDK reports its third platform. Settable.
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;

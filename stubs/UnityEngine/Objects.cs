@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, MonoBehaviour, Transform, RectTransform.
+// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, Transform, RectTransform.
 using System;
 using System.Collections.Generic;
 using System.Linq;

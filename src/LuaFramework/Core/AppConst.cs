@@ -8,6 +8,7 @@ public static class AppConst
     public static bool UpdateMode = false;              // check the gateway and CDN for updates at boot
     public static bool LuaServerMode = false;           // pull the Lua files from strLocalIP:9999
     public static bool LuaBundleMode = false;           // Lua from bundles (true) or from the Lua folder
+    public static string strLocalIP = "127.0.0.1";      // the developer Lua server (LuaServerMode), port 9999
     public static bool bUseVelroZoSDK = false;          // channel SDK and TalkingData on
     public static int nLoginType = (int)SDK_Type.BINDTYPE_FENGJI_BATTLESHIP;
     public static bool bTestMode = false;               // SelServer's hidden server list

@@ -90,15 +90,18 @@ namespace LuaFramework
         }
 
         /// <summary>
-        /// A log line meant for the server's log: it goes to the log and to LogManager's list.
+        /// A log line meant for the server: it goes to LogManager's list (and so to the log).
         /// </summary>
         public static void LogServer(string msg, bool bShow = true, bool bError = false, string colorTag = null)
         {
-            Log(msg, bShow, bError, colorTag);
             LogManager log = AppFacade.Instance.GetManager<LogManager>("LogManager");
             if (log != null)
             {
-                log.AddDataToList("server", msg);
+                log.AddDataToList("log", msg, "server");
+            }
+            else
+            {
+                Log(msg, bShow, bError, colorTag);
             }
         }
 
