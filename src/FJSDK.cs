@@ -130,7 +130,7 @@ public class FJSDK : channelSDK
 			return _GameMgr;
 		}
 	}
-	private static string s_TrackingServerURL = "http://funnel.example/log.php";
+	private static string s_TrackingServerURL { get { return AppConst.strFunnelURL; } }
 	private string _UserID = "0";
 	private string _UserName = "0";
 	private Dictionary<int, bool> m_TrackingEventStates = new Dictionary<int, bool>();
@@ -416,7 +416,7 @@ public class FJSDK : channelSDK
 
 	private void SaveGuestLoginAccount()
 	{
-		dbmager.SetDBCtr (DBCtrlType.Type_Updata, strNameGuset, System.Text.Encoding.UTF8.GetBytes(m_Username + ":" + m_Password), null, null, false);
+		dbmager.SetDBCtr (DBCtrlType.Type_Updata, strNameGuset, System.Text.Encoding.UTF8.GetBytes(m_GuestUsername + ":" + m_GuestPassword), null, null, false);
 		dbmager.SetDBCtr (DBCtrlType.Type_Updata, strLoginType, System.Text.Encoding.UTF8.GetBytes("0"), null, null, false);
 	}
 

@@ -11,7 +11,7 @@ public static class LuaBinder
     {
         L.BeginModule(null);
         BaseWrap.Register(L);
-        foreach (Type t in new Type[] { typeof(GameState), typeof(MsgType), typeof(Phone_Performance_Level), typeof(GameStartTimeNode) })
+        foreach (Type t in new Type[] { typeof(GameState), typeof(MsgType), typeof(Phone_Performance_Level), typeof(GameStartTimeNode), typeof(UIChatList) })
         {
             L.BeginClass(t, null);
             L.EndClass();

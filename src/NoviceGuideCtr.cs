@@ -1259,10 +1259,8 @@ public class NoviceGuideCtr : MonoBehaviour
     #region 资源待加载的时候要求延时后继续指引 2016年07月06日
     public void DelayActGuide(int index)
     {
-        // The coroutine was started from an IEnumerator, not by name, so stopping it by name does
-        // not cancel an earlier pending call.
         StopCoroutine("ProcessDelayActGuide");
-        StartCoroutine(ProcessDelayActGuide(index));
+        StartCoroutine("ProcessDelayActGuide", index);
     }
 
     IEnumerator ProcessDelayActGuide(int index)

@@ -111,7 +111,7 @@ public class UIBindChild_List : UIBindChildBase
     void reqUpdateData(object[] p)
     {
         int index = System.Convert.ToInt32(p[1]);
-        Hashtable row = (mRows[(double)(index + 1)] ?? mRows[index + 1]) as Hashtable;
+        Hashtable row = mRows[(double)(index + 1)] as Hashtable;
         string k = p[2] as string;
         if (row == null || k == null || !row.ContainsKey(k))
         {

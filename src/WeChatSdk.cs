@@ -8,7 +8,7 @@ using System.Xml;
 
 public class WeChatSdk: MonoBehaviour{
 
-    private const string weChatUrl = "https://api.mch.weixin.qq.com/pay/unifiedorder";
+    private static string weChatUrl { get { return AppConst.strWeChatOrderURL; } }
 
     public const string NOAUTH = "NOAUTH";
     public const string NOTENOUGH = "NOTENOUGH";

@@ -581,11 +581,14 @@ public class channelSDK : Base
 #endregion
     #region Google
     /// <summary>
-    /// Handlers are added every time this is called; CheckGoogleConnect removes them first so it
-    /// does not register them twice.
+    /// Each handler is removed before it is added, so a second call does not register it twice.
     /// </summary>
     public static void InitGoogleIAP()
     {
+        AndroidInAppPurchaseManager.ActionBillingSetupFinished -= OnBillingConnected;
+        AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinised;
+        AndroidInAppPurchaseManager.ActionProductPurchased -= OnProductPurchased;
+        AndroidInAppPurchaseManager.ActionProductConsumed -= OnProductConsumed;
         AndroidInAppPurchaseManager.ActionBillingSetupFinished += OnBillingConnected;
         AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveProductsFinised;
         AndroidInAppPurchaseManager.ActionProductPurchased += OnProductPurchased;

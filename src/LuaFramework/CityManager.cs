@@ -50,7 +50,7 @@ namespace LuaFramework
             }
             set
             {
-                bCheckGuide = true;
+                bCheckGuide = value;
             }
         }
 
@@ -593,13 +593,13 @@ namespace LuaFramework
                 }
             });
             //板子
-            if (boardTxtParent.FindChild(root.nPos.ToString()) == null)
+            if (boardParent.FindChild(root.nPos.ToString()) == null)
             {
                 Panelmager.LoadCityBuildBoard("buildboard_pic", (GameObject obj) => {
                     // The board loads are asynchronous and SetBuild can run again before they
                     // finish. This check runs again when the load completes, and a late duplicate
                     // is destroyed so only one board object exists per plot.
-                    if(boardTxtParent.FindChild(root.nPos.ToString()) != null && obj != null)
+                    if(boardParent.FindChild(root.nPos.ToString()) != null && obj != null)
                     {
                         Destroy(obj);
                         return;

@@ -52,9 +52,8 @@ namespace LuaFramework {
                 {
                     cutscene.gameObject.SetActive(true);
                     cutscene.Play();
-                    // Handlers are added each time an existing cutscene is played. Playing the
-                    // same scene object again adds them again, and the finished handler then runs
-                    // once per subscription.
+                    cutscene.CutsceneFinished -= onStaticCutsceneFinished;
+                    cutscene.CutscenePaused -= onCutscenePaused;
                     cutscene.CutsceneFinished += onStaticCutsceneFinished;
                     cutscene.CutscenePaused += onCutscenePaused;
                 }
@@ -78,7 +77,7 @@ namespace LuaFramework {
             {
                 StartCoroutine(createCutsceneImpl(name, bPlay, ab));
             }
-           );
+           , true);
         }
         /// <summary>
         /// Runs as a coroutine so loading, instantiating and parenting are spread over several

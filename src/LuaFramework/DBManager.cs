@@ -111,7 +111,7 @@ namespace LuaFramework
             {
                 tempNum = Convert.ToInt32(hash["fileversion"]);
             }
-            FormatNumToJson("fileversion", tempNum.ToString(), ref strBuild);
+            FormatNumToJson("fileversion", tempNum.ToString(), ref strBuild, !hash.ContainsKey("abversion"));
             #endregion
 
             #region AB 资源当前版本
@@ -173,9 +173,9 @@ namespace LuaFramework
             // The file version defaults to 1 when the first line has no colon or its value does
             // not parse.
             vData.nFileVerSion = 1;
-            if (strLine.Length > 1)
+            if (strLine.Length > 1 && !int.TryParse(strLine[1], out vData.nFileVerSion))
             {
-                int.TryParse(strLine[1], out vData.nFileVerSion);
+                vData.nFileVerSion = 1;
             }
 
             if (!bIsLocal)
@@ -544,7 +544,7 @@ namespace LuaFramework
 
         private string getABName(string ABName)
         {
-            string strName = ABName.ToLower();
+            string strName = ABName?.ToLower();
 
             // When small pictures are enabled, these bundle names are redirected to their "_small"
             // variants. For example, "build" becomes "build_small".
@@ -569,7 +569,7 @@ namespace LuaFramework
             // The key is resolved and lowercased before any lookup, so bundle cache keys are
             // always lowercase; a DB path to open is kept as it is.
             strKey = nType == DBCtrlType.Type_Open ? strKey : getABName(strKey);
-            data.strKey = strKey.ToLower();
+            data.strKey = strKey?.ToLower();
             data.ByteData = byteArray;
             data.act1 = act;
             data.act2 = act2;
@@ -626,11 +626,14 @@ namespace LuaFramework
                     data.strQuery3 = sql_insert;
                     break;
                 case DBCtrlType.Type_Open:
-                    // Opening discards every queued order and starts a new processing coroutine,
-                    // so the open is processed first.
+                    // Opening discards every queued or running order and replaces the processing
+                    // coroutine, so the open is processed first and one coroutine uses the handle.
                     DataList.Clear();
+                    RunningList.Clear();
+                    WaitResultList.Clear();
                     data.strKey = strKey;
                     bDBOpen = true; 
+                    StopCoroutine("ProcessDBOrder");
                     StartCoroutine("ProcessDBOrder");
                     break;
                 case DBCtrlType.Type_Close:
@@ -854,14 +857,11 @@ namespace LuaFramework
                         data.act1(data);
                     }
 
-                    // Orders parked behind this key go back to the queue in their order, so each
-                    // runs its own query once the key is free.
+                    // Orders parked behind this key go back to the front of the queue in their
+                    // order, so each runs its own query, before later orders for the key.
                     if (WaitResultList.ContainsKey(data.strKey))
                     {
-                        while (WaitResultList[data.strKey].Count > 0)
-                        {
-                            DataList.Enqueue(WaitResultList[data.strKey].Dequeue());
-                        }
+                        DataList = new Queue<DBCtrData>(System.Linq.Enumerable.Concat(WaitResultList[data.strKey], DataList));
                         WaitResultList.Remove(data.strKey);
                     }
 

@@ -237,9 +237,9 @@ namespace LuaFramework
         public void RemoveClick(GameObject go) {
             if (go == null) return;
             LuaFunction func = null;
-            // Only the stored function is disposed and dropped; listeners already on the Button
-            // stay attached.
+            // The stored function is disposed and dropped, and the Button's listeners with it.
             if (buttons.TryGetValue(go.name, out func)) {
+                go.GetComponent<Button>().onClick.RemoveAllListeners();
                 func.Dispose();
                 func = null;
                 buttons.Remove(go.name);

@@ -14,10 +14,5 @@ namespace LuaFramework
         {
             return AppFacade.Instance.GetManager<DBManager>("DBManager");
         }
-
-        public static NetworkManager GetNetManager()
-        {
-            return AppFacade.Instance.GetManager<NetworkManager>("NetworkManager");
-        }
     }
 }

@@ -6,10 +6,10 @@ using System.Text;
 namespace LuaFramework
 {
     /// <summary>
-    /// The world map: one cached tile (MapCacheDataCenter) and one BuildData view per building
-    /// position, the views' shared label parents and city-status effects, the scene objects and
-    /// obstacles read from the DB, the map's scroll view and the guide. A position is
-    /// nY * 10000 + nX.
+    /// The world map: one BuildData view per tile cached in CacheManager.CurMapData (Lua fills it
+    /// with MapCacheDataCenter tiles keyed by position), the views' shared label parents and
+    /// city-status effects, the scene objects and obstacles read from the DB, the map's scroll view
+    /// and the guide. A position is nY * 10000 + nX.
     /// </summary>
     public class MapManager : Base
     {
@@ -17,7 +17,6 @@ namespace LuaFramework
         public int nAttackingPos = -1;
         public List<SceneObjData> SceneObjList = new List<SceneObjData>();
         public HashSet<int> ObstacleList = new HashSet<int>();
-        Dictionary<int, MapBaseCacheData> DataList = new Dictionary<int, MapBaseCacheData>();
         Dictionary<int, BuildData> BuildList = new Dictionary<int, BuildData>();
         Dictionary<int, BuildEffectData> EffectList = new Dictionary<int, BuildEffectData>();
         GameObject[] EffectPre;
@@ -30,7 +29,6 @@ namespace LuaFramework
         ScrollView4Map MoveScr;
         AllAnimaCtr AnimaScr;
         NoviceGuideCtr Guide;
-        bool bLoadMap = false;
 
         public NoviceGuideCtr GuideScr
         {
@@ -117,7 +115,6 @@ namespace LuaFramework
         public void LoadLocalMap()
         {
             Init();
-            bLoadMap = true;
             RefreshBuildData();
             ReSetAnima();
         }
@@ -125,7 +122,6 @@ namespace LuaFramework
         /// <summary> Leaving the world frees its building views and effects; the tile cache stays. </summary>
         public void ExitMap()
         {
-            bLoadMap = false;
             foreach (BuildData build in BuildList.Values)
             {
                 if (build != null)
@@ -167,61 +163,33 @@ namespace LuaFramework
             }
         }
 
-        /// <summary>
-        /// Caches one tile from Lua: nType is a WorldBuildType, array the kind's SetData fields.
-        /// A shown world refreshes the tile's view at once.
-        /// </summary>
-        public void SetBuildData(int nType, int nX, int nY, params object[] array)
-        {
-            MapBaseCacheData data = null;
-            switch ((WorldBuildType)nType)
-            {
-                case WorldBuildType.Type_City: data = new WorldTownData(); break;
-                case WorldBuildType.Type_Res: data = new WorldResData(); break;
-                case WorldBuildType.Type_Fort: data = new WorldFortData(); break;
-                case WorldBuildType.Type_Land: data = new WorldLandData(); break;
-                case WorldBuildType.Type_Rebel: data = new WorldRebelData(); break;
-                default: return;
-            }
-            data.nX = nX;
-            data.nY = nY;
-            data.nArrayPos = GetPos(nX, nY);
-            data.vPos = MathScr.CacluateVectorByBuild(nX, nY);
-            data.SetData(array);
-            DataList[data.nArrayPos] = data;
-            if (bLoadMap)
-            {
-                RefreshBuild(data);
-            }
-        }
-
         public void RefreshBuildData()
         {
             Init();
-            foreach (MapBaseCacheData data in DataList.Values)
+            foreach (KeyValuePair<int, MapBaseCacheData> kv in Cachemager.CurMapData)
             {
-                RefreshBuild(data);
+                RefreshBuild(kv.Key, kv.Value);
             }
         }
 
         /// <summary> Makes the tile's view from the scene's Build template if needed, fills it and shows it. </summary>
-        private void RefreshBuild(MapBaseCacheData data)
+        private void RefreshBuild(int nPos, MapBaseCacheData data)
         {
             BuildData build;
-            if (!BuildList.TryGetValue(data.nArrayPos, out build))
+            if (!BuildList.TryGetValue(nPos, out build))
             {
                 GameObject obj = Instantiate<GameObject>(BuildPre);
                 obj.transform.SetParent(BuildParent, false);
-                obj.name = data.nArrayPos.ToString();
+                obj.name = nPos.ToString();
                 obj.SetActive(true);
                 build = obj.GetComponent<BuildData>();
                 if (build == null)
                 {
                     build = obj.AddComponent<BuildData>();
                 }
-                build.nPos = data.nArrayPos;
+                build.nPos = nPos;
                 build.Init();
-                BuildList.Add(data.nArrayPos, build);
+                BuildList.Add(nPos, build);
             }
             build.nX = data.nX;
             build.nY = data.nY;
@@ -231,7 +199,7 @@ namespace LuaFramework
             build.strLVText = data.strLV;
             build.nCurHP = data.GetCurHp();
             build.nMaxHP = data.GetMaxHp();
-            build.SetAct(data.vPos, -10f);
+            build.SetAct(MathScr.CacluateVectorByBuild(data.nX, data.nY), -10f);
             build.SetCityStatus(data.GetCityStatus(), GetEffectPre(), EffectParent, this);
         }
 
@@ -259,7 +227,7 @@ namespace LuaFramework
         public bool IsMePos(int nX, int nY)
         {
             MapBaseCacheData data;
-            return DataList.TryGetValue(GetPos(nX, nY), out data) && gamemager.IsMe(data.GetOwnID());
+            return Cachemager.CurMapData.TryGetValue(GetPos(nX, nY), out data) && gamemager.IsMe(data.GetOwnID());
         }
 
         public void SetAttackingBuildPos(int nPos)
@@ -367,7 +335,6 @@ namespace LuaFramework
             nAttackingPos = -1;
             SceneObjList = new List<SceneObjData>();
             ObstacleList = new HashSet<int>();
-            DataList = new Dictionary<int, MapBaseCacheData>();
             BuildList = new Dictionary<int, BuildData>();
             EffectList = new Dictionary<int, BuildEffectData>();
             EffectPre = null;
@@ -380,7 +347,6 @@ namespace LuaFramework
             MoveScr = null;
             AnimaScr = null;
             Guide = null;
-            bLoadMap = false;
         }
     }
 }

@@ -405,7 +405,7 @@ namespace LuaFramework
                     Util.Log("Socket Exception:" + e.Message, true, false, "<color=#ff0000>");
                 }
                 // A zero length means the peer closed the connection, and -1 means an exception
-                // occurred. Neither adds a block.
+                // occurred. Neither adds a block; both close the socket.
                 if (reciveLen > 0)
                 {
                     MemBlock mb = m_msgPool.getMemBlock();
@@ -418,6 +418,7 @@ namespace LuaFramework
                 else
                 {
                     Util.Log("ReciveData is null", true, false, "<color=#ffffff>");
+                    Closed();
                 }
             }
             // The flag is never cleared here, so once set, gs_recv is called every frame until

@@ -101,7 +101,6 @@ namespace LuaFramework
                     {
                         case SDK_Type.BINDTYPE_FENGJI_BATTLESHIP:
                             SDKScr = this.gameObject.AddComponent<FJSDK>();
-                            SDKScr.InitSDK(null, null);
                             break;
                         case SDK_Type.BINDTYPE_BATTLESHIP_GOOGLE:
                             Util.Log("start init sdk face book");
@@ -132,8 +131,6 @@ namespace LuaFramework
                         this.curclass = new AndroidJavaClass(KeyConst.strMainClass[AppConst.nLoginType]);
                     }
 
-                    // On the FJSDK path the component is initialised twice: once above without
-                    // Android handles, and again here with them.
                     SDKScr.InitSDK(this.curActivity, this.curclass);
                 }
                 catch (System.Exception e)

@@ -329,7 +329,7 @@ namespace LuaFramework
             }
             // getPositionAt returns the tile's corner; the half tile aims at its centre.
             Vector2 pos = layer.getPositionAt(ref tileCoord) + new Vector2(_map._tileSize.width / 2, _map._tileSize.height / 2);
-            Vector2 tilePoint = (Vector2)this.content.InverseTransformDirection(_mapTransform.TransformPoint(pos));
+            Vector2 tilePoint = (Vector2)this.content.InverseTransformPoint(_mapTransform.TransformPoint(pos));
             MoveTileToScreenPoint(screenPoint, tilePoint, deltaTime, scale);
         }
 

@@ -421,6 +421,7 @@ namespace LuaFramework {
                 }
                 temp.Dispose();
             }
+            ErrorList.Clear();
             bRecordTime = false;
             if (nComplete >=nTotal )
             {
@@ -492,7 +493,7 @@ namespace LuaFramework {
             {
                 Util.CallMethod("update_check", "addtoerrorlist", strFile);
             }
-            if (temp.isDone)
+            else if (temp.isDone)
             {
                 nComplete++;
                 RefreshProcess(nComplete, nTotal);
@@ -680,6 +681,7 @@ namespace LuaFramework {
             }
             if (!m_gateWaySock.Connected)
             {
+                CloseGateWaySocket();
                 return ConnectGateWay(ip, port, domain,port2);
             }
             return true;

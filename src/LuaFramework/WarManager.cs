@@ -223,11 +223,11 @@ namespace LuaFramework
                 return;
             }
 
-            // The coroutine runs until its first yield before returning, so the march object is
-            // destroyed and sound starts before the entry is added to the list.
-            StartCoroutine(StartAtkAnima(March, Dest));
-
+            // The entry goes in first: the coroutine runs until its first yield before returning,
+            // and with no bomb animators it ends the war (EndWar) before any yield.
             WarList.Add(March.nMarchbindid, March);
+
+            StartCoroutine(StartAtkAnima(March, Dest));
         }
 
         //定时播放爆炸动画

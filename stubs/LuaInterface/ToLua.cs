@@ -222,7 +222,7 @@ namespace LuaInterface
             return f;
         }
 
-        // A Lua table as a Hashtable (nested tables too); integral number keys become ints.
+        // A Lua table as a Hashtable (nested tables too); number keys and values are doubles.
         static Hashtable ToHashtable(LuaState s, Lua l, int i)
         {
             var h = new Hashtable();
@@ -231,7 +231,7 @@ namespace LuaInterface
             l.PushNil();
             while (l.Next(i))
             {
-                object k = l.IsInteger(-2) ? (object)(int)l.ToInteger(-2) : ToObject(s, l, -2);
+                object k = ToObject(s, l, -2);
                 h[k] = l.Type(-1) == LuaType.Table ? ToHashtable(s, l, -1) : ToObject(s, l, -1);
                 l.Pop(1);
             }

@@ -13,16 +13,14 @@ public static class TalkingDataGA
 
 public class TDGAAccount
 {
-    public string Account, AccountName, GameServer;
-    public int Level;
     public static TDGAAccount SetAccount(string accountId)
     {
         TalkingDataGA.Calls.Add("SetAccount " + accountId);
-        return new TDGAAccount { Account = accountId };
+        return new TDGAAccount();
     }
-    public void SetLevel(int level) { Level = level; }
-    public void SetAccountName(string name) { AccountName = name; }
-    public void SetGameServer(string server) { GameServer = server; }
+    public void SetLevel(int level) { TalkingDataGA.Calls.Add("Account.SetLevel " + level); }
+    public void SetAccountName(string name) { TalkingDataGA.Calls.Add("Account.SetAccountName " + name); }
+    public void SetGameServer(string server) { TalkingDataGA.Calls.Add("Account.SetGameServer " + server); }
 }
 
 public static class TDGAItem

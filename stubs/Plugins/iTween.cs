@@ -75,6 +75,8 @@ internal class iTweenRunner : MonoBehaviour
     {
         foreach (Tween t in tweens.ToArray())
         {
+            // An oncomplete that deactivates the object stops its other tweens this frame too, as Unity stops its updates.
+            if (!gameObject.activeInHierarchy) break;
             if (t.stopped) continue;
             if (!t.started)
             {

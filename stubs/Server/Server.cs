@@ -53,12 +53,16 @@ public static class Server
         return p;
     }
 
-    // Closes the listeners and every open connection.
+    // Closes the listeners, and every open connection in order (the client reads its end).
     public static void Stop()
     {
         lock (open)
         {
-            foreach (Socket s in open) s.Close();
+            foreach (Socket s in open)
+            {
+                try { if (s.Connected) s.Shutdown(SocketShutdown.Both); } catch (SocketException) { }
+                s.Close();
+            }
             open.Clear();
         }
     }
@@ -80,7 +84,11 @@ public static class Server
             {
                 Socket s = l.AcceptSocket();
                 lock (open) open.Add(s);
-                Run(() => { using (s) serve(s); });
+                Run(() =>
+                {
+                    try { serve(s); }
+                    finally { s.Close(); lock (open) open.Remove(s); }
+                });
             }
         });
         return ((IPEndPoint)l.LocalEndpoint).Port;

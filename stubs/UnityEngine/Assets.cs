@@ -53,10 +53,36 @@ namespace UnityEngine
             if (type == typeof(Sprite)) return new Sprite { name = name };
             return null;
         }
-        // An asset read from a file's bytes: text for a TextAsset, pixels for a texture, otherwise a blank of the type.
+        // A prefab's bytes are its tree, one object a line: "path/below/root: Full.Type.Name Other.Type" (an empty path
+        // is the root). Its components are an asset's: they wake only in the instances Instantiate makes.
+        static GameObject Tree(string name, byte[] bytes)
+        {
+            var root = (GameObject)Make(typeof(GameObject), name);
+            foreach (var line in Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.Trim().Split(':')).Where(l => l[0] != "" || l.Length > 1))
+            {
+                var t = root.transform;
+                foreach (var n in line[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var c = t.Find(n);
+                    if (c == null) { var g = new GameObject(n); GameObject.all.Remove(g); g.transform.SetParent(t, false); c = g.transform; }
+                    t = c;
+                }
+                foreach (var tn in line.Length > 1 ? line[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0])
+                {
+                    var ct = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(tn)).First(x => x != null);
+                    if (ct == typeof(RectTransform)) { t.gameObject.AddComponent(ct); continue; }
+                    var comp = (Component)Activator.CreateInstance(ct, true);
+                    comp.gameObject = t.gameObject;
+                    t.gameObject.components.Add(comp);
+                }
+            }
+            return root;
+        }
+        // An asset read from a file's bytes: text for a TextAsset, pixels for a texture, a tree for a GameObject, otherwise a blank of the type.
         internal static Object FromBytes(Type type, string name, byte[] bytes)
         {
             if (type == typeof(TextAsset)) return new TextAsset { name = name, data = bytes };
+            if (type == typeof(GameObject) && bytes != null) return Tree(name, bytes);
             var o = Make(type, name);
             if (o is Texture2D t) t.data = bytes;
             return o;
@@ -68,13 +94,13 @@ namespace UnityEngine
         // The folder that stands in for the project's Resources folders.
         public static string Folder { get; set; } = "Resources";
 
-        // A file "name.*" in the folder is a TextAsset of its bytes; a prefab, or a missing file, a blank GameObject.
+        // A file "name.*" in the folder is a TextAsset of its bytes; "name.prefab" a GameObject of its tree; a missing file a blank GameObject.
         public static Object Load(string path)
         {
             var dir = Path.GetDirectoryName(Path.Combine(Folder, path));
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
             bool text = file != null && !file.EndsWith(".prefab");
-            return Placeholder.FromBytes(text ? typeof(TextAsset) : typeof(GameObject), Path.GetFileName(path), text ? File.ReadAllBytes(file) : null);
+            return Placeholder.FromBytes(text ? typeof(TextAsset) : typeof(GameObject), Path.GetFileName(path), file != null ? File.ReadAllBytes(file) : null);
         }
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }

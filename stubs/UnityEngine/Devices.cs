@@ -52,8 +52,12 @@ namespace UnityEngine
         public Shader shader;
         public Texture mainTexture;
         public Material(Shader shader) { this.shader = shader; }
-        public void SetFloat(string name, float value) { }
-        public void SetTextureOffset(string name, Vector2 value) { }
+        // The values set are kept and read back by name.
+        readonly System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
+        public void SetFloat(string name, float value) { values[name] = value; }
+        public void SetTextureOffset(string name, Vector2 value) { values[name] = value; }
+        public float GetFloat(string name) => values.TryGetValue(name, out object v) ? (float)v : 0f;
+        public Vector2 GetTextureOffset(string name) => values.TryGetValue(name, out object v) ? (Vector2)v : Vector2.zero;
     }
     public class Shader : Object
     {
@@ -81,21 +85,24 @@ namespace UnityEngine
     // Each state "plays" for one second from the last Play or SetBool.
     public class Animator : Behaviour
     {
-        float since;
+        // The default state plays from the animator's creation; Stop holds its time until the next Play or SetBool.
+        float since = Time.time, stoppedAt = -1;
         public float speed = 1;
         public static int StringToHash(string name) => name.GetHashCode();
-        public void Play(string stateName, int layer) => since = Time.time;
-        public void Play(int stateNameHash, int layer) => since = Time.time;
-        public void SetBool(string name, bool value) => since = Time.time;
-        public void Stop() { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = 1, normalizedTime = (Time.time - since) * speed };
+        public void Play(string stateName, int layer) => (since, stoppedAt) = (Time.time, -1);
+        public void Play(int stateNameHash, int layer) => (since, stoppedAt) = (Time.time, -1);
+        public void SetBool(string name, bool value) => (since, stoppedAt) = (Time.time, -1);
+        public void Stop() { if (stoppedAt < 0) stoppedAt = Time.time; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = 1, normalizedTime = ((stoppedAt < 0 ? Time.time : stoppedAt) - since) * speed };
     }
 
     public struct Touch { public Vector2 position; public TouchPhase phase; }
     public static class Input
     {
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => new Touch();
+        // The fingers on the screen this frame: none, unless a test puts them here.
+        public static readonly System.Collections.Generic.List<Touch> Touches = new System.Collections.Generic.List<Touch>();
+        public static int touchCount => Touches.Count;
+        public static Touch GetTouch(int index) => Touches[index];
         public static Vector3 mousePosition => Vector3.zero;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetKeyDown(KeyCode key) => false;
@@ -155,17 +162,37 @@ namespace UnityEngine
         public static bool supportsVibration => false;
     }
 
-    // No Java here: calls do nothing and return defaults.
+    // No Java here: every static call is kept in Calls ("class.method args"). A static field is a blank object
+    // (UnityPlayer.currentActivity); the clipboard is kept in memory; the memory line and the push token are
+    // fixed; other calls (PareseURL among them) answer nothing: "" for a string, else the default.
     public class AndroidJavaObject : IDisposable
     {
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) { }
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => default;
-        public T GetStatic<T>(string fieldName) => default;
+        public static readonly System.Collections.Generic.List<string> Calls = new System.Collections.Generic.List<string>();
+        static string clipboard = "";
+        readonly string name;
+        public AndroidJavaClass(string className) { name = className; }
+        public void CallStatic(string methodName, params object[] args)
+        {
+            Calls.Add(name + "." + methodName + " " + string.Join(",", args));
+            if (methodName == "setClipBoardText") clipboard = (string)args[1];
+        }
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            CallStatic(methodName, args);
+            object answer = methodName switch
+            {
+                "getClipBoardText" => clipboard,
+                "getCurPhoneMemInfo" => SystemInfo.systemMemorySize + "MB",
+                "getGCMRegistrationToken" => "standin-push-token",
+                _ => typeof(T) == typeof(string) ? "" : null,
+            };
+            return answer == null ? default : (T)answer;
+        }
+        public T GetStatic<T>(string fieldName) => (T)(object)new AndroidJavaObject();
     }
 }
 

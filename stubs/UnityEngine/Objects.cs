@@ -275,7 +275,19 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta = new Vector2(100, 100);
+        Vector2 size = new Vector2(100, 100);
+        // As in Unity, the children keep their anchoredPosition when this rect changes size.
+        public Vector2 sizeDelta
+        {
+            get => size;
+            set
+            {
+                var rs = children.OfType<RectTransform>().ToList();
+                var kept = rs.Select(c => c.anchoredPosition).ToList();
+                size = value;
+                for (int i = 0; i < rs.Count; i++) rs[i].anchoredPosition = kept[i];
+            }
+        }
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);

@@ -16,6 +16,8 @@ public static class AppConst
     public static bool bLog = true;                     // Debuger output
     public static string strDBVersion = "1";            // the shipped DataFile.db version
     public static string strGameVersion = "1.0.0";
+    public static string strFunnelURL = "http://127.0.0.1/log.php";                 // FJSDK's funnel tracking (the stand-in's http port)
+    public static string strWeChatOrderURL = "http://127.0.0.1/pay/unifiedorder";   // WeChat Pay's unifiedorder (the stand-in's http port)
 }
 
 /// <summary>

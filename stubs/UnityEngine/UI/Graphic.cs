@@ -6,7 +6,10 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public Material material { get; set; }
+        // Unset (or set to null) it is the shared default UI material, as in Unity.
+        static readonly Material defaultMaterial = new Material(Shader.Find("UI/Default"));
+        Material m_Material;
+        public Material material { get { return m_Material ?? defaultMaterial; } set { m_Material = value; } }
         public bool raycastTarget { get; set; } = true;
         // In Unity a Graphic requires a RectTransform, so one is added if the object lacks it.
         public RectTransform rectTransform { get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); } }
