@@ -89,7 +89,7 @@ public static class Start
     }
 
     // The object at the slash path below root (made as needed), carrying a component of type T.
-    static T Add<T>(GameObject root, string path) where T : Component
+    public static T Add<T>(GameObject root, string path) where T : Component
     {
         Transform t = root.transform;
         foreach (string name in path.Split('/'))

@@ -390,10 +390,7 @@ load_first = { startload = function() end }
     public void UIBindEffectCtrlLoadsPlaysAndFreesItsEffect()
     {
         using var scene = Scene();
-        string dir = System.IO.Path.Combine(Application.persistentDataPath, "Assetbundles");
-        System.IO.Directory.CreateDirectory(dir);
-        using (var zip = System.IO.Compression.ZipFile.Open(System.IO.Path.Combine(dir, "fx"), System.IO.Compression.ZipArchiveMode.Create))
-            zip.CreateEntry("fire.prefab");
+        scene.Bundle("fx", ("fire.prefab", ""));
         UIBindEffectCtrl slot = Make<UIBindEffectCtrl>("slot");
         slot.destroy_delay_sec = 1f;
         slot.gameObject.SetActive(true);

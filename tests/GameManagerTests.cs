@@ -13,15 +13,6 @@ public class GameManagerTests
 {
     const string Gm = "gm = LuaFramework.LuaHelper.GetGameManager()\n";
 
-    // An asset bundle (a zip of the named entries) in the persistent Assetbundles folder.
-    static void Bundle(TestScene scene, string name, params string[] entries)
-    {
-        string dir = Path.Combine(scene.Dir, "persistent", "Assetbundles");
-        Directory.CreateDirectory(dir);
-        using ZipArchive zip = ZipFile.Open(Path.Combine(dir, name), ZipArchiveMode.Create);
-        foreach (string e in entries)
-            zip.CreateEntry(e);
-    }
 
     // A new start of the program on the same persistent folder (the old scene is gone).
     static void StartAgain(TestScene scene)
@@ -56,7 +47,7 @@ public class GameManagerTests
         Make("Canvas1/GuiCamera1/GuideRoot/GuideCover").AddComponent<Button>();
         Make("Canvas1/GuiCamera1/GuideRoot/GuideCover/Msg/bg/name/Text").AddComponent<Text>();
         Make("Canvas1/GuiCamera1/GuideRoot").AddComponent<NoviceGuideCtr>();
-        Bundle(scene, "city_root", "city_root.prefab");
+        scene.Bundle("city_root", ("city_root.prefab", ""));
     }
 
     // Lua reaches GameManager through its wrap (which wants every argument, and a bad one is a Lua error
@@ -110,7 +101,7 @@ function panel_login.Start()
 end
 function panel_login.clearUI() print('clearUI') end
 function panel_login.unbind() lb:RemoveClick(lb.transform:Find('ok').gameObject) end"), ("Main", "function Main() lb:Enable() end"));
-        Bundle(scene, "panel_login", "panel_login.prefab");
+        scene.Bundle("panel_login", ("panel_login.prefab", ""));
         scene.Run(2f);
         GameObject panel = GameObject.Find("GUIRoot/Canvas1/GuiCamera1/MainRoot/panel_login");
         Button ok = panel.transform.Find("ok").GetComponent<Button>();
@@ -263,7 +254,7 @@ end }"));
   gm:LoadingFirst({ { name = 'panel_login', fun = 1 } })
 end }"), ("Main", "function Main() print('Main', gm:GetGameState(), UnityEngine.GameObject.Find('GUIRoot/Canvas1/GuiCamera1/MainRoot').transform.childCount) end")))
         {
-            Bundle(scene, "panel_login", "panel_login.prefab");
+            scene.Bundle("panel_login", ("panel_login.prefab", ""));
             scene.Run(2f);
             string log = scene.Log;
             string[] steps = { "Game_LoadBaseLua", "Game_LoadLUADll", "startload\t3\tfalse", "Game_LoadGameLua", "Start Game!", "Main\t4\t1", "Game_RequireLua" };
@@ -296,9 +287,10 @@ end }"), ("Main", "function Main() print('Main', gm:GetGameState(), UnityEngine.
         using var scene = new TestScene(("load_first", Gm + @"load_first = { startload = function()
   local runs = UnityEngine.PlayerPrefs.GetInt('runs', 0) + 1
   UnityEngine.PlayerPrefs.SetInt('runs', runs)
-  print('run', runs, gm:GetGameState(), gm:GetHash(), lua_mark)
+  print('run', runs, gm:GetGameState(), gm:GetHash(), lua_mark, gm.nLang)
   lua_mark = true
   if runs == 1 then
+    gm:SetLanguage(5)
     gm:SetHash({ id = 1, national_flag = 2 })
     gm:SetCurGameState(9)
     gm:RestartApp()
@@ -309,7 +301,7 @@ function quit() gm:QuitGame() end"));
         scene.Run(3f);
         string log = scene.Log;
         int at = 0;
-        foreach (string step in new[] { "run\t1\t3\tnil\tnil", "asked\t9", "~GameManager was destroyed", "Game_Start", "run\t2\t3\tnil\tnil" })
+        foreach (string step in new[] { "run\t1\t3\tnil\tnil\t3", "asked\t9", "~GameManager was destroyed", "Game_Start", "run\t2\t3\tnil\tnil\t5" })
             Assert.True((at = log.IndexOf(step, at)) >= 0, step);
         Player.Send("OnApplicationFocus", false);
         Assert.Equal(1, Application.targetFrameRate);

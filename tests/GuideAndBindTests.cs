@@ -68,16 +68,6 @@ load_first = { startload = function() end }
         return g.gameObject.AddComponent<NoviceGuideCtr>();
     }
 
-    // A bundle file "name" in persistent/Assetbundles holding the given entries (prefabs as trees).
-    static void Bundle(TestScene s, string name, params (string entry, string text)[] entries)
-    {
-        string dir = Path.Combine(s.Dir, "persistent", "Assetbundles");
-        Directory.CreateDirectory(dir);
-        using var zip = System.IO.Compression.ZipFile.Open(Path.Combine(dir, name), System.IO.Compression.ZipArchiveMode.Create);
-        foreach (var (entry, text) in entries)
-            using (var w = new StreamWriter(zip.CreateEntry(entry).Open()))
-                w.Write(text);
-    }
 
     // Runs frames until cond holds (bundle loads take some frames), at most 3 s.
     static void Until(TestScene scene, System.Func<bool> cond)
@@ -270,7 +260,7 @@ load_first = { startload = function() end }
     public void CutscenesPlayAndResumeTheGuide()
     {
         using var scene = Scene("function play(name, i) LuaFramework.LuaHelper.GetGameManager().CutsceneRoot:playCutscene(name, true, i, true, false) end");
-        Bundle(scene, "cutscene", ("outro.prefab", ": CinemaDirector.Cutscene LuaFramework.CutsceneMessage"), ("still.prefab", ": UnityEngine.RectTransform"));
+        scene.Bundle("cutscene", ("outro.prefab", ": CinemaDirector.Cutscene LuaFramework.CutsceneMessage"), ("still.prefab", ": UnityEngine.RectTransform"));
         CutsceneManager cm = scene.GameManager.GetComponent<GameManager>().CutsceneRoot;
         CinemaDirector.Cutscene intro = Make<CinemaDirector.Cutscene>(cm.transform, "intro");
         intro.Duration = 1f;
@@ -359,8 +349,8 @@ function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():Upda
         Make<UIBindEffectCtrl>(panel, "fx").key = "fx";
         UIBindChild_TmText tm = Make<UIBindChild_TmText>(panel, "tm");
         tm.key = "tm"; tm.text = Make<Text>(panel, "tm"); tm.panel = panel.gameObject; tm.call_back = "done";
-        Bundle(scene, "icons", ("sword.png", "png"));
-        Bundle(scene, "fx", ("glow.prefab", ": UnityEngine.RectTransform"));
+        scene.Bundle("icons", ("sword.png", "png"));
+        scene.Bundle("fx", ("glow.prefab", ": UnityEngine.RectTransform"));
         Skip(0.1f);
 
         lua.CallFunction("update", 3);
@@ -526,8 +516,8 @@ function getbuildSize() return '200', '100' end
             Make<Transform>(root, map + "/" + p);
         Make<AllAnimaCtr>(root, map + "/Anima");
         NoviceGuideCtr guide = Guide();
-        Bundle(scene, "buildingupgradeeffect", ("Building.prefab", ""), ("Building_levelup.prefab", ""));
-        Bundle(scene, "city_root", ("city_root.prefab", "1/Image0: UnityEngine.RectTransform UnityEngine.UI.Image\n2/Image0: UnityEngine.RectTransform UnityEngine.UI.Image"));
+        scene.Bundle("buildingupgradeeffect", ("Building.prefab", ""), ("Building_levelup.prefab", ""));
+        scene.Bundle("city_root", ("city_root.prefab", "1/Image0: UnityEngine.RectTransform UnityEngine.UI.Image\n2/Image0: UnityEngine.RectTransform UnityEngine.UI.Image"));
         GameManager gm = scene.GameManager.GetComponent<GameManager>();
         CityManager city = scene.GameManager.GetComponent<CityManager>();
         Hashtable Build(double pos) => new Hashtable { ["pos"] = pos, ["id"] = pos, ["build_status"] = 1d, ["build_type"] = 10d, ["level"] = 1d, ["cdtime"] = 0d, ["bonus"] = 0d, ["chest"] = 0d };

@@ -69,10 +69,7 @@ function ValvoRioURLs() return LOGIN, URL, URL .. 'wx_notify', URL .. 'ali_notif
 function ValvoRioLogin(id, token) print('ValvoRioLogin ' .. id .. ' ' .. token) end
 panel_gift_pack = { closeUI = function() print('closeUI') end }
 " + lua + "\nload_first = { startload = function() print('startload') if started then started() end end }"));
-        string bundles = Path.Combine(scene.Dir, "persistent", "Assetbundles");
-        Directory.CreateDirectory(bundles);
-        using (ZipArchive z = ZipFile.Open(Path.Combine(bundles, "panel_account"), ZipArchiveMode.Create))
-            z.CreateEntry("panel_account.prefab");
+        scene.Bundle("panel_account", ("panel_account.prefab", ""));
         panel = Make(GameObject.Find("GUIRoot").transform, "Canvas2/panel_account");
         foreach (string[] p in Panel.Select(p => p.Split(':')))
         {
@@ -88,20 +85,7 @@ panel_gift_pack = { closeUI = function() print('closeUI') end }
     // The panel_account objects under Canvas2: the test's, and one more each time FJSDK.InitUI has loaded the bundle.
     int Panels => panel.parent.GetComponentsInChildren<Transform>(true).Count(t => t.name == "panel_account");
 
-    static Transform Make(Transform t, string path)
-    {
-        foreach (string n in path.Split('/'))
-        {
-            Transform c = t.Find(n);
-            if (c == null)
-            {
-                c = new GameObject(n).transform;
-                c.SetParent(t, false);
-            }
-            t = c;
-        }
-        return t;
-    }
+    static Transform Make(Transform t, string path) => Start.Add<Transform>(t.gameObject, path);
 
     // Frames until done (the stand-in server answers on its own threads), at most a few real seconds.
     static void Until(Func<bool> done, float seconds = 8)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 
 // The start's scene (example/Program.cs) in a fresh folder, with the Lua scripts a test gives as its
@@ -22,6 +23,17 @@ public sealed class TestScene : IDisposable
     }
 
     public string Log => log.ToString();
+
+    // An asset bundle "name" in persistent/Assetbundles: a zip of the given entries (a prefab's text is its tree).
+    public void Bundle(string name, params (string entry, string text)[] entries)
+    {
+        string dir = Path.Combine(Dir, "persistent", "Assetbundles");
+        Directory.CreateDirectory(dir);
+        using var zip = ZipFile.Open(Path.Combine(dir, name), ZipArchiveMode.Create);
+        foreach (var (entry, text) in entries)
+            using (var w = new StreamWriter(zip.CreateEntry(entry).Open()))
+                w.Write(text);
+    }
 
     public void Run(float seconds) => Player.Run(seconds, 1f / 30f);
 

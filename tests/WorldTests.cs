@@ -44,32 +44,8 @@ load_first = { startload = function() print('startload') end }
     static TestScene Scene(string lua = "") => new TestScene(("load_first", Rec + lua));
 
     // The object at the path below GUIRoot (made as needed), carrying a T.
-    static T Add<T>(string path) where T : Component
-    {
-        Transform t = GameObject.Find("GUIRoot").transform;
-        foreach (string name in path.Split('/'))
-        {
-            Transform c = t.Find(name);
-            if (c == null)
-            {
-                c = new GameObject(name).transform;
-                c.SetParent(t, false);
-            }
-            t = c;
-        }
-        return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
-    }
+    static T Add<T>(string path) where T : Component => Start.Add<T>(GameObject.Find("GUIRoot"), path);
 
-    // A bundle file "name" in persistent/Assetbundles holding the given entries.
-    static void Bundle(TestScene s, string name, params (string entry, string text)[] entries)
-    {
-        string dir = Path.Combine(s.Dir, "persistent", "Assetbundles");
-        Directory.CreateDirectory(dir);
-        using var zip = ZipFile.Open(Path.Combine(dir, name), ZipArchiveMode.Create);
-        foreach (var (entry, text) in entries)
-            using (var w = new StreamWriter(zip.CreateEntry(entry).Open()))
-                w.Write(text);
-    }
 
     static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
 
@@ -106,9 +82,9 @@ load_first = { startload = function() print('startload') end }
         Add<AllAnimaCtr>(Map + "/Anima");
         Add<Animator>(Map + "/Anima/ship");
         Guide();
-        Bundle(s, "build", ("build_1_1.png", ""));
-        Bundle(s, "buildingupgradeeffect", ("Building.prefab", ""), ("Building_levelup.prefab", ""));
-        Bundle(s, "city_root", ("city_root.prefab", string.Join("\n", Enumerable.Range(1, 3).SelectMany(p =>
+        s.Bundle("build", ("build_1_1.png", ""));
+        s.Bundle("buildingupgradeeffect", ("Building.prefab", ""), ("Building_levelup.prefab", ""));
+        s.Bundle("city_root", ("city_root.prefab", string.Join("\n", Enumerable.Range(1, 3).SelectMany(p =>
             new[] { p + "/Image0: UnityEngine.RectTransform UnityEngine.UI.Image", p + "/Image1: UnityEngine.RectTransform UnityEngine.UI.Image" }))));
         return s.GameManager.GetComponent<CityManager>();
     }
@@ -237,7 +213,7 @@ end
         Add<Image>(m + "March/Mask/Head");
         Add<Image>(m + "Ship").gameObject.AddComponent<Animator>();
         Node(WMap + "/Build/March").gameObject.SetActive(false);
-        Bundle(s, "warline", ("line_white.png", ""));
+        s.Bundle("warline", ("line_white.png", ""));
         File.WriteAllText(Path.Combine(Resources.Folder, "WarLine.prefab"), ": UnityEngine.RectTransform UnityEngine.UI.Image LineAnima");
         return s.GameManager.GetComponent<MarchManager>();
     }
@@ -460,10 +436,10 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
     public void CityLifeCycle()
     {
         using var scene = Scene();
-        Bundle(scene, "buildboard_pic", ("buildboard_pic.prefab", ""));
-        Bundle(scene, "buildboard_text", ("buildboard_text.prefab", ""));
-        Bundle(scene, "deckflag", ("3.png", "flag"));
-        Bundle(scene, "citytexture", ("city1.png", "map"));
+        scene.Bundle("buildboard_pic", ("buildboard_pic.prefab", ""));
+        scene.Bundle("buildboard_text", ("buildboard_text.prefab", ""));
+        scene.Bundle("deckflag", ("3.png", "flag"));
+        scene.Bundle("citytexture", ("city1.png", "map"));
         CityManager city = EnterCity(scene);
         Image map5 = Node(Map + "/MapTrans/Map5").GetComponent<Image>();
         Assert.Equal("city5", map5.sprite.name);
@@ -513,7 +489,7 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
     public void CityKeepsOneBoardPerPlot()
     {
         using var scene = Scene();
-        Bundle(scene, "buildboard_pic", ("buildboard_pic.prefab", ""));
+        scene.Bundle("buildboard_pic", ("buildboard_pic.prefab", ""));
         CityManager city = EnterCity(scene);
         city.RefreshBuild();
         Run(1f);
@@ -597,7 +573,7 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
 function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 8, -1000, 1500, 12, 9, 0) }) end");
         MarchManager mm = Marches(scene);
         Guide();
-        Bundle(scene, "atkeffect", ("AtkEffect_City.prefab", ""));
+        scene.Bundle("atkeffect", ("AtkEffect_City.prefab", ""));
         Login(scene, 1000000);
         WorldTownData town = new WorldTownData { nX = 5, nY = 2 };
         town.SetData(7L, "3", 1, 0, false, new Hashtable());
@@ -649,7 +625,7 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
     public void MapBundleOperationWaitsForTheLoad()
     {
         using var scene = Scene();
-        Bundle(scene, "maptexture", ("map3.png", "pixels"));
+        scene.Bundle("maptexture", ("map3.png", "pixels"));
         Login(scene, 1000);
         ImageManger images = scene.GameManager.GetComponent<ImageManger>();
         Material mat = new Material(Shader.Find("UI/Default"));

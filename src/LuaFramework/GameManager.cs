@@ -1818,6 +1818,7 @@ namespace LuaFramework {
             bInit = false;
             bFocus = true;
             nFocus = 0;
+            Awake();
         }
     }
 }

@@ -315,13 +315,18 @@ namespace LuaInterface
         static void PushType(LuaState s, Lua l, Type t)
         {
             if (s.classRefs.TryGetValue(t, out int r)) { l.RawGetInteger(LuaRegistry.Index, r); return; }
-            int id = TypeId(t);
-            s.PushApi(l, "types");
+            PushMade(s, l, "types", "mktype", TypeId(t));
+        }
+
+        // api[table][id], made by api[make](id) on first use.
+        static void PushMade(LuaState s, Lua l, string table, string make, int id)
+        {
+            s.PushApi(l, table);
             l.RawGetInteger(-1, id);
-            if (l.Type(-1) != LuaType.Table)
+            if (l.IsNil(-1))
             {
                 l.Pop(1);
-                s.PushApi(l, "mktype");
+                s.PushApi(l, make);
                 l.PushInteger(id);
                 s.Call(l, 1, 1);
                 l.PushCopy(-1);
@@ -355,18 +360,7 @@ namespace LuaInterface
             switch (Member(t, k, o == null))
             {
                 case int id:
-                    s.PushApi(l, "groups");
-                    l.RawGetInteger(-1, id);
-                    if (l.Type(-1) != LuaType.Function)
-                    {
-                        l.Pop(1);
-                        s.PushApi(l, "mkcall");
-                        l.PushInteger(id);
-                        s.Call(l, 1, 1);
-                        l.PushCopy(-1);
-                        l.RawSetInteger(-3, id);
-                    }
-                    l.Remove(-2);
+                    PushMade(s, l, "groups", "mkcall", id);
                     return true;
                 case PropertyInfo p: PushAny(s, l, p.GetValue(o)); return true;
                 case FieldInfo fi: PushAny(s, l, fi.GetValue(o)); return true;
