@@ -50,42 +50,42 @@ local function statics(t, id)
   return setmetatable(t, mt)
 end
 function api.mktype(id) return statics({}, id) end
+-- A class member along the base chain: its value, or its getter; and its setter.
+local function getmember(cls, k)
+  local c = cls
+  repeat
+    local v = rawget(c, k) if v ~= nil then return v end
+    local g = rawget(c, '.get')[k] if g then return nil, g end
+    c = rawget(c, '.base')
+  until not c
+end
+local function setmember(cls, k)
+  local c = cls
+  repeat
+    local s = rawget(c, '.set')[k] if s then return s end
+    c = rawget(c, '.base')
+  until not c
+end
 function api.mkclass(cls, base, id)
   rawset(cls, '.get', {}) rawset(cls, '.set', {}) rawset(cls, '.base', base)
   cls.__index = function(o, k)
-    local c = cls
-    repeat
-      local v = rawget(c, k) if v ~= nil then return v end
-      local g = rawget(c, '.get')[k] if g then return g(o) end
-      c = rawget(c, '.base')
-    until not c
+    local v, g = getmember(cls, k)
+    if v ~= nil then return v elseif g then return g(o) end
     return rindex(o, k)
   end
   cls.__newindex = function(o, k, v)
-    local c = cls
-    repeat
-      local s = rawget(c, '.set')[k] if s then return s(o, v) end
-      c = rawget(c, '.base')
-    until not c
+    local s = setmember(cls, k) if s then return s(o, v) end
     return rnewindex(o, k, v)
   end
   cls.__gc, cls.__tostring, cls.__call = gc, tostr, call
   setmetatable(cls, {
     __index = function(t, k)
-      local c = cls
-      repeat
-        local v = rawget(c, k) if v ~= nil then return v end
-        local g = rawget(c, '.get')[k] if g then return g(t) end
-        c = rawget(c, '.base')
-      until not c
+      local v, g = getmember(cls, k)
+      if v ~= nil then return v elseif g then return g(t) end
       return sindex(id, k)
     end,
     __newindex = function(t, k, v)
-      local c = cls
-      repeat
-        local s = rawget(c, '.set')[k] if s then return s(t, v) end
-        c = rawget(c, '.base')
-      until not c
+      local s = setmember(cls, k) if s then return s(t, v) end
       return snewindex(id, k, v)
     end})
   statics(cls, id)
