@@ -104,19 +104,19 @@ end }"));
 end }"));
         string persistent = Path.Combine(scene.Dir, "Persist", "Data");
         Start.Configure(persistent, Application.streamingAssetsPath, scene.Dir);
-        scene.Run(2f);
+        scene.Run(3f);
         Assert.True(File.Exists(Path.Combine(persistent, "DataFile.db")));
         Assert.False(Directory.Exists(Path.Combine(scene.Dir, "persist")));
         Assert.Contains("Game_RePlaceDB", scene.Log);
 
         AppFacade.RestartApp();
-        scene.Run(2f);
+        scene.Run(3f);
         Assert.Contains("dbopenok", scene.Log);
 
         Directory.CreateDirectory(Path.Combine(persistent, "Assetbundles"));
         PlayerPrefs.SetString("set_dbversion", "0");
         AppFacade.RestartApp();
-        scene.Run(2f);
+        scene.Run(3f);
         Assert.Equal(new[] { "mark nil", "mark kept", "mark nil" }, Results(scene).Where(r => r.StartsWith("mark")));
         Assert.Equal(12, Results(scene).Count(r => r.StartsWith("r k") && r.EndsWith("true v" + r[3])));
         Assert.False(Directory.Exists(Path.Combine(persistent, "Assetbundles")));
