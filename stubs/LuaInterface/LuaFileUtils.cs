@@ -1,11 +1,9 @@
 // Stand-in for tolua's LuaFileUtils, with the project's additions (Lua bundles, files set in memory).
 // A Lua file is looked for in memory first, then in the Lua bundles (entries "name.lua" or
-// "name.lua.bytes"), then in the folder Application.dataPath/Lua, then in the folders given to
-// LuaState.AddSearchPath.
+// "name.lua.bytes"), then in the folder Application.dataPath/Lua.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using KeraLua;
 using UnityEngine;
 
@@ -14,7 +12,6 @@ namespace LuaInterface
     public class LuaFileUtils
     {
         protected static LuaFileUtils instance;
-        internal static readonly List<string> searchPaths = new List<string>();
 
         public static LuaFileUtils Instance
         {
@@ -30,7 +27,7 @@ namespace LuaInterface
         public AssetBundle GetLuaAb() { return luaBundle; }
         public void SetFileData(string name, byte[] data) { files[LuaName(name)] = data; }
 
-        static string LuaName(string name) => name.EndsWith(".lua") ? name : name + ".lua";
+        internal static string LuaName(string name) => name.EndsWith(".lua") ? name : name + ".lua";
 
         public virtual byte[] ReadFile(string fileName)
         {
@@ -42,12 +39,8 @@ namespace LuaInterface
                 b = ab.LoadAsset<TextAsset>(fileName)?.bytes ?? ab.LoadAsset<TextAsset>(fileName + ".bytes")?.bytes;
                 if (b != null) return b;
             }
-            foreach (string dir in searchPaths.Prepend(Path.Combine(Application.dataPath, "Lua")))
-            {
-                string path = Path.Combine(dir, fileName);
-                if (File.Exists(path)) return File.ReadAllBytes(path);
-            }
-            return null;
+            string path = Path.Combine(Application.dataPath, "Lua", fileName);
+            return File.Exists(path) ? File.ReadAllBytes(path) : null;
         }
 
         // The `require` searcher: "a.b" is the file "a/b.lua".

@@ -156,22 +156,11 @@ return api
             }
         }
 
-        // A folder searched for Lua files after Application.dataPath/Lua.
-        public void AddSearchPath(string fullPath)
-        {
-            if (!LuaFileUtils.searchPaths.Contains(fullPath)) LuaFileUtils.searchPaths.Add(fullPath);
-        }
-
         public void DoFile(string fileName)
         {
             byte[] buffer = LuaFileUtils.Instance.ReadFile(fileName);
             if (buffer == null) throw new LuaException("cannot open " + fileName);
-            LuaLoadBuffer(buffer, fileName.EndsWith(".lua") ? fileName : fileName + ".lua");
-        }
-
-        public void DoString(string chunk, string chunkName = "LuaState.cs")
-        {
-            LuaLoadBuffer(Encoding.UTF8.GetBytes(chunk), chunkName);
+            LuaLoadBuffer(buffer, LuaFileUtils.LuaName(fileName));
         }
 
         // Runs a chunk given as bytes, with a traceback on error.

@@ -502,7 +502,7 @@ namespace LuaInterface
             string name = ToStr(l, i);
             if (!typeByName.TryGetValue("#" + name, out Type t))
             {
-                t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
+                t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadedTypes)
                     .FirstOrDefault(x => x.Name == name && typeof(UnityEngine.Object).IsAssignableFrom(x));
                 typeByName["#" + name] = t;
             }
@@ -584,6 +584,13 @@ namespace LuaInterface
             return t;
         }
 
+        // The types of an assembly that load.
+        static Type[] LoadedTypes(Assembly a)
+        {
+            try { return a.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); }
+        }
+
         static bool IsNamespace(string name)
         {
             Assembly[] asms = AppDomain.CurrentDomain.GetAssemblies();
@@ -591,15 +598,9 @@ namespace LuaInterface
             {
                 namespaces = new HashSet<string>();
                 asmCount = asms.Length;
-                foreach (Assembly a in asms)
-                {
-                    Type[] ts;
-                    try { ts = a.GetTypes(); }
-                    catch (ReflectionTypeLoadException e) { ts = e.Types.Where(x => x != null).ToArray(); }
-                    foreach (string ns in ts.Select(x => x.Namespace).Where(x => x != null).Distinct())
-                        for (int i = ns.Length; i > 0; i = ns.LastIndexOf('.', i - 1))
-                            if (!namespaces.Add(ns.Substring(0, i))) break;
-                }
+                foreach (string ns in asms.SelectMany(LoadedTypes).Select(x => x.Namespace).Where(x => x != null).Distinct())
+                    for (int i = ns.Length; i > 0; i = ns.LastIndexOf('.', i - 1))
+                        if (!namespaces.Add(ns.Substring(0, i))) break;
             }
             return namespaces.Contains(name);
         }
