@@ -64,7 +64,7 @@ namespace UnityEngine
                 foreach (var n in line[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
                 {
                     var c = t.Find(n);
-                    if (c == null) { var g = new GameObject(n); GameObject.all.Remove(g); g.transform.SetParent(t, false); c = g.transform; }
+                    if (c == null) { var g = (GameObject)Make(typeof(GameObject), n); g.transform.SetParent(t, false); c = g.transform; }
                     t = c;
                 }
                 foreach (var tn in line.Length > 1 ? line[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0])

@@ -89,7 +89,6 @@ namespace UnityEngine
         float since = Time.time, stoppedAt = -1;
         public float speed = 1;
         public static int StringToHash(string name) => name.GetHashCode();
-        public void Play(string stateName, int layer) => (since, stoppedAt) = (Time.time, -1);
         public void Play(int stateNameHash, int layer) => (since, stoppedAt) = (Time.time, -1);
         public void SetBool(string name, bool value) => (since, stoppedAt) = (Time.time, -1);
         public void Stop() { if (stoppedAt < 0) stoppedAt = Time.time; }

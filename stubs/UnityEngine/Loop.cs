@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time, 0));
         public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, Time.time + time, repeatRate));
-        public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.name == methodName);
         public bool IsInvoking(string methodName) => invokes.Any(i => i.name == methodName);
     }
@@ -56,10 +55,7 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; } = true;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -76,7 +72,6 @@ namespace UnityEngine
             WaitForSeconds _ => Time.time >= until,
             WWW w => w.isDone,
             Coroutine c => c.done,
-            AsyncOperation a => a.isDone,
             _ => true
         };
         internal void Step()
@@ -200,7 +195,7 @@ namespace UnityEngine
             if (mi == null) return false;
             try
             {
-                var r = mi.Invoke(target, mi.GetParameters().Length == 0 ? null : new[] { value });
+                var r = mi.Invoke(target, message && mi.GetParameters().Length == 1 ? new[] { value } : null);
                 if (r is IEnumerator e) target.StartCoroutine(e);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }

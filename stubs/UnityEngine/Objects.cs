@@ -17,7 +17,6 @@ namespace UnityEngine
         static bool Dead(Object o) => (object)o == null || o.destroyed;
         public static bool operator ==(Object a, Object b) { bool da = Dead(a), db = Dead(b); return da || db ? da && db : ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !Dead(o);
         public override bool Equals(object o) => ReferenceEquals(this, o) || o == null && destroyed;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -35,10 +34,9 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 var all = go.transform.Subtree().Select(t => t.gameObject).ToList();
-                bool active = go.activeInHierarchy;
                 foreach (var g in all)
                     foreach (var m in g.components.OfType<MonoBehaviour>().ToList())
-                        if (active && g.activeInHierarchy && m.enabled && m.awoken) Messages.Call(m, "OnDisable");
+                        if (g.activeInHierarchy && m.enabled && m.awoken) Messages.Call(m, "OnDisable");
                 foreach (var g in all)
                     foreach (var m in g.components.OfType<MonoBehaviour>().ToList())
                         if (m.awoken) Messages.Call(m, "OnDestroy");
@@ -78,14 +76,12 @@ namespace UnityEngine
         public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, new Type[0]) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             _name = name;
             transform = new Transform { gameObject = this };
-            this.components.Add(transform);
+            components.Add(transform);
             all.Add(this);
-            foreach (var t in components) AddComponent(t);
         }
 
         public bool activeSelf => _active;
