@@ -37,7 +37,7 @@ public class GoogleInventory
 public class AndroidInAppPurchaseManager : MonoBehaviour
 {
     /// <summary>Response for a purchase nothing has paid for (the plugin's "item unavailable").</summary>
-    public const int UnpaidResponse = 4;
+    const int UnpaidResponse = 4;
 
     /// <summary>Set by a test only: the answer to the next Purchase, instead of the unpaid failure.</summary>
     public static BillingResult NextPurchaseResult;

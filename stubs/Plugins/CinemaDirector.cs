@@ -38,7 +38,6 @@ namespace CinemaDirector
         public void Stop()
         {
             playing = false;
-            runningTime = 0f;
         }
 
         /// <summary>Nothing here plays fast, so there is nothing to stop.</summary>
@@ -50,7 +49,6 @@ namespace CinemaDirector
             runningTime += Time.deltaTime;
             if (runningTime < Duration) return;
             playing = false;
-            runningTime = 0f;
             if (CutsceneFinished != null) CutsceneFinished(this, new CutsceneEventArgs());
         }
     }

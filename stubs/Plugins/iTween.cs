@@ -46,9 +46,7 @@ public static class iTween
         if (target == null) return;
         iTweenRunner r = target.GetComponent<iTweenRunner>();
         if (r == null) r = target.AddComponent<iTweenRunner>();
-        Hashtable h = new Hashtable();
-        foreach (DictionaryEntry e in args) h[e.Key.ToString().ToLower()] = e.Value;
-        r.tweens.Add(new iTweenRunner.Tween { kind = kind, args = h, delay = F(h, "delay", 0f), time = F(h, "time", 1f) });
+        r.tweens.Add(new iTweenRunner.Tween { kind = kind, args = args, delay = F(args, "delay", 0f), time = F(args, "time", 1f) });
     }
 
     internal static float F(Hashtable h, string key, float def) { return h.Contains(key) ? Convert.ToSingle(h[key]) : def; }
@@ -110,9 +108,7 @@ internal class iTweenRunner : MonoBehaviour
             case "move":
                 t.from3 = t.local ? transform.localPosition : transform.position;
                 t.to3 = a.Contains("position") ? (Vector3)a["position"] : t.from3;
-                if (a.Contains("x")) t.to3.x = Convert.ToSingle(a["x"]);
                 if (a.Contains("y")) t.to3.y = Convert.ToSingle(a["y"]);
-                if (a.Contains("z")) t.to3.z = Convert.ToSingle(a["z"]);
                 if (a.Contains("speed")) t.time = Vector3.Distance(t.from3, t.to3) / Convert.ToSingle(a["speed"]);
                 break;
             case "moveby":
@@ -129,13 +125,10 @@ internal class iTweenRunner : MonoBehaviour
                 t.toF = iTween.F(a, "to", 0f);
                 break;
             case "fade":
-                t.graphics = !a.Contains("includechildren") || Convert.ToBoolean(a["includechildren"])
-                    ? gameObject.GetComponentsInChildren<Graphic>(true)
-                    : new Graphic[] { GetComponent<Graphic>() };
+                t.graphics = gameObject.GetComponentsInChildren<Graphic>(true);
                 t.fromA = new float[t.graphics.Length];
-                for (int i = 0; i < t.graphics.Length; i++) t.fromA[i] = t.graphics[i] != null ? t.graphics[i].color.a : 0f;
-                t.toF = a.Contains("alpha") ? iTween.F(a, "alpha", 0f) : a.Contains("amount") ? iTween.F(a, "amount", 0f)
-                    : a.Contains("color") ? ((Color)a["color"]).a : 0f;
+                for (int i = 0; i < t.graphics.Length; i++) t.fromA[i] = t.graphics[i].color.a;
+                t.toF = a.Contains("color") ? ((Color)a["color"]).a : 0f;
                 break;
         }
     }

@@ -156,15 +156,11 @@ public static class Server
         stream.ReadExactly(body);
         string form = Encoding.UTF8.GetString(body);
         string path = Uri.UnescapeDataString(req[1].Split('?')[0]).TrimStart('/');
-        int code = 200;
         string answer = Answer(path, form);
-        byte[] data = answer == null ? null : Encoding.UTF8.GetBytes(answer);
-        if (data == null)
-        {
-            string file = Path.Combine(root, path);
-            data = File.Exists(file) ? File.ReadAllBytes(file) : Encoding.ASCII.GetBytes("not found");
-            code = File.Exists(file) ? 200 : 404;
-        }
+        string file = Path.Combine(root, path);
+        bool found = answer != null || File.Exists(file);
+        byte[] data = answer != null ? Encoding.UTF8.GetBytes(answer) : found ? File.ReadAllBytes(file) : Encoding.ASCII.GetBytes("not found");
+        int code = found ? 200 : 404;
         Say("http " + req[0] + " " + req[1] + (form.Length > 0 ? " " + form : "") + " -> " + code);
         stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + code + (code == 200 ? " OK" : " Not Found") +
             "\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n"));
