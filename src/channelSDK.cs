@@ -598,18 +598,13 @@ public class channelSDK : Base
 
 
     /// <summary>
-    /// Reconnects only when the billing connection is down, removing the old handlers before
-    /// InitGoogleIAP adds them again.
+    /// Reconnects only when the billing connection is down; InitGoogleIAP replaces the handlers.
     /// </summary>
     protected static void CheckGoogleConnect()
     {
         if ( !AndroidInAppPurchaseManager.Client.IsConnected )
         {
             Util.Log("Google is not Connected ,ReConnect",true,false,"<color=#ffffff>");
-            AndroidInAppPurchaseManager.ActionBillingSetupFinished -= OnBillingConnected;
-            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinised;
-            AndroidInAppPurchaseManager.ActionProductPurchased -= OnProductPurchased;
-            AndroidInAppPurchaseManager.ActionProductConsumed -= OnProductConsumed;
             InitGoogleIAP();
         }
     }

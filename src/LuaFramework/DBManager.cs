@@ -470,7 +470,7 @@ namespace LuaFramework
                             data.act2(data.ab);
                         }
                         // A failed load is still cached as null, so later requests with
-                        // bDeCompress get a null bundle instead of a retry.
+                        // bCache get a null bundle instead of a retry.
                         if (!BundleList.ContainsKey(data.strKey))
                         {
                             BundleList.Add(data.strKey, data.ab);

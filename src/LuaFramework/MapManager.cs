@@ -36,7 +36,8 @@ namespace LuaFramework
             {
                 if (Guide == null)
                 {
-                    Guide = Util.Get<NoviceGuideCtr>(gamemager.GUIRoot, "Canvas1/GuiCamera1/GuideRoot");
+                    Transform root = gamemager.GuideRoot;
+                    Guide = root != null ? root.GetComponent<NoviceGuideCtr>() : null;
                 }
                 return Guide;
             }

@@ -8,8 +8,6 @@ namespace LuaFramework
     /// </summary>
     public class MarchObjCtr : MonoBehaviour
     {
-        public int nMode;
-        public int nDir;
         GameObject EffectObj;
 
         public void HideAnima(AnimaType type)
@@ -20,11 +18,9 @@ namespace LuaFramework
             }
         }
 
-        /// <summary> Shows the effect made from pre once, facing direction nDir (0..4). </summary>
+        /// <summary> Shows the effect made from pre once, facing direction dir (0..4). </summary>
         public void StartAnima(int mode, int dir, GameObject pre)
         {
-            nMode = mode;
-            nDir = dir;
             if (EffectObj == null && pre != null)
             {
                 EffectObj = Instantiate<GameObject>(pre);

@@ -652,7 +652,7 @@ namespace LuaFramework
             fHeartRepeatTime = 10.0f;
             fCheckReconnectTime = 2.0f;
             bCheckNoConnect = false;
-            m_msgPool = new MemPool(100, 4096);
+            Awake();
             fStartConnectTime = 0f;
             nLoopCount = 0;
             bShowRecvMsg = false;

@@ -267,7 +267,7 @@ namespace LuaFramework
 
                 ActList.Clear();
                 // The 50-try cap stops the loop when there are fewer animators than the requested
-                // count, or none at all.
+                // count; with none at all it does not run.
                 while (nTime < 50 && ActList.Count < nCount && ChildList.Length > 0)
                 {
                     nTime++;

@@ -11,13 +11,13 @@ namespace LuaFramework
     /// </summary>
     public class ImageManger : Base
     {
-        private Dictionary<string, AssetBundle> DependList = new Dictionary<string, AssetBundle>();
+        private HashSet<string> DependList = new HashSet<string>();
         private List<string> PicABList = new List<string>();
 
         public void LoadDependImage(string strAB, Action call)
         {
             dbmager.SetDBCtr(DBCtrlType.Type_Get, strAB, null, null, (AssetBundle ab) => {
-                DependList[strAB] = ab;
+                DependList.Add(strAB);
                 if (call != null)
                 {
                     call();
@@ -30,7 +30,7 @@ namespace LuaFramework
         /// </summary>
         public void SetABToDependImage(AssetBundle ab)
         {
-            DependList[ab.name] = ab;
+            DependList.Add(ab.name);
         }
 
         public void LoadImageAb(string strAB, string strPic, Action call)
@@ -89,7 +89,7 @@ namespace LuaFramework
         {
             foreach (string strAB in PicABList)
             {
-                if (!DependList.ContainsKey(strAB))
+                if (!DependList.Contains(strAB))
                 {
                     dbmager.RemoveBundle(strAB);
                 }

@@ -6,11 +6,8 @@ using UnityEngine.UI;
 /// </summary>
 public class LocalMsgBox : MonoBehaviour
 {
-    public MsgType nType = MsgType.None;
-
     public void OPenMsg(string strMsg, MsgType type)
     {
-        nType = type;
         Text text = GetComponentInChildren<Text>();
         if (text != null)
         {
