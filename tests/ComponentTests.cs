@@ -42,8 +42,6 @@ load_first = { startload = function() end }
         return go.AddComponent<T>();
     }
 
-    static int Count(string log, string s) => (log.Length - log.Replace(s, "").Length) / s.Length;
-
     static MusicManager Music => AppFacade.Instance.GetManager<MusicManager>("MusicManager");
 
     static readonly PointerEventData Pointer = new PointerEventData(null);
@@ -85,8 +83,8 @@ load_first = { startload = function() end }
         string log = scene.Log.Substring(from);
         Assert.Equal(0f, btn.transform.localPosition.y, 3);
         Assert.Equal(5f, icon.transform.localPosition.y, 3);
-        Assert.Equal(2, Count(log, "LogManager :Buy:Shop/Buy"));
-        Assert.Equal(2, Count(log, "LUA noviceguide.showfingerobj false"));
+        Assert.Equal(2, TestScene.Count(log, "LogManager :Buy:Shop/Buy"));
+        Assert.Equal(2, TestScene.Count(log, "LUA noviceguide.showfingerobj false"));
 
         from = scene.Log.Length;
         btn.OnPointerDown(Pointer);
@@ -95,7 +93,7 @@ load_first = { startload = function() end }
         btn.OnPointerUp(Pointer);
         Frames(0.3f);
         Assert.Equal(2, clicks);
-        Assert.Equal(1, Count(scene.Log.Substring(from), "LogManager :Buy:Shop/Buy"));
+        Assert.Equal(1, TestScene.Count(scene.Log.Substring(from), "LogManager :Buy:Shop/Buy"));
         UnityEngine.Object.DestroyImmediate(root.gameObject);
     }
 
@@ -116,8 +114,8 @@ load_first = { startload = function() end }
         btn.OnPointerClick(Pointer);
         Assert.Equal(1, clicks);
         Assert.Equal("btn_dianji", Music.strLastSound);
-        Assert.Equal(1, Count(scene.Log.Substring(from), "LogManager :Ok:Ok"));
-        Assert.Equal(1, Count(scene.Log.Substring(from), "LUA noviceguide.showfingerobj false"));
+        Assert.Equal(1, TestScene.Count(scene.Log.Substring(from), "LogManager :Ok:Ok"));
+        Assert.Equal(1, TestScene.Count(scene.Log.Substring(from), "LUA noviceguide.showfingerobj false"));
         Frames(0.6f);
         btn.OnPointerClick(Pointer);
         Assert.Equal(2, clicks);

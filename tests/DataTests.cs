@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text.Json;
 using LuaFramework;
@@ -123,19 +122,10 @@ end }"));
         Assert.Equal(AppConst.strDBVersion, PlayerPrefs.GetString("set_dbversion"));
     }
 
-    static byte[] Zip(string text)
-    {
-        var m = new MemoryStream();
-        using (var zip = new ZipArchive(m, ZipArchiveMode.Create, true))
-        using (var w = new StreamWriter(zip.CreateEntry("a.txt").Open()))
-            w.Write(text);
-        return m.ToArray();
-    }
-
     static void Bundle(string folder, string name, string text)
     {
         Directory.CreateDirectory(Path.Combine(folder, "Assetbundles"));
-        File.WriteAllBytes(Path.Combine(folder, "Assetbundles", name), Zip(text));
+        File.WriteAllBytes(Path.Combine(folder, "Assetbundles", name), TestScene.Zip(("a.txt", text)));
     }
 
     static string Text(AssetBundle ab) => ab == null ? null : ab.LoadAsset<TextAsset>("a").text;
@@ -172,7 +162,7 @@ end }"));
         Get("b1");
         db.RemoveBundle("B1");
         Get("b1");
-        db.ReloadAB("b2", Zip("r-b2"));
+        db.ReloadAB("b2", TestScene.Zip(("a.txt", "r-b2")));
         Get("b2");
         AppFacade.Instance.AppGameManager.GetComponent<GameManager>().bUseSmallPic = true;
         Get("Build");

@@ -17,9 +17,7 @@ public class GameManagerTests
     // A new start of the program on the same persistent folder (the old scene is gone).
     static void StartAgain(TestScene scene)
     {
-        foreach (string name in new[] { "GameManager", "GUIRoot", "Main" })
-            UnityEngine.Object.DestroyImmediate(GameObject.Find(name));
-        Player.Frame(1f / 30f);
+        TestScene.DestroyScene();
         Start.BuildScene();
         scene.Run(2f);
     }
@@ -27,26 +25,14 @@ public class GameManagerTests
     // The city's scene objects and prefab that CityManager looks up (the start's scene has no city).
     static void CityScene(TestScene scene)
     {
-        Transform root = GameObject.Find("GUIRoot").transform;
-        GameObject Make(string path)
-        {
-            Transform t = root;
-            foreach (string name in path.Split('/'))
-            {
-                Transform c = t.Find(name);
-                if (c == null)
-                    (c = new GameObject(name).transform).SetParent(t, false);
-                t = c;
-            }
-            return t.gameObject;
-        }
-        Make("Canvas/ScrollView").AddComponent<ScrollViewCityMap>().content = Make("Canvas/ScrollView/Viewport/Content").AddComponent<RectTransform>();
-        Make("Canvas/ScrollView/Viewport/Content/Map/Anima").AddComponent<AllAnimaCtr>();
-        Make("Canvas/ScrollView/Viewport/Content/Map/MapTrans/Map5").AddComponent<Image>();
-        Make("Canvas1/GuiCamera1/GuideRoot/GuideCover/mask/player1").AddComponent<Image>();
-        Make("Canvas1/GuiCamera1/GuideRoot/GuideCover").AddComponent<Button>();
-        Make("Canvas1/GuiCamera1/GuideRoot/GuideCover/Msg/bg/name/Text").AddComponent<Text>();
-        Make("Canvas1/GuiCamera1/GuideRoot").AddComponent<NoviceGuideCtr>();
+        GameObject root = GameObject.Find("GUIRoot");
+        Start.Add<ScrollViewCityMap>(root, "Canvas/ScrollView").content = Start.Add<RectTransform>(root, "Canvas/ScrollView/Viewport/Content");
+        Start.Add<AllAnimaCtr>(root, "Canvas/ScrollView/Viewport/Content/Map/Anima");
+        Start.Add<Image>(root, "Canvas/ScrollView/Viewport/Content/Map/MapTrans/Map5");
+        Start.Add<Image>(root, "Canvas1/GuiCamera1/GuideRoot/GuideCover/mask/player1");
+        Start.Add<Button>(root, "Canvas1/GuiCamera1/GuideRoot/GuideCover");
+        Start.Add<Text>(root, "Canvas1/GuiCamera1/GuideRoot/GuideCover/Msg/bg/name/Text");
+        Start.Add<NoviceGuideCtr>(root, "Canvas1/GuiCamera1/GuideRoot");
         scene.Bundle("city_root", ("city_root.prefab", ""));
     }
 

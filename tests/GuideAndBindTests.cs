@@ -76,15 +76,6 @@ load_first = { startload = function() end }
             scene.Run(1f / 30f);
     }
 
-    // Frames of game time without the player's wall-clock pacing.
-    static void Skip(float seconds, float dt = 1f / 30f)
-    {
-        for (float t = 0; t < seconds - 1e-4f; t += dt)
-            Player.Frame(dt);
-    }
-
-    static int Count(string log, string what) => log.Split(what).Length - 1;
-
     // Button step: the target is lifted onto the cover and framed, the finger comes 0.1 s later; the
     // click reports the step's Lua id once; removing the listener puts the target back and goes on.
     // Dialogue step: the typewriter types the pages, a cover click finishes a page, and the end of
@@ -107,18 +98,18 @@ load_first = { startload = function() end }
         Assert.True(cover.gameObject.activeSelf && btn.transform.parent == cover && frame.gameObject.activeSelf);
         Assert.Equal(new Vector2(100, 50), ((RectTransform)frame).sizeDelta);
         Assert.False(finger.gameObject.activeSelf);
-        Skip(0.2f);
+        TestScene.Frames(0.2f);
         Assert.True(finger.gameObject.activeSelf);
         Assert.Equal(90f, finger.eulerAngles.z, 3);
         btn.onClick.Invoke();
         btn.onClick.Invoke();
-        Assert.Equal(1, Count(scene.Log, "LUA noviceguide.callluafun 7"));
+        Assert.Equal(1, TestScene.Count(scene.Log, "LUA noviceguide.callluafun 7"));
         Assert.Contains("LUA audio.playsound select_1", scene.Log);
         guide.RemoveBtnListener(btn);
         Assert.True(btn.transform.parent == panel && btn.transform.GetSiblingIndex() == 1 && !frame.gameObject.activeSelf);
         Assert.Equal(new Vector3(30, 40, 0), btn.transform.localPosition);
         Assert.DoesNotContain("noviceguide.ActGuide", scene.Log);
-        Skip(0.3f);
+        TestScene.Frames(0.3f);
         Assert.Contains("LUA noviceguide.ActGuide", scene.Log);
 
         Transform msg = cover.Find("Msg");
@@ -127,25 +118,25 @@ load_first = { startload = function() end }
         guide.AddShowMsg(1, "Hello there|Bye", "avatar_none", "Bob", 0, 5);
         Assert.True(msg.gameObject.activeSelf);
         Assert.Equal("Bob", cover.Find("Msg/bg/name/Text").GetComponent<Text>().text);
-        Skip(0.6f);
+        TestScene.Frames(0.6f);
         Assert.StartsWith("Hel", text.text);
         Assert.NotEqual("Hello there", text.text);
         cover.GetComponent<Button>().onClick.Invoke();
         Assert.Equal("Hello there", text.text);
         cover.GetComponent<Button>().onClick.Invoke();
-        Skip(0.5f);
+        TestScene.Frames(0.5f);
         Assert.Equal("Bye", text.text);
         Assert.DoesNotContain("callluafun 8", scene.Log);
-        Skip(6f, 0.25f);
+        TestScene.Frames(6f, 0.25f);
         Assert.Contains("LUA noviceguide.callluafun 8", scene.Log);
 
         // An auto-shown text frames its target and, once typed, closes and goes on by itself.
         guide.SetAutoShowUI("Look", "avatar_none", "Ann", 0, false, 0.2f, btn.transform);
         Assert.True(frame.gameObject.activeSelf && msg.gameObject.activeSelf);
-        Skip(1.5f);
+        TestScene.Frames(1.5f);
         Assert.Equal("Look", text.text);
         Assert.False(msg.gameObject.activeSelf);
-        Assert.Equal(2, Count(scene.Log, "LUA noviceguide.ActGuide"));
+        Assert.Equal(2, TestScene.Count(scene.Log, "LUA noviceguide.ActGuide"));
     }
 
     // Slider and input steps report the first change once; idle steps complete themselves after
@@ -178,23 +169,23 @@ load_first = { startload = function() end }
         guide.AddInputFiledListener(input, 1, false, input.transform);
         input.text = "abc";
         Assert.Contains("LUA noviceguide.callluafun 4 abc", scene.Log);
-        Skip(1.2f);
+        TestScene.Frames(1.2f);
         Assert.Contains("LUA noviceguide.removeinputfiled", scene.Log);
         guide.RemoveInputFiledListerner(input);
 
         guide.SetLuaFun(5);
         guide.AddBtnListener(btn, 1, "", "", "", 0, 1, false, 0, 10, 10, 0, "", 0, btn.transform);
-        Skip(0.5f);
+        TestScene.Frames(0.5f);
         Assert.DoesNotContain("callluafun 5", scene.Log);
-        Skip(0.7f);
-        Assert.Equal(1, Count(scene.Log, "LUA noviceguide.callluafun 5"));
+        TestScene.Frames(0.7f);
+        Assert.Equal(1, TestScene.Count(scene.Log, "LUA noviceguide.callluafun 5"));
         Assert.True(clicks == 1 && scene.Log.Contains("LUA noviceguide.AutoSpicalBtncCallBack"));
         Assert.DoesNotContain("removeslider", scene.Log);
 
         guide.SetWaitTime(2);
-        Skip(1.5f);
+        TestScene.Frames(1.5f);
         Assert.DoesNotContain("BreakGuide", scene.Log);
-        Skip(1f);
+        TestScene.Frames(1f);
         Assert.Contains("LUA noviceguide.BreakGuide", scene.Log);
         Assert.True(!cover.gameObject.activeSelf && btn.transform.parent == panel);
 
@@ -209,9 +200,9 @@ load_first = { startload = function() end }
         Assert.Contains("LUA noviceguide.exitguide", scene.Log);
 
         guide.DelayActGuide(1);
-        Skip(0.2f);
+        TestScene.Frames(0.2f);
         guide.DelayActGuide(2);
-        Skip(0.7f);
+        TestScene.Frames(0.7f);
         Assert.Contains("LUA noviceguide.startActGuide 2", scene.Log);
         Assert.DoesNotContain("startActGuide 1", scene.Log);
     }
@@ -231,7 +222,7 @@ load_first = { startload = function() end }
         GameManager gm = scene.GameManager.GetComponent<GameManager>();
         NoviceGuideCtr guide = Guide();
         gm.SetCurGameState((int)GameState.Game_Playing);
-        Skip(0.1f);
+        TestScene.Frames(0.1f);
         Assert.Contains("LUA noviceguide.pause_check", scene.Log);
         try
         {
@@ -243,14 +234,14 @@ load_first = { startload = function() end }
         }
         Assert.NotNull(map.GetComponentInChildren<CityAtkCtr>());
         Assert.Equal((int)GameState.Game_Animate, gm.GetGameState());
-        int checks = Count(scene.Log, "pause_check");
-        Skip(4.5f, 0.25f);
-        Assert.Equal(checks, Count(scene.Log, "pause_check"));
+        int checks = TestScene.Count(scene.Log, "pause_check");
+        TestScene.Frames(4.5f, 0.25f);
+        Assert.Equal(checks, TestScene.Count(scene.Log, "pause_check"));
         Assert.DoesNotContain("LUA noviceguide.ActGuide", scene.Log);
-        Skip(1f);
+        TestScene.Frames(1f);
         Assert.Equal((int)GameState.Game_Playing, gm.GetGameState());
         Assert.Contains("LUA noviceguide.ActGuide", scene.Log);
-        Assert.True(Count(scene.Log, "pause_check") > checks);
+        Assert.True(TestScene.Count(scene.Log, "pause_check") > checks);
     }
 
     // A cutscene under CutsceneRoot plays and, at its end, resumes the guide at the step given, once a
@@ -268,13 +259,13 @@ load_first = { startload = function() end }
 
         scene.GameManager.GetComponent<LuaManager>().CallFunction("play", "intro", 3);
         Assert.True(intro.gameObject.activeSelf);
-        Skip(0.8f);
+        TestScene.Frames(0.8f);
         Assert.DoesNotContain("ActGuide", scene.Log);
-        Skip(0.4f);
-        Assert.Equal(1, Count(scene.Log, "LUA noviceguide.ActGuide 3 true false"));
+        TestScene.Frames(0.4f);
+        Assert.Equal(1, TestScene.Count(scene.Log, "LUA noviceguide.ActGuide 3 true false"));
         cm.playCutscene("intro", true, 3, true, false);
-        Skip(1.2f);
-        Assert.Equal(2, Count(scene.Log, "LUA noviceguide.ActGuide 3 true false"));
+        TestScene.Frames(1.2f);
+        Assert.Equal(2, TestScene.Count(scene.Log, "LUA noviceguide.ActGuide 3 true false"));
         cm.playCutscene("intro", false);
         Assert.False(intro.gameObject.activeSelf);
 
@@ -289,13 +280,13 @@ load_first = { startload = function() end }
         Assert.Equal("boom", music.strLastSound);
         outro.GetComponent<CutsceneMessage>().DealMessage("StopMusic");
         Assert.Equal("", music.strCurMusic);
-        Skip(0.7f);
+        TestScene.Frames(0.7f);
         Assert.Contains("LUA noviceguide.ActGuide 4 false false", scene.Log);
         Assert.Null(cm.transform.Find("outro"));
 
         cm.playCutscene("still", true, 5);
         Until(scene, () => cm.transform.Find("still") != null);
-        Skip(0.1f);
+        TestScene.Frames(0.1f);
         Assert.Contains("LUA noviceguide.ActGuide 5 false false", scene.Log);
         Assert.NotNull(cm.transform.Find("still"));
     }
@@ -351,7 +342,7 @@ function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():Upda
         tm.key = "tm"; tm.text = Make<Text>(panel, "tm"); tm.panel = panel.gameObject; tm.call_back = "done";
         scene.Bundle("icons", ("sword.png", "png"));
         scene.Bundle("fx", ("glow.prefab", ": UnityEngine.RectTransform"));
-        Skip(0.1f);
+        TestScene.Frames(0.1f);
 
         lua.CallFunction("update", 3);
         Assert.Equal("Hello", title.text);
@@ -374,9 +365,9 @@ function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():Upda
         Assert.Equal("sword", icon.sprite.name);
         Assert.True(panel.Find("fx").GetChild(0).gameObject.activeSelf);
         string left = tm.text.text;
-        Skip(2.5f);
+        TestScene.Frames(2.5f);
         Assert.NotEqual(left, tm.text.text);
-        Assert.Equal(1, Count(scene.Log, "LUA panel_bind.done"));
+        Assert.Equal(1, TestScene.Count(scene.Log, "LUA panel_bind.done"));
 
         lua.CallFunction("update", 1);
         Assert.True(note.gameObject.activeSelf && note.text == "n1" && toggle.isOn);
@@ -405,7 +396,7 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
         Make<RectTransform>(content, "1").sizeDelta = new Vector2(400, 100);
         Make<Image>(content, "1/p");
         Make<UIBindListChild_ImgProg>(content, "1/p").key = "p";
-        Skip(0.1f);
+        TestScene.Frames(0.1f);
 
         scene.GameManager.GetComponent<GameManager>().UpdatePanel("panel_list");
         // The scroll view puts row i at 10 + 110 i: rows 0..2 begin inside the 300 high view, so
@@ -457,11 +448,11 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
         view.GetComponent<UIScrollRect1>().ValueChange(Vector2.zero);
         Assert.Contains("LUA chat_uilist.SetViewChatMode false", scene.Log);
         chatList.StartInvoke();
-        Skip(1f);
+        TestScene.Frames(1f);
         chatList.CancelInvoke();
-        int polls = Count(scene.Log, "LUA chat_uilist.ReciveChat");
-        Skip(0.5f);
-        Assert.True(polls >= 2 && polls <= 4 && Count(scene.Log, "LUA chat_uilist.ReciveChat") == polls);
+        int polls = TestScene.Count(scene.Log, "LUA chat_uilist.ReciveChat");
+        TestScene.Frames(0.5f);
+        Assert.True(polls >= 2 && polls <= 4 && TestScene.Count(scene.Log, "LUA chat_uilist.ReciveChat") == polls);
 
         RectTransform wrap = Make<RectTransform>(panel, "wrap");
         wrap.sizeDelta = new Vector2(400, 0);
@@ -476,7 +467,7 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
 
         Make<Transform>(panel, "texts/MoveObj");
         TextList list = Make<TextList>(panel, "texts/list");
-        Skip(0.1f);
+        TestScene.Frames(0.1f);
         Transform[] lines = new Transform[3];
         for (int i = 0; i < 3; i++)
         {
@@ -488,7 +479,7 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
         float[] ys = lines.Select(l => l.position.y).ToArray();
         Assert.True(ys[0] > ys[1] && ys[1] > ys[2]);
         list.RemoveChild(lines[0]);
-        Skip(0.6f);
+        TestScene.Frames(0.6f);
         Assert.False(lines[0].gameObject.activeSelf);
         Assert.Equal(ys[0], lines[1].position.y, 2);
         Assert.Equal(ys[1], lines[2].position.y, 2);
@@ -530,29 +521,29 @@ function getbuildSize() return '200', '100' end
         RectTransform frame = (RectTransform)cover.Find("kuang");
 
         guide.AddBuildGuideData(1, 1, "", 0.3f, "", "", 0, 0);
-        Skip(1.4f);
+        TestScene.Frames(1.4f);
         Assert.False(frame.gameObject.activeSelf);
-        Skip(0.2f);
+        TestScene.Frames(0.2f);
         Assert.True(frame.gameObject.activeSelf && cover.Find("Finger").gameObject.activeSelf);
         Assert.Equal(new Vector2(256, 256), frame.sizeDelta);
         cover.GetComponent<Button>().onClick.Invoke();
         Assert.False(frame.gameObject.activeSelf);
-        Skip(0.3f);
+        TestScene.Frames(0.3f);
         Assert.Contains("LUA buildview.ClickBuild", scene.Log);
         Assert.DoesNotContain("noviceguide.ActGuide", scene.Log);
-        Skip(0.3f);
+        TestScene.Frames(0.3f);
         Assert.Contains("LUA noviceguide.ActGuide", scene.Log);
 
         guide.AddHarvestGuideData(1, 2);
-        Skip(1.6f);
+        TestScene.Frames(1.6f);
         Assert.True(frame.gameObject.activeSelf);
         Assert.Equal(new Vector2(120, 120), frame.sizeDelta);
         Assert.False(cover.GetComponent<Button>().enabled);
         frame.GetComponent<Button>().onClick.Invoke();
-        Skip(0.3f);
+        TestScene.Frames(0.3f);
         Assert.Contains("LUA .harvest_res_by_buildpos 2", scene.Log);
-        Skip(0.5f);
-        Assert.Equal(2, Count(scene.Log, "LUA noviceguide.ActGuide"));
+        TestScene.Frames(0.5f);
+        Assert.Equal(2, TestScene.Count(scene.Log, "LUA noviceguide.ActGuide"));
     }
 
     // Stuck checks in the city (state 0): every 5 s checkui asks Lua to check the guide, or hides
@@ -571,21 +562,21 @@ function getbuildSize() return '200', '100' end
         guide.SetCoverObjAct(false);
         guide.SetIsTimeToGuide(true);
         Assert.False(exit.activeSelf);
-        Skip(1.2f);
-        Assert.Equal(1, Count(scene.Log, "LUA noviceguide.checkuibytime"));
+        TestScene.Frames(1.2f);
+        Assert.Equal(1, TestScene.Count(scene.Log, "LUA noviceguide.checkuibytime"));
         guide.ShowConverObjByType(1);
-        Skip(1.5f);
+        TestScene.Frames(1.5f);
         Assert.DoesNotContain("startguidebtnanima", scene.Log);
-        Skip(3.5f, 0.25f);
-        Assert.Equal(1, Count(scene.Log, "LUA noviceguide.checkuibytime"));
+        TestScene.Frames(3.5f, 0.25f);
+        Assert.Equal(1, TestScene.Count(scene.Log, "LUA noviceguide.checkuibytime"));
         Assert.Contains("LUA noviceguide.showfingerobj false", scene.Log);
         Assert.Contains("LUA panel_main.startguidebtnanima", scene.Log);
         guide.CancelInvokeFun("checkui");
         guide.SetValueToGuideGame(true, false);
-        Skip(9.5f, 0.25f);
+        TestScene.Frames(9.5f, 0.25f);
         Assert.False(exit.activeSelf);
-        Skip(1f, 0.25f);
+        TestScene.Frames(1f, 0.25f);
         Assert.True(exit.activeSelf);
-        Assert.Equal(2, Count(scene.Log, "LUA noviceguide.showfingerobj false") + Count(scene.Log, "LUA noviceguide.checkuibytime"));
+        Assert.Equal(2, TestScene.Count(scene.Log, "LUA noviceguide.showfingerobj false") + TestScene.Count(scene.Log, "LUA noviceguide.checkuibytime"));
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using LuaFramework;
 using UnityEngine;
@@ -45,44 +44,13 @@ end
         scene = new TestScene(("load_first", "PORT = " + (port == 0 ? ports.Game : port) + "\n" + Common + lua +
             "\nload_first = { startload = function() start() end }"));
         place?.Invoke();
-        Run(2f);
+        TestScene.FramesWithServer(2f);
         return AppFacade.Instance.GetManager<NetworkManager>("NetworkManager");
-    }
-
-    // Frames; the stand-in server answers on its own threads, so each frame also gives it a moment.
-    static void Run(float seconds, float dt = 1f / 30f)
-    {
-        for (float t = 0; t < seconds; t += dt)
-        {
-            Player.Frame(dt);
-            Thread.Sleep(1);
-        }
-    }
-
-    // A blank scene object at the path below GUIRoot, carrying a T.
-    static void Place<T>(string path) where T : Component
-    {
-        Transform t = GameObject.Find("GUIRoot").transform;
-        foreach (string name in path.Split('/'))
-        {
-            Transform child = t.Find(name);
-            if (child == null)
-                (child = new GameObject(name).transform).SetParent(t, false);
-            t = child;
-        }
-        t.gameObject.AddComponent<T>();
     }
 
     static object[] Lua(string func, params object[] args) => Util.CallGlobalMethod(func, args);
 
     string Log => scene.Log;
-
-    static int Index(string text, string part)
-    {
-        int i = text.IndexOf(part, StringComparison.Ordinal);
-        Assert.True(i >= 0, "missing in the log: " + part);
-        return i;
-    }
 
     // Job 1: ConnectSever from Lua; the connect check hands over to Lua's isconnectserver.
     [Fact]
@@ -99,13 +67,10 @@ end
     [Fact]
     public void RefusedConnectionDropsPackets()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int closed = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
+        int closed = TestScene.ClosedPort();
         Boot("function start() nm:ConnectSever('127.0.0.1', PORT) end", closed);
         Lua("send", "lost");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("Socket Not Connected", Log);
         Assert.DoesNotContain("recv lost", Log);
     }
@@ -118,11 +83,11 @@ end
         Boot("function start() nm:ConnectSever('127.0.0.1', PORT) end");
         AppConst.bPostInfoToServer = true;
         Lua("send", "one", "two", "three");
-        Run(1f);
+        TestScene.FramesWithServer(1f);
         AppConst.bPostInfoToServer = false;
         string s = Log;
-        Assert.True(Index(s, "Send:00036F6E65") < Index(s, "Send:000374776F"));
-        Assert.True(Index(s, "recv one") < Index(s, "recv two") && Index(s, "recv two") < Index(s, "recv three"));
+        Assert.True(TestScene.Index(s, "Send:00036F6E65") < TestScene.Index(s, "Send:000374776F"));
+        Assert.True(TestScene.Index(s, "recv one") < TestScene.Index(s, "recv two") && TestScene.Index(s, "recv two") < TestScene.Index(s, "recv three"));
         Assert.Contains("server game echo", s);
     }
 
@@ -135,14 +100,14 @@ end
             "function part() nm:SendMessage(string.pack('>I2', 11) .. 'hello') end\nfunction rest() nm:SendMessage(' world') end\n" +
             "function cover() nm:CoverMsgToList(pkt('covered')) nm:SetReciveFlag(true) end");
         Lua("part");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("short read", Log);
         Assert.DoesNotContain("recv hello", Log);
         Lua("rest");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("recv hello world", Log);
         Lua("cover");
-        Run(0.2f);
+        TestScene.FramesWithServer(0.2f);
         Assert.Contains("recv covered", Log);
     }
 
@@ -156,18 +121,18 @@ end
             "function call_reconnect_message_box() print('reconnect box') end\n" +
             "function start() answer = true nm:ConnectSever('127.0.0.1', PORT) nm:StartHeartMsg() end\n" +
             "function silent() answer = false end\nfunction stop() nm:StopHeartMsg() end");
-        Run(11f, 0.1f);
+        TestScene.FramesWithServer(11f, 0.1f);
         Assert.Equal(4, Log.Split("send heart").Length);
         Assert.Contains("heart reply", Log);
         Assert.DoesNotContain("reconnect box", Log);
         Lua("silent");
         Thread.Sleep(10500);
-        Run(7f, 0.1f);
+        TestScene.FramesWithServer(7f, 0.1f);
         Assert.Contains("Check Is No Connect", Log);
         Assert.Contains("reconnect box", Log);
         Lua("stop");
         int n = Log.Split("Heart Msg!").Length;
-        Run(6f, 0.1f);
+        TestScene.FramesWithServer(6f, 0.1f);
         Assert.Equal(n, Log.Split("Heart Msg!").Length);
     }
 
@@ -185,18 +150,18 @@ end
         typeof(GameManager).GetField("waitscr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(AppFacade.Instance.GetManager<GameManager>("GameManager"), wait.AddComponent<WaitPanel>());
         Lua("reconnect");
-        Run(1f);
+        TestScene.FramesWithServer(1f);
         Assert.True(wait.activeSelf);
-        Run(10f, 0.25f);
+        TestScene.FramesWithServer(10f, 0.25f);
         Assert.False(wait.activeSelf);
         nm.SetIsReconnect(false);
         Lua("send", "again");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("recv again", Log);
 
         Server.Stop();
         Lua("reconnect");
-        Run(32f, 0.25f);
+        TestScene.FramesWithServer(32f, 0.25f);
         Assert.Contains("The 2  time", Log);
         Assert.Contains("message box net_work_error 10053", Log);
         Assert.False(nm.bReconnecting);
@@ -213,18 +178,19 @@ end
             "function pick() LuaFramework.LuaHelper.GetGameManager().CurState = GameState.Game_ChangeSever nm:SetNewSelIP('127.0.0.2') end\n" +
             "function readip() LuaFramework.LuaHelper.GetGameManager():GetServerIp(function(ip) print('stored ip ' .. ip) end) end", 0, () =>
             {
-                Place<ScrollViewCityMap>("Canvas/ScrollView");
-                Place<AllAnimaCtr>("Canvas/ScrollView/Viewport/Content/Map/Anima");
-                Place<NoviceGuideCtr>("Canvas1/GuiCamera1/GuideRoot");
+                GameObject root = GameObject.Find("GUIRoot");
+                Start.Add<ScrollViewCityMap>(root, "Canvas/ScrollView");
+                Start.Add<AllAnimaCtr>(root, "Canvas/ScrollView/Viewport/Content/Map/Anima");
+                Start.Add<NoviceGuideCtr>(root, "Canvas1/GuiCamera1/GuideRoot");
             });
         Lua("pick");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("SelServer 127.0.0.2", Log);
         Assert.Contains("lua ReSetGame", Log);
         Assert.Contains("connectIP:127.0.0.2:2016", Log);
         Assert.Equal("127.0.0.2", nm.strNewIP);
         Lua("readip");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("stored ip 127.0.0.2", Log);
     }
 
@@ -235,20 +201,20 @@ end
         Boot("function start() print('resolved ' .. nm:ParseUrlToIp('localhost')) nm:ConnectSever('127.0.0.1', PORT) end\n" +
             "function close() nm:Closed() send('after close') end");
         Lua("send", "boot");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         string resolved = Log.Split('\n').First(x => x.StartsWith("resolved ")).Substring(9).Trim();
         Assert.True(IPAddress.IsLoopback(IPAddress.Parse(resolved)));
         Assert.Contains("recv boot", Log);
         Lua("close");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("Socket Not Connected", Log);
         Assert.DoesNotContain("recv after close", Log);
 
         int before = Log.Split("recv boot").Length;
         AppFacade.RestartApp();
-        Run(2.5f);
+        TestScene.FramesWithServer(2.5f);
         Lua("send", "boot");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Equal(before + 1, Log.Split("recv boot").Length);
     }
 
@@ -258,12 +224,12 @@ end
     {
         Boot("function start() nm:ConnectSever('127.0.0.1', PORT) end");
         Lua("send", "first");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("recv first", Log);
         Server.Stop();
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Lua("send", "late");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("Socket Not Connected", Log);
         Assert.Equal(2, Log.Split("ReciveData is null").Length);
     }
@@ -276,7 +242,7 @@ end
             "function start() nm:ConnectSever('127.0.0.1', PORT) end\nfunction go() send(string.pack('<i4', C.GetBigEndian(0x01020304))) end\n" +
             "function on_packet(b) print(string.format('big endian %08x', C.GetBigEndian((string.unpack('<i4', b))))) end");
         Lua("go");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Contains("000401020304", Log);
         Assert.Contains("big endian 01020304", Log);
     }

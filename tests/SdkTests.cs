@@ -98,16 +98,6 @@ panel_gift_pack = { closeUI = function() print('closeUI') end }
         }
     }
 
-    // Game seconds of frames, giving the server threads a moment each frame.
-    static void Run(float seconds, float dt = 1f / 30f)
-    {
-        for (float t = 0; t < seconds; t += dt)
-        {
-            Player.Frame(dt);
-            Thread.Sleep(1);
-        }
-    }
-
     static object Lua(string code) => Util.CallGlobalMethod("lua", code)?.FirstOrDefault();
     void Click(string path) => panel.Find(path).GetComponent<Button>().onClick.Invoke();
     bool Shown(string path) => panel.Find(path).gameObject.activeSelf;
@@ -146,11 +136,9 @@ panel_gift_pack = { closeUI = function() print('closeUI') end }
     void Restart(string lua = null)
     {
         if (lua == null) AppFacade.RestartApp(); else Lua(lua);
-        int starts = Count(scene.Log, "startload"), panels = Panels;
-        Until(() => Count(scene.Log, "startload") > starts && (Panels > panels || !(scene.GameManager.GetComponent<SDKManager>().getChannelSDK() is FJSDK)));
+        int starts = TestScene.Count(scene.Log, "startload"), panels = Panels;
+        Until(() => TestScene.Count(scene.Log, "startload") > starts && (Panels > panels || !(scene.GameManager.GetComponent<SDKManager>().getChannelSDK() is FJSDK)));
     }
-
-    static int Count(string text, string part) => (text.Length - text.Replace(part, "").Length) / part.Length;
 
     // Job 1: InitSDK / InitUI per channel; FJSDK posts each signed funnel event once.
     [Fact]
@@ -168,7 +156,7 @@ panel_gift_pack = { closeUI = function() print('closeUI') end }
 
         Lua("sdk:Tracking(30004) sdk:Tracking(30001) sdk:Tracking(30001)");
         Until(() => Requests("log.php").Length >= 3);
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         string[] posts = Requests("log.php");
         Assert.Equal(new[] { "Loading_End", "Loading_Start", "Press_Icon" }, posts.Select(r => Field(r, "tagname")).Order());
         Assert.All(posts, r => Assert.Equal(Sign(r, "", true), Field(r, "sign")));
@@ -234,18 +222,18 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         string ignored;
         Assert.True(sdk.ParseURL("localhost", out ignored));
         Assert.Contains("YOUR_GOOGLE_MAIN_CLASS.PareseURL localhost", AndroidJavaClass.Calls);
-        Run(19f, 0.5f);
+        TestScene.FramesWithServer(19f, 0.5f);
         Assert.DoesNotContain("setresult", scene.Log);
-        Run(2f, 0.5f);
+        TestScene.FramesWithServer(2f, 0.5f);
         Assert.Matches("setresult (127.0.0.1|::1)", scene.Log);                    // the timeout's managed lookup
 
         sdk.ParseURL("localhost", out ignored);
         scene.GameManager.SendMessage("SetIP", "127.0.0.9");                        // Android answers
         scene.GameManager.SendMessage("SetIP", "127.0.0.8");                        // a late second answer is dropped
-        Run(21f, 0.5f);
+        TestScene.FramesWithServer(21f, 0.5f);
         sdk.ParseURL("localhost", out ignored);
         scene.GameManager.SendMessage("SetIP", "error");                            // Android failed: managed lookup
-        Assert.Equal(3, Count(scene.Log, "setresult "));
+        Assert.Equal(3, TestScene.Count(scene.Log, "setresult "));
         Assert.Contains("setresult 127.0.0.9", scene.Log);
         Assert.DoesNotContain("setresult 127.0.0.8", scene.Log);
 
@@ -302,9 +290,9 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
 
         Restart();
         Lua("sdk:LoginToServer()");
-        Until(() => Count(scene.Log, "ValvoRioLogin") == 2);
+        Until(() => TestScene.Count(scene.Log, "ValvoRioLogin") == 2);
         Assert.Single(Requests("user/register"));
-        Assert.Equal(2, Count(scene.Log, "ValvoRioLogin open-" + device));
+        Assert.Equal(2, TestScene.Count(scene.Log, "ValvoRioLogin open-" + device));
     }
 
     // Job 5b: account register and login through the panels, kept in the DB and used by the next start; logout
@@ -335,7 +323,7 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
 
         Restart();
         Lua("sdk:LoginToServer()");
-        Until(() => Count(scene.Log, "ValvoRioLogin") == 2);
+        Until(() => TestScene.Count(scene.Log, "ValvoRioLogin") == 2);
         Assert.Equal(Md5("pw123"), Field(Requests("user/login")[1], "password"));
 
         Restart("sdk:LoginOut()");
@@ -376,7 +364,7 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         (name.text, pass.text) = ("player1", "pw123");
         Click("Login/LoginBtn");
         Until(() => scene.Log.Contains("error is login"));
-        Run(0.2f);
+        TestScene.FramesWithServer(0.2f);
         Assert.Contains("error is login:" + Tip + "  ", scene.Log);
         Assert.True(Shown("PopupTip"));
         Assert.DoesNotContain("ValvoRioLogin", scene.Log);
@@ -394,7 +382,7 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         Assert.True(panel.parent.gameObject.activeSelf && Shown("Pay"));
         Click("Pay/WeChat");
         Until(() => scene.Log.Contains("request ok prepay order"));
-        Run(0.2f);
+        TestScene.FramesWithServer(0.2f);
         string order = Requests("pay/get_order").Single();
         Assert.Equal(Sign(order, "pay/get_order&", false), Field(order, "sign"));
         Assert.Equal(("gift_6", "6", "other", "7|42|0", "42", "CNY"), (Field(order, "productid"), Field(order, "totalmoney"),
@@ -430,7 +418,7 @@ function GetGoldByGiftPack(pack) return 60 end");
         Lua("gm:SetHash({ id = 42, name = 'bob', national_flag = 1 }) sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0) sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0)");
         Assert.Contains("message_box 当前订单未完成，请稍后！", scene.Log);
         Assert.Single(TalkingDataGA.Calls, c => c.StartsWith("OnChargeRequest 42-") && c.Contains(" sku1 0.99") && c.EndsWith(" CNY 60 GOOGLE"));
-        Run(0.2f);
+        TestScene.FramesWithServer(0.2f);
         Assert.Contains("google purchase error:Purchase of sku1 is not paid.", scene.Log);
         Assert.DoesNotContain("sendPorductToServer", scene.Log);
         Assert.DoesNotContain(TalkingDataGA.Calls, c => c.StartsWith("OnChargeSuccess"));
@@ -440,17 +428,17 @@ function GetGoldByGiftPack(pack) return 60 end");
         GooglePurchaseTemplate paid = new GooglePurchaseTemplate { OrderId = "GPA.1", SKU = "sku1", OriginalJson = "{}", Token = "t", Signature = "s" };
         AndroidInAppPurchaseManager.NextPurchaseResult = new BillingResult(0, "ok", paid);
         Lua("sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0)");
-        Run(0.3f);
+        TestScene.FramesWithServer(0.3f);
         Assert.Single(Regex(scene.Log, "sendPorductToServer e30= sku1 7 1"));
         Assert.Equal("GPA.1:42,,sku1,0.99,7,1,0;", Db("userProduct"));
 
         Restart();
         Lua("gm:SetHash({ id = 42, name = 'bob', national_flag = 1 }) sdk:getChannelSDK():LoadOrderInfoInLocal()");
-        Run(0.3f);
+        TestScene.FramesWithServer(0.3f);
         AndroidInAppPurchaseManager.Client.Inventory.Purchases.Add(paid);
         AndroidInAppPurchaseManager.NextPurchaseResult = new BillingResult(7, "Item already owned.");
         Lua("sdk:BuyFromShop('sku1', 9, 3, 'Other', '1.99', 0, 0)");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Equal(2, Regex(scene.Log, "sendPorductToServer e30= sku1 7 1").Length);   // the stored pack and count
         Assert.DoesNotContain(TalkingDataGA.Calls, c => c.StartsWith("OnChargeSuccess"));
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -44,7 +43,7 @@ end";
         scene = new TestScene(("update_check", "GATE = " + ports.Gate + " HTTP = " + ports.Http + " URL = 'http://127.0.0.1:' .. HTTP .. '/'" +
             "\num = UnityEngine.GameObject.Find('GameManager'):GetComponent('UpdateManager')\nupdate_check = {}\n" + lua + Callbacks),
             ("load_first", "load_first = { startload = function() print('startload') if onload then onload() end end }"));
-        Run(2f);
+        TestScene.FramesWithServer(2f);
     }
 
     void Put(params (string path, byte[] data)[] files)
@@ -59,40 +58,12 @@ end";
 
     static byte[] T(string s) => Encoding.UTF8.GetBytes(s);
 
-    // An asset bundle as the engine stand-in reads one: a zip of its assets.
-    static byte[] Bundle(string entry, string text)
-    {
-        MemoryStream m = new MemoryStream();
-        using (ZipArchive z = new ZipArchive(m, ZipArchiveMode.Create, true))
-        using (StreamWriter w = new StreamWriter(z.CreateEntry(entry).Open()))
-            w.Write(text);
-        return m.ToArray();
-    }
-
-    static void Run(float seconds, float dt = 1f / 30f)
-    {
-        for (float t = 0; t < seconds; t += dt)
-        {
-            Player.Frame(dt);
-            Thread.Sleep(1);
-        }
-    }
-
     // Frames until the log shows part: the stand-in answers HTTP on its own threads, in real time (bounded).
     void Until(string part, int ms = 10000)
     {
         for (DateTime end = DateTime.Now.AddMilliseconds(ms); !Log.Contains(part) && DateTime.Now < end; )
-            Run(0.1f);
+            TestScene.FramesWithServer(0.1f);
     }
-
-    int At(string part)
-    {
-        int i = Log.IndexOf(part, StringComparison.Ordinal);
-        Assert.True(i >= 0, "missing in the log: " + part);
-        return i;
-    }
-
-    static int Count(string text, string part) => text.Split(part).Length - 1;
 
     string Log => scene.Log;
 
@@ -111,7 +82,7 @@ end");
         Assert.Contains("connectserver []", Log);
         Assert.DoesNotContain("proto_all ran", Log);
         AppFacade.RestartApp();
-        Run(2f);
+        TestScene.FramesWithServer(2f);
         Assert.Contains("proto_all ran", Log);
         Assert.Contains("connectserver [{\"gameversion\":\"1.0.1\",\"fileversion\":3}]", Log);
     }
@@ -130,14 +101,14 @@ end");
   print('again', um:GetDataFromGate('version', '127.0.0.1', GATE, 'localhost', GATE, 'android', nil))
 end", 0, ("update_ver.txt", T("VER = 7 --" + new string('-', 120))), ("version/android", T("v=7")));
         string s = Log;
-        Assert.True(At("file callback\t7") < At("file\ttrue"));
+        Assert.True(TestScene.Index(Log, "file callback\t7") < TestScene.Index(Log, "file\ttrue"));
         Assert.Contains("text [v=7]", s);
         Assert.Contains("data\ttrue", s);
         Assert.Contains("miss\tfalse", s);
         Assert.Contains("getnotherefail", s);
         Assert.Contains("tongzhi nonet", s);
         Assert.Contains("again\ttrue", s);
-        Assert.Equal(2, Count(s, "delay "));
+        Assert.Equal(2, TestScene.Count(s, "delay "));
         Assert.Contains("server gate file nothere.txt 0 bytes", s);
     }
 
@@ -177,10 +148,7 @@ end", 0, ("update_ver.txt", T("VER = 7 --" + new string('-', 120))), ("version/a
     [Fact]
     public void GatewayErrorsGiveTheirCodes()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int closed = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
+        int closed = TestScene.ClosedPort();
         int fake = FakeGate("short", "cut", "reset");
         Boot(@"function get(p, p2) print('got', um:GetDataFromGate('version', '127.0.0.1', p, 'localhost', p2, 'android', nil)) end
 function update_check.connectserver(s)
@@ -192,8 +160,8 @@ end".Replace("CLOSED", closed.ToString()).Replace("FAKE", fake.ToString()), 0, (
         int at = 0;
         foreach (string code in codes)
             Assert.True((at = s.IndexOf("download " + code + "\n", at) + 1) > 0, code);
-        Assert.Equal(4, Count(s, "got\tfalse"));
-        Assert.Equal(4, Count(s, "connectgatefail"));
+        Assert.Equal(4, TestScene.Count(s, "got\tfalse"));
+        Assert.Equal(4, TestScene.Count(s, "connectgatefail"));
     }
 
     // Job 3: parallel HTTP gateway requests; onGatewayReqFinish once all are done; GetGatewayReq gives the
@@ -218,11 +186,11 @@ function update_check.onGatewayReqFinish()
 end", 0, ("gate/ver.txt", T("1.0.2")), ("gate/conf.lua", T("CONF = 'set'")),
             ("gate/proto_all.lua", T("print('proto from gate') --" + new string('-', 100))));
         Until("cleared");
-        Assert.Equal(1, Count(Log, "finish [1.0.2] [] index_error"));
+        Assert.Equal(1, TestScene.Count(Log, "finish [1.0.2] [] index_error"));
         Assert.Contains("do\tok\tset", Log);
         Assert.Contains("proto\tfalse\ttrue\tfalse", Log);
         Assert.Contains("cleared\tindex_error", Log);
-        Run(1f);
+        TestScene.FramesWithServer(1f);
         int before = Log.Length;
         AppFacade.RestartApp();
         Until("proto from gate");
@@ -235,19 +203,19 @@ end", 0, ("gate/ver.txt", T("1.0.2")), ("gate/conf.lua", T("CONF = 'set'")),
     [Fact]
     public void CdnUpdatesBundlesAndGoesOn()
     {
-        byte[] lua = Bundle("news.lua", "print('news from cdn')");
+        byte[] lua = TestScene.Zip(("news.lua", "print('news from cdn')"));
         Boot(@"function update_check.connectserver(s) um:StartUpdateData(URL, 2, false) um:StartUpdateByHash({ lua = 1, ui3 = 2 }) end
-function onload() require('news') end", 0, ("android/AB/1/lua", lua), ("android/AB/2/ui3", Bundle("a.txt", "ui3 v2")));
+function onload() require('news') end", 0, ("android/AB/1/lua", lua), ("android/AB/2/ui3", TestScene.Zip(("a.txt", "ui3 v2"))));
         Until("news from cdn");
         string s = Log;
         Assert.Contains("addtodonelist\tlua\t1", s);
         Assert.Contains("addtodonelist\tui3\t2", s);
-        Assert.True(At("saveserverversion") < At("startload"));
+        Assert.True(TestScene.Index(Log, "saveserverversion") < TestScene.Index(Log, "startload"));
         Assert.DoesNotContain("savelocalversion", s);
         Assert.Equal(lua, File.ReadAllBytes(Path.Combine(scene.Dir, "persistent", "Assetbundles", "lua")));
         string ui3 = null;
         AppFacade.Instance.GetManager<DBManager>("DBManager").SetDBCtr(DBCtrlType.Type_Get, "ui3", null, null, ab => ui3 = ab.LoadAsset<TextAsset>("a").text, true);
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.Equal("ui3 v2", ui3);
     }
 
@@ -257,13 +225,13 @@ function onload() require('news') end", 0, ("android/AB/1/lua", lua), ("android/
     public void CdnMissingFileRetriedOnceThenGoesOn()
     {
         Boot("function update_check.connectserver(s) um:StartUpdateData(URL, 2, false) um:StartUpdateByHash({ lua = 1, gone = 1 }) end",
-            0, ("android/AB/1/lua", Bundle("x.lua", "")));
+            0, ("android/AB/1/lua", TestScene.Zip(("x.lua", ""))));
         Until("startload");
         string s = Log;
-        Assert.Equal(2, Count(s, "GET /android/AB/1/gone -> 404"));
-        Assert.Equal(1, Count(s, "addtoerrorlist\tgone\t1"));
+        Assert.Equal(2, TestScene.Count(s, "GET /android/AB/1/gone -> 404"));
+        Assert.Equal(1, TestScene.Count(s, "addtoerrorlist\tgone\t1"));
         Assert.Contains("addtodonelist\tlua\t1", s);
-        Assert.True(At("savelocalversion") < At("startload"));
+        Assert.True(TestScene.Index(Log, "savelocalversion") < TestScene.Index(Log, "startload"));
         Assert.DoesNotContain("saveserverversion", s);
         Assert.DoesNotContain("retrydownload", s);
     }
@@ -276,12 +244,12 @@ function onload() require('news') end", 0, ("android/AB/1/lua", lua), ("android/
         Boot(@"function update_check.connectserver(s) retry() end
 function retry() um:StartUpdateData(URL, 1, true) um:StartUpdateByHash({ gone = 1 }) end", 0);
         Until("retrydownload");
-        Run(1f);
+        TestScene.FramesWithServer(1f);
         Assert.DoesNotContain("startload", Log);
-        Put(("android/AB/1/gone", Bundle("x.txt", "")));
+        Put(("android/AB/1/gone", TestScene.Zip(("x.txt", ""))));
         Util.CallGlobalMethod("retry");
         Until("startload");
-        Assert.Equal(1, Count(Log, "addtodonelist\tgone\t1"));
+        Assert.Equal(1, TestScene.Count(Log, "addtodonelist\tgone\t1"));
         Assert.Contains("saveserverversion", Log);
     }
 
@@ -296,13 +264,13 @@ function check() for _, k in ipairs({ 'cfg', 'gone' }) do db:SetDBCtr(0, k, nil,
             0, ("android/AB/3/cfg", T("cfg data")));
         Until("addtoerrorlist\tgone");
         Until("tonext");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Util.CallGlobalMethod("check");
-        Run(1f);
+        TestScene.FramesWithServer(1f);
         string s = Log;
         Assert.Contains("db\tcfg\ttrue\tcfg data", s);
         Assert.Contains("db\tgone\tfalse\tnil", s);
-        Assert.Equal(1, Count(s, "tonext"));
+        Assert.Equal(1, TestScene.Count(s, "tonext"));
     }
 
     // Job 5: AppConst.LuaServerMode: after the update, FileList.txt and each Lua file come from the developer
@@ -321,7 +289,7 @@ function check() for _, k in ipairs({ 'cfg', 'gone' }) do db:SetDBCtr(0, k, nil,
         Assert.Contains("GET /FileList.txt -> 200", s);
         Assert.Contains("GET /extra.lua -> 200", s);
         Assert.Contains("extra from server", s);
-        Assert.True(At("extra.luais Download ok") < At("InitEnd"));
+        Assert.True(TestScene.Index(Log, "extra.luais Download ok") < TestScene.Index(Log, "InitEnd"));
     }
 
     // Job 6: the loading bar on the scene's placeholders: ShowUpdateUI empties it; RefreshProcess fills it
@@ -340,28 +308,28 @@ function timed() um:SetTimeProcess('wait', 2, function() print('timed done') end
         Assert.Equal((0f, ""), (bar.fillAmount, text.text));
         Util.CallGlobalMethod("step", "RefreshProcess", 60, 100);
         Util.CallGlobalMethod("step", "RefreshProcess", 40, 100);
-        Run(5f);
+        TestScene.FramesWithServer(5f);
         Assert.InRange(bar.fillAmount, 0.6f, 0.606f);
         Assert.Equal("60 / 100", text.text);
         Util.CallGlobalMethod("step", "SetProcessText", "hello");
         Assert.Equal("hello", text.text);
         Util.CallGlobalMethod("timed");
-        Run(1.5f);
+        TestScene.FramesWithServer(1.5f);
         Assert.DoesNotContain("timed done", Log);
-        Run(5f);
-        Assert.Equal(1, Count(Log, "timed done"));
+        TestScene.FramesWithServer(5f);
+        Assert.Equal(1, TestScene.Count(Log, "timed done"));
         Assert.Equal("100 / 100", text.text);
         Util.CallGlobalMethod("step", "ShowUpdateUI");
         Util.CallGlobalMethod("step", "EndTimeProcess");
         Util.CallGlobalMethod("step", "RefreshProcess", 30, 100);
-        Run(3f);
+        TestScene.FramesWithServer(3f);
         Assert.InRange(bar.fillAmount, 0.3f, 0.306f);
         Util.CallGlobalMethod("step", "HideUpDateUI");
-        Run(0.1f);
+        TestScene.FramesWithServer(0.1f);
         Assert.Null(GameObject.Find("GUIRoot/Canvas1/GuiCamera1/Cover/loading"));
         Util.CallGlobalMethod("step", "RefreshProcess", 90, 100);
         Util.CallGlobalMethod("step", "ShowUpdateUI");
-        Run(0.5f);
+        TestScene.FramesWithServer(0.5f);
         Assert.DoesNotContain("Exception", Log);
     }
 }

@@ -34,13 +34,6 @@ harvest_res = rec('harvest') harvest_res_by_buildpos = rec('harvestpos') click_b
 load_first = { startload = function() print('startload') end }
 ";
 
-    // Frames of 1/30 s without waiting for the clock.
-    static void Run(float seconds)
-    {
-        for (int i = 0; i < seconds * 30 - 0.01f; i++)
-            Player.Frame(1f / 30f);
-    }
-
     static TestScene Scene(string lua = "") => new TestScene(("load_first", Rec + lua));
 
     // The object at the path below GUIRoot (made as needed), carrying a T.
@@ -97,9 +90,9 @@ load_first = { startload = function() print('startload') end }
         GameManager gm = Login(scene, 1000);
         city.SetBuildHash(new Hashtable { [1d] = Build(1, 11, 1, 10, 12), [2d] = Build(2, 12, 3, 5, 0) });
         gm.preCreateCity();
-        Run(1f);
+        TestScene.Frames(1f);
         gm.CreateCity();
-        Run(2f);
+        TestScene.Frames(2f);
         return city;
     }
 
@@ -128,7 +121,7 @@ load_first = { startload = function() print('startload') end }
         Assert.False(build.Find("1/Image0").gameObject.activeSelf);
         Assert.True(city.IsPosEmpty(1));
         city.RefreshBuildByID(1);
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.True(build.Find("1/Image0").gameObject.activeSelf);
     }
 
@@ -183,7 +176,7 @@ end
         Util.CallGlobalMethod("feedtiles");
         gm.preCreateMap();
         gm.CreateMap("world");
-        Run(1.5f);
+        TestScene.Frames(1.5f);
         BuildData town = map.GetBuildByXY(3, 4), res = map.GetBuildByXY(6, 4);
         Assert.Equal(WorldBuildType.Type_City, town.BuildType);
         Assert.Equal(8, res.nID);
@@ -198,7 +191,7 @@ end
         Assert.Null(map.GetCityEffect(1, 40003));
         Assert.Equal(2, Node(WMap + "/Effect").childCount);
         map.ExitMap();
-        Run(0.1f);
+        TestScene.Frames(0.1f);
         Assert.Null(map.GetBuildByXY(3, 4));
         Assert.Equal(0, Node(WMap + "/Effect").childCount);
         Assert.Equal(2, Node(WMap + "/Build").childCount); // the Build and March templates
@@ -221,7 +214,7 @@ end
     // After the boot: the player's data (id 7, alliance 5) and the server's time, as the login gives them.
     static GameManager Login(TestScene s, long now)
     {
-        Run(1f);
+        TestScene.Frames(1f);
         GameManager gm = s.GameManager.GetComponent<GameManager>();
         gm.SetHash(new Hashtable { ["id"] = 7d, ["national_flag"] = 3d, ["alliance"] = new Hashtable { ["id"] = 5d } });
         gm.SetSystemTime(now, 0);
@@ -264,9 +257,9 @@ end");
         Vector3 at = a.MarchObj.transform.localPosition;
         Assert.Equal(src.x + (dst.x - src.x) / 4, at.x, 1);
         Assert.Equal(-11f, at.z);
-        Run(1f);
+        TestScene.Frames(1f);
         Assert.True(a.MarchObj.transform.localPosition.x > at.x);
-        Run(1f);
+        TestScene.Frames(1f);
         Assert.Equal(2, lines.childCount);
         Assert.Equal(1, Count(scene.Log, "progresses"));
         Assert.Equal("line_white", line.GetComponent<Image>().sprite.name);
@@ -275,7 +268,7 @@ end");
         Assert.False(lines.gameObject.activeSelf);
         Assert.False(a.MarchObj.activeSelf);
         mm.SetLineRootAct(true);
-        Run(5f);
+        TestScene.Frames(5f);
         Assert.Equal(0, lines.childCount);
         Assert.Equal(0, parent.childCount);
     }
@@ -302,14 +295,14 @@ function go(mtype, e) setmarches({ march(21, 1, 5, -1000, e, mtype, 7, 0) }) end
         Assert.True(line.StartWar(21));
         Assert.Null(line.GetMarchData(21));
         Assert.Same(data, wm.GetWarData(21));
-        Run(0.1f);
+        TestScene.Frames(0.1f);
         Assert.True(data.MarchObj == null);
         Transform bomb = parent.Find("xingjun_attack(Clone)");
         Assert.Equal(MathScr.CacluateVectorByBuild(5, 2).y + 90, bomb.localPosition.y, 1);
         Assert.Contains("CALL sound Recording", scene.Log);
         Util.CallGlobalMethod("go", (int)MarchType.Sales, 60000);
         Assert.Equal(1, parent.childCount);
-        Run(21f);
+        TestScene.Frames(21f);
         Assert.Null(wm.GetWarData(21));
         Assert.Null(parent.Find("xingjun_attack(Clone)"));
         Assert.Contains("CALL clearsound Recording", scene.Log);
@@ -320,15 +313,15 @@ function go(mtype, e) setmarches({ march(21, 1, 5, -1000, e, mtype, 7, 0) }) end
         war.StartAorwAnim(Vector3.zero, new Vector3(50, 0, 0), 0.5f, "OnArowObjAnimaComplete");
         war.StartMangoneAnima(Vector3.zero, new Vector3(0, 50, 0), 0.5f);
         Transform arrow = target.MarchObj.transform.Find("Arow(Clone)"), stone = target.MarchObj.transform.Find("Stone(Clone)");
-        Run(0.6f);
+        TestScene.Frames(0.6f);
         Assert.Equal(new Vector3(50, 0, 0), arrow.localPosition);
         Assert.False(arrow.Find("Arow").gameObject.activeSelf);
         Assert.True(arrow.Find("Hit").gameObject.activeSelf);
         Assert.True(stone.gameObject.activeSelf);
-        Run(0.3f);
+        TestScene.Frames(0.3f);
         Assert.False(arrow.gameObject.activeSelf);
         Assert.True(stone.gameObject.activeSelf);
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.False(stone.gameObject.activeSelf);
         wm.ClearWar();
     }
@@ -348,7 +341,7 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         Assert.True(Node(WMap + "/LineRoot").GetChild(0).GetComponent<LineAnima>().StartWar(21));
         Assert.Null(wm.GetWarData(21));
         Util.CallGlobalMethod("go", (int)MarchType.Sales);
-        Run(0.1f);
+        TestScene.Frames(0.1f);
         Assert.NotNull(Node(WMap + "/LineRoot").GetChild(0).GetComponent<LineAnima>().GetMarchData(21));
     }
 
@@ -369,9 +362,9 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         plot1.transform.localPosition = new Vector3(300, -200, 0);
         city.BuildCallBack(plot1);
         city.BuildCallBack(plot1);
-        Run(0.1f);
+        TestScene.Frames(0.1f);
         Near(new Vector3(1.01f, 1.02f, 1f), plot1.transform.localScale);
-        Run(0.6f);
+        TestScene.Frames(0.6f);
         Near(Vector3.one, plot1.transform.localScale);
         Assert.Equal(1, Count(scene.Log, "clickbuild 1 (UnityEngine.GameObject)"));
         Assert.Equal(1, Count(scene.Log, "clickef 1"));
@@ -384,7 +377,7 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         Assert.Contains("CALL buildef 6 ", scene.Log);
 
         city.ViewBuild(7, 3);
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.Contains("CALL size 701 1 2", scene.Log);
         Assert.True(build.Find("3/Image1").gameObject.activeSelf);
         city.ViewBuild(0, 3);
@@ -395,21 +388,21 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         Assert.True(city.MoveToBuild(1, 0.5f));
         Near(target, view.ConvertScreenToTilePoint(centre));
         Assert.False(city.MoveToBuild(9));
-        Run(0.6f);
+        TestScene.Frames(0.6f);
         Assert.True(Node("Canvas1/GuiCamera1/GuideRoot/GuideCover/Finger").gameObject.activeSelf);
         city.GuideToClickBuild(plot1, 0.5f, 0.2f);
-        Run(0.3f);
+        TestScene.Frames(0.3f);
         Assert.Equal(2, Count(scene.Log, "clickbuild 1 (UnityEngine.GameObject)"));
         Assert.Equal(0, Count(scene.Log, "actguide"));
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.Equal(1, Count(scene.Log, "actguide"));
         city.MapAutoMove(plot1);
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.Equal(1.2f, view.getScale(), 3);
         Assert.False(view.bCheckOut);
         Near(target, view.ConvertScreenToTilePoint(new Vector2(720 * 0.28f, 1280 * 0.7f)));
         city.ResumeScale(plot1);
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.Equal(1f, view.getScale(), 3);
         Assert.True(view.bCheckOut);
         Near(target, view.ConvertScreenToTilePoint(centre));
@@ -449,7 +442,7 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         Assert.Equal(2, Node(Map + "/BoardText").childCount);
 
         city.SetSoundCount(3, 5);
-        Run(10f);
+        TestScene.Frames(10f);
         string played = scene.Log.Split('\n').First(l => l.StartsWith("CALL scenesound "));
         Assert.InRange(int.Parse(played.Substring(16)), 1, 3);
 
@@ -468,19 +461,19 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         city.IsCheckGuide = false;
         GameObject guide = new GameObject("newbie");
         city.ReStart(guide);
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.True(build.gameObject.activeSelf);
         Assert.True(guide == null);
         Assert.Equal(1, Count(scene.Log, "gonggao"));
 
         city.ReSetCity();
-        Run(1.1f);
+        TestScene.Frames(1.1f);
         Assert.Null(map5.sprite);
         Assert.False(Node("Canvas").gameObject.activeSelf);
         Assert.False(anima.bPlay);
         Assert.Equal(0, Node(Map + "/BoardPic").childCount + Node(Map + "/BoardText").childCount);
         int sounds = Count(scene.Log, "scenesound 1") + Count(scene.Log, "scenesound 2") + Count(scene.Log, "scenesound 3");
-        Run(25f);
+        TestScene.Frames(25f);
         Assert.Equal(sounds, Count(scene.Log, "scenesound 1") + Count(scene.Log, "scenesound 2") + Count(scene.Log, "scenesound 3"));
     }
 
@@ -492,7 +485,7 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         scene.Bundle("buildboard_pic", ("buildboard_pic.prefab", ""));
         CityManager city = EnterCity(scene);
         city.RefreshBuild();
-        Run(1f);
+        TestScene.Frames(1f);
         Assert.Equal(2, Node(Map + "/BoardPic").childCount);
     }
 
@@ -507,9 +500,9 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         DBManager db = scene.GameManager.GetComponent<DBManager>();
         db.SetDBCtr(DBCtrlType.Type_Updata, "scenebuild", Encoding.UTF8.GetBytes("3,4,rock,120,80\n10,11,tree,60.5,90\n"));
         db.SetDBCtr(DBCtrlType.Type_Updata, "obstacle", Encoding.UTF8.GetBytes("1,2\n5,6\nbad\n"));
-        Run(1f);
+        TestScene.Frames(1f);
         gm.DBOpenSuccessCallBack();
-        Run(1f);
+        TestScene.Frames(1f);
         Assert.Equal(2, map.SceneObjList.Count);
         SceneObjData tree = map.SceneObjList[1];
         Assert.Equal(("tree", 110010, 60.5f, 90f), (tree.strPicName, tree.nArrayPos, tree.fW, tree.fH));
@@ -559,7 +552,7 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         Vector2 tile = new Vector2(10, 7);
         Vector2 corner = tiles.getLayer("TileLayer").getPositionAt(ref tile) + new Vector2(128, 64);
         view.MoveTileCoordToScreenPoint(centre, tile, 0.5f);
-        Run(0.6f);
+        TestScene.Frames(0.6f);
         Near(view.content.InverseTransformPoint(Node(WMap + "/BG").TransformPoint(corner)), view.ConvertScreenToTilePoint(centre));
     }
 
@@ -582,16 +575,16 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
         map.LoadLocalMap();
         Util.CallGlobalMethod("go");
         Assert.Equal(2, Node(WMap + "/LineRoot").childCount);
-        Run(1.8f);
+        TestScene.Frames(1.8f);
         Assert.Equal(0, Node(WMap + "/LineRoot").childCount);
         Transform effect = Node(WMap + "/MarchParent/AtkEffect_City(Clone)");
         Near(MathScr.CacluateVectorByBuild(5, 2), effect.localPosition);
         Image pic = map.GetBuildByXY(5, 2).BuildPic;
-        Run(2.1f);
+        TestScene.Frames(2.1f);
         Assert.Equal("Sprites/FlashColor", pic.material.shader.name);
-        Run(2f);
+        TestScene.Frames(2f);
         Assert.Equal("UI/Default", pic.material.shader.name);
-        Run(5f);
+        TestScene.Frames(5f);
         Assert.True(effect == null);
     }
 
@@ -639,7 +632,7 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
         }
         images.StartCoroutine(Load());
         Assert.Empty(steps);
-        Run(0.5f);
+        TestScene.Frames(0.5f);
         Assert.Equal(new[] { "texture map3", "bundle" }, steps);
     }
 
@@ -654,7 +647,7 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
         gm.bNewPlayer = true;
         city.SetBuildHash(new Hashtable { [1d] = Build(1, 11, 1, 10, 12) });
         gm.preCreateCity();
-        Run(1f);
+        TestScene.Frames(1f);
         Assert.Equal(1, Count(scene.Log, "selflag true"));
         Transform build = Node(Map + "/Build");
         Assert.False(build.gameObject.activeSelf);
@@ -662,7 +655,7 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
         GameObject guide = Node("Canvas1/GuiCamera1/GuideRoot").gameObject;
         GameManager.SetGameObjectAct(guide, false);
         city.FirstEnterCity();
-        Run(1f);
+        TestScene.Frames(1f);
         Assert.Equal(1, Count(scene.Log, "music 1"));
         Assert.True(city.IsCreateCity);
         Assert.True(Node("Canvas").gameObject.activeSelf);
@@ -670,7 +663,7 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
         Assert.False(Node("Canvas1/GuiCamera1/Cover").GetComponent<Image>().enabled);
         Assert.False(build.gameObject.activeSelf);
         city.ReStart(new GameObject("newbie"));
-        Run(1f);
+        TestScene.Frames(1f);
         Assert.True(build.gameObject.activeSelf);
         Assert.Equal(1, Count(scene.Log, "size 1012 1 2"));
     }
@@ -699,10 +692,10 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
         try
         {
             Input.Touches.AddRange(new[] { new Touch { position = mid - new Vector2(100, 0), phase = TouchPhase.Began }, new Touch { position = mid + new Vector2(100, 0), phase = TouchPhase.Began } });
-            Run(1f / 30);
+            TestScene.Frames(1f / 30);
             Input.Touches[0] = new Touch { position = mid - new Vector2(110, 0), phase = TouchPhase.Moved };
             Input.Touches[1] = new Touch { position = mid + new Vector2(110, 0), phase = TouchPhase.Moved };
-            Run(1f / 30);
+            TestScene.Frames(1f / 30);
             Assert.Equal(1.1f, city.getScale(), 3);
             Assert.Equal(1.1f, world.getScale(), 3);
             Near(cityAt, city.ConvertScreenToTilePoint(mid));
@@ -712,11 +705,11 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
             world.MoveTileToScreenPoint(mid, worldAt, 0, 0.2f);
             Vector2 tap = new Vector2(500, 900), tapAt = world.ConvertScreenToTilePoint(tap);
             Input.Touches.Add(new Touch { position = tap, phase = TouchPhase.Ended });
-            Run(1f / 30);
+            TestScene.Frames(1f / 30);
             Assert.Equal(0.2f, world.getScale(), 3);
-            Run(1f / 30);
+            TestScene.Frames(1f / 30);
             Input.Touches.Clear();
-            Run(0.6f);
+            TestScene.Frames(0.6f);
             Assert.Equal(0.7f, world.getScale(), 3);
             Near(tapAt, world.ConvertScreenToTilePoint(tap));
         }
