@@ -530,6 +530,7 @@ load_first = { startload = function() end }
     [Fact]
     public void MaterialAndRenderEffects()
     {
+        using var scene = Scene();
         GameObject go = new GameObject("fx");
         go.SetActive(false);
         Renderer rend = go.AddComponent<Renderer>();
@@ -564,7 +565,7 @@ load_first = { startload = function() end }
         Assert.Equal(3, r.sortingOrder);
         Assert.True(world == null);
 
-        GameObject player = new GameObject("player") { tag = "Player" };
+        GameObject player = GameObject.FindWithTag("Player");
         GameObject plane = new GameObject("plane");
         plane.SetActive(false);
         PlaneRender pr = plane.AddComponent<PlaneRender>();
@@ -580,7 +581,7 @@ load_first = { startload = function() end }
         Assert.False(pr.ResetPic);
         Player.Frame(0.1f);
         Assert.Equal(1296, player.transform.childCount);
-        foreach (GameObject g in new[] { go, player, plane })
+        foreach (GameObject g in new[] { go, plane })
             UnityEngine.Object.DestroyImmediate(g);
     }
 
@@ -599,9 +600,7 @@ load_first = { startload = function() end }
         Frames(1f, 0.1f);
         Assert.True(fx.activeSelf);
 
-        Transform view = GameObject.Find("GUIRoot").transform.Find("Canvas3/ScrollView");
-        ScrollView4Map map = view.gameObject.AddComponent<ScrollView4Map>();
-        map.content = view.Find("Viewport/Content") as RectTransform ?? view.Find("Viewport/Content").gameObject.AddComponent<RectTransform>();
+        ScrollView4Map map = GameObject.Find("GUIRoot").transform.Find("Canvas3/ScrollView").GetComponent<ScrollView4Map>();
         GameObject root = new GameObject("scaler");
         root.SetActive(false);
         ParticleSystem ps = new GameObject("ps").AddComponent<ParticleSystem>();

@@ -22,20 +22,6 @@ public class GameManagerTests
         scene.Run(2f);
     }
 
-    // The city's scene objects and prefab that CityManager looks up (the start's scene has no city).
-    static void CityScene(TestScene scene)
-    {
-        GameObject root = GameObject.Find("GUIRoot");
-        Start.Add<ScrollViewCityMap>(root, "Canvas/ScrollView").content = Start.Add<RectTransform>(root, "Canvas/ScrollView/Viewport/Content");
-        Start.Add<AllAnimaCtr>(root, "Canvas/ScrollView/Viewport/Content/Map/Anima");
-        Start.Add<Image>(root, "Canvas/ScrollView/Viewport/Content/Map/MapTrans/Map5");
-        Start.Add<Image>(root, "Canvas1/GuiCamera1/GuideRoot/GuideCover/mask/player1");
-        Start.Add<Button>(root, "Canvas1/GuiCamera1/GuideRoot/GuideCover");
-        Start.Add<Text>(root, "Canvas1/GuiCamera1/GuideRoot/GuideCover/Msg/bg/name/Text");
-        Start.Add<NoviceGuideCtr>(root, "Canvas1/GuiCamera1/GuideRoot");
-        scene.Bundle("city_root", ("city_root.prefab", ""));
-    }
-
     // Lua reaches GameManager through its wrap (which wants every argument, and a bad one is a Lua error
     // that pcall catches) and any other object by reflection; C# calls Lua functions by name and gets their results.
     [Fact]
@@ -124,7 +110,7 @@ function ReSetGame() print('ReSetGame') end
 function getStringTranslation(k) return k end
 function start_city_effects() print('start_city_effects') end
 function clock() return gm:GetCurServerTime() end"));
-        CityScene(scene);
+        scene.Bundle("city_root", ("city_root.prefab", ""));
         scene.Run(2f);
         double t0 = (double)Util.CallGlobalMethod("clock")[0];
         scene.Run(1f);
@@ -323,7 +309,7 @@ panel_world = { Enable = function() print('CALL world', gm.nGameState) gm:HideCo
 function city() gm:SetHash({ id = 1, national_flag = 2 }) gm:preCreateCity() gm:CreateCity() end
 function world() gm:preCreateMap() gm:CreateMap('world') end
 function layers(w) gm:SetWorldActive(w, w, true, w) end"));
-        CityScene(scene);
+        scene.Bundle("city_root", ("city_root.prefab", ""));
         Transform root = GameObject.Find("GUIRoot").transform;
         scene.Run(1.5f);
         GameManager gm = LuaHelper.GetGameManager();

@@ -48,26 +48,8 @@ load_first = { startload = function() end }
 
     static Transform UI => GameObject.Find("GUIRoot").transform.Find("Canvas1/GuiCamera1");
 
-    // GuideRoot as its prefab carries it: the cover, the dialogue box, the frame and the finger.
-    static NoviceGuideCtr Guide()
-    {
-        Transform g = UI.Find("GuideRoot");
-        Make<Image>(g, "GuideCover");
-        Make<BoxCollider>(g, "GuideCover");
-        Make<Button>(g, "GuideCover");
-        Make<Text>(g, "GuideCover/Msg/bg/name/Text");
-        Make<Button>(g, "GuideCover/Msg/bg/Image");
-        Make<Text>(g, "GuideCover/Msg/bg/ChatText");
-        Make<TypeWriteText>(g, "GuideCover/Msg/bg/ChatText");
-        Make<Image>(g, "GuideCover/mask/player1");
-        Make<Image>(g, "GuideCover/kuang");
-        Make<Button>(g, "GuideCover/kuang");
-        Make<Image>(g, "GuideCover/Finger");
-        Make<Text>(UI, "ExitGuide/Text");
-        Make<Button>(UI, "ExitGuide");
-        return g.gameObject.AddComponent<NoviceGuideCtr>();
-    }
-
+    // The scene's guide under GuideRoot.
+    static NoviceGuideCtr Guide() => UI.Find("GuideRoot").GetComponent<NoviceGuideCtr>();
 
     // Runs frames until cond holds (bundle loads take some frames), at most 3 s.
     static void Until(TestScene scene, System.Func<bool> cond)
@@ -213,25 +195,15 @@ load_first = { startload = function() end }
     public void GuideCityAttackEndsInEndCityAnima()
     {
         using var scene = Scene();
-        string res = Resources.Folder;
-        Resources.Folder = Path.Combine(scene.Dir, "Resources");
-        Directory.CreateDirectory(Resources.Folder);
-        File.WriteAllText(Path.Combine(Resources.Folder, "CityAtk.prefab"), ": CityAtkCtr");
-        Transform map = Make<Transform>(GameObject.Find("GUIRoot").transform, "Canvas/ScrollView/Viewport/Content/Map");
-        GameObject.Find("GUIRoot").transform.Find("Canvas/GuiCamera").gameObject.tag = "GuiCamera";
+        Directory.CreateDirectory(Path.Combine(scene.Dir, "Resources"));
+        File.WriteAllText(Path.Combine(scene.Dir, "Resources", "CityAtk.prefab"), ": CityAtkCtr");
+        Transform map = GameObject.Find("GUIRoot").transform.Find("Canvas/ScrollView/Viewport/Content/Map");
         GameManager gm = scene.GameManager.GetComponent<GameManager>();
         NoviceGuideCtr guide = Guide();
         gm.SetCurGameState((int)GameState.Game_Playing);
         TestScene.Frames(0.1f);
         Assert.Contains("LUA noviceguide.pause_check", scene.Log);
-        try
-        {
-            guide.StartCityAnima();
-        }
-        finally
-        {
-            Resources.Folder = res;
-        }
+        guide.StartCityAnima();
         Assert.NotNull(map.GetComponentInChildren<CityAtkCtr>());
         Assert.Equal((int)GameState.Game_Animate, gm.GetGameState());
         int checks = TestScene.Count(scene.Log, "pause_check");
@@ -500,12 +472,6 @@ function getbuildSize() return '200', '100' end
     public void GuideBuildingAndHarvestSteps()
     {
         using var scene = Scene(CityLua);
-        Transform root = GameObject.Find("GUIRoot").transform;
-        const string map = "Canvas/ScrollView/Viewport/Content/Map";
-        Make<ScrollViewCityMap>(root, "Canvas/ScrollView").content = Make<RectTransform>(root, "Canvas/ScrollView/Viewport/Content");
-        foreach (string p in new[] { "BoardPic", "BoardText", "Anima/buildanima", "MapTrans/Map2/deckflag1", "MapTrans/Map2/deckflag2" })
-            Make<Transform>(root, map + "/" + p);
-        Make<AllAnimaCtr>(root, map + "/Anima");
         NoviceGuideCtr guide = Guide();
         scene.Bundle("buildingupgradeeffect", ("Building.prefab", ""), ("Building_levelup.prefab", ""));
         scene.Bundle("city_root", ("city_root.prefab", "1/Image0: UnityEngine.RectTransform UnityEngine.UI.Image\n2/Image0: UnityEngine.RectTransform UnityEngine.UI.Image"));

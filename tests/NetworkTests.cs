@@ -37,13 +37,11 @@ end
         scene?.Dispose();
     }
 
-    // The start with the test's Lua: load_first.startload calls the Lua function start(); place adds
-    // placeholders before the first frame.
-    NetworkManager Boot(string lua, int port = 0, Action place = null)
+    // The start with the test's Lua: load_first.startload calls the Lua function start().
+    NetworkManager Boot(string lua, int port = 0)
     {
         scene = new TestScene(("load_first", "PORT = " + (port == 0 ? ports.Game : port) + "\n" + Common + lua +
             "\nload_first = { startload = function() start() end }"));
-        place?.Invoke();
         TestScene.FramesWithServer(2f);
         return AppFacade.Instance.GetManager<NetworkManager>("NetworkManager");
     }
@@ -169,20 +167,13 @@ end
 
     // Job 5: a server picked in the list (SetNewSelIP) differs from the current one, so the game resets,
     // Lua ReSetGame runs and the picked server is dialled on port 2016; GetServerIp reads the stored IP back.
-    // ResetGame clears the city, whose scene objects the start does not build: the test adds them.
     [Fact]
     public void SwitchesServerAndStoresIt()
     {
         NetworkManager nm = Boot("function start() nm:ConnectSever('127.0.0.1', PORT) LuaFramework.LuaHelper.GetGameManager():SetHash({ national_flag = 1 }) end\n" +
             "function ReSetGame() print('lua ReSetGame') end\n" +
             "function pick() LuaFramework.LuaHelper.GetGameManager().CurState = GameState.Game_ChangeSever nm:SetNewSelIP('127.0.0.2') end\n" +
-            "function readip() LuaFramework.LuaHelper.GetGameManager():GetServerIp(function(ip) print('stored ip ' .. ip) end) end", 0, () =>
-            {
-                GameObject root = GameObject.Find("GUIRoot");
-                Start.Add<ScrollViewCityMap>(root, "Canvas/ScrollView");
-                Start.Add<AllAnimaCtr>(root, "Canvas/ScrollView/Viewport/Content/Map/Anima");
-                Start.Add<NoviceGuideCtr>(root, "Canvas1/GuiCamera1/GuideRoot");
-            });
+            "function readip() LuaFramework.LuaHelper.GetGameManager():GetServerIp(function(ip) print('stored ip ' .. ip) end) end");
         Lua("pick");
         TestScene.FramesWithServer(0.5f);
         Assert.Contains("SelServer 127.0.0.2", Log);

@@ -87,10 +87,10 @@ public sealed class TestScene : IDisposable
         return closed;
     }
 
-    // Destroys the start's scene (GameManager, GUIRoot, Main) and runs a frame for the destruction to settle.
+    // Destroys the start's scene (GameManager, GUIRoot, Main, Player) and runs a frame for the destruction to settle.
     public static void DestroyScene()
     {
-        foreach (string name in new[] { "GameManager", "GUIRoot", "Main" })
+        foreach (string name in new[] { "GameManager", "GUIRoot", "Main", "Player" })
         {
             GameObject go = GameObject.Find(name);
             if (go != null)

@@ -10,13 +10,10 @@ using UnityEngine.UI;
 using Xunit;
 
 // Issue 10: the city, the world map, marches and wars, run through the managers on the start's scene.
-// The scene objects the managers look up are built here under their paths; prefabs come as bundle or
-// Resources files whose text is the prefab's tree ("path: Component.Types"); Lua records its calls.
-public class WorldTests : IDisposable
+// Prefabs come as bundle or Resources files whose text is the prefab's tree ("path: Component.Types");
+// Lua records its calls.
+public class WorldTests
 {
-    readonly string resources = Resources.Folder;
-    public void Dispose() => Resources.Folder = resources;
-
     const string Rec = @"
 function rec(n) return function(...) local t = {n} for i = 1, select('#', ...) do t[#t + 1] = tostring((select(i, ...))) end print('CALL ' .. table.concat(t, ' ')) end end
 audio = { playcitybackmusic = rec('music'), playcityscenesound = rec('scenesound'), playsound = rec('sound'), clearsound = rec('clearsound') }
@@ -39,7 +36,6 @@ load_first = { startload = function() print('startload') end }
     // The object at the path below GUIRoot (made as needed), carrying a T.
     static T Add<T>(string path) where T : Component => Start.Add<T>(GameObject.Find("GUIRoot"), path);
 
-
     static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
 
     static int Count(string log, string call) => log.Split('\n').Count(l => l.TrimEnd('\r') == "CALL " + call);
@@ -50,31 +46,14 @@ load_first = { startload = function() print('startload') end }
         ["level"] = (double)level, ["cdtime"] = 0d, ["bonus"] = 0d, ["chest"] = 0d,
     };
 
-    // The guide's scene, as NoviceGuideCtr.Init looks it up.
-    static NoviceGuideCtr Guide()
-    {
-        const string g = "Canvas1/GuiCamera1/GuideRoot/GuideCover";
-        Add<Image>(g); Add<BoxCollider>(g); Add<Button>(g);
-        Add<Text>(g + "/Msg/bg/name/Text"); Add<Image>(g + "/mask/player1"); Add<TypeWriteText>(g + "/Msg/bg/ChatText");
-        Add<Button>(g + "/kuang").gameObject.AddComponent<RectTransform>().gameObject.AddComponent<Image>(); Add<RectTransform>(g + "/Finger");
-        return Add<NoviceGuideCtr>("Canvas1/GuiCamera1/GuideRoot");
-    }
-
     const string Map = "Canvas/ScrollView/Viewport/Content/Map";
 
-    // The city scene: the map view, its plot layers, backgrounds, deck flags and animations; city_root has 3 plots of 2 images.
+    // The city: the deck flag hidden until its picture loads, a ship animation on the map, the bundles;
+    // city_root has 3 plots of 2 images.
     static CityManager City(TestScene s)
     {
-        Add<RectTransform>("Canvas/ScrollView/Viewport");
-        Add<ScrollViewCityMap>("Canvas/ScrollView").content = Add<RectTransform>("Canvas/ScrollView/Viewport/Content");
-        foreach (string p in new[] { "BoardPic", "BoardText", "Anima/buildanima" })
-            Add<Transform>(Map + "/" + p);
-        foreach (string p in new[] { "Ocean", "Map1", "Map2", "Map4", "Map5", "Map2/deckflag1", "Map2/deckflag2" })
-            Add<Image>(Map + "/MapTrans/" + p);
         Node(Map + "/MapTrans/Map2/deckflag1").gameObject.SetActive(false);
-        Add<AllAnimaCtr>(Map + "/Anima");
         Add<Animator>(Map + "/Anima/ship");
-        Guide();
         s.Bundle("build", ("build_1_1.png", ""));
         s.Bundle("buildingupgradeeffect", ("Building.prefab", ""), ("Building_levelup.prefab", ""));
         s.Bundle("city_root", ("city_root.prefab", string.Join("\n", Enumerable.Range(1, 3).SelectMany(p =>
@@ -127,27 +106,9 @@ load_first = { startload = function() print('startload') end }
 
     const string WMap = "Canvas3/ScrollView/Viewport/Content/Map";
 
-    // The world scene: the map view and camera, the label and effect layers, the Build template as
-    // BuildData.Init reads it, and the city-status effect prefabs in Resources.
+    // The world: the city-status effect prefabs in Resources.
     static MapManager World(TestScene s)
     {
-        Add<RectTransform>("Canvas3/ScrollView/Viewport");
-        Add<ScrollView4Map>("Canvas3/ScrollView").content = Add<RectTransform>("Canvas3/ScrollView/Viewport/Content");
-        Add<Camera>("Canvas3/MapCamera");
-        foreach (string p in new[] { "Text", "TextBg", "Effect" })
-            Add<Transform>(WMap + "/" + p);
-        Add<AllAnimaCtr>(WMap + "/Anima");
-        Add<Animator>(WMap + "/Anima/wave");
-        string b = WMap + "/Build/Build/";
-        foreach (string p in new[] { "Build_bg/Rebel", "Build_bg/Res" })
-            Add<Transform>(b + p);
-        foreach (string p in new[] { "player/name", "player/union", "player/lv", "res/level", "res/name", "rebel/name", "rebel/level", "pve_rebel/name" })
-            Add<TextMesh>(b + "info/worldinfo/" + p);
-        foreach (string p in new[] { "Build", "flag/qi", "flag/qigan", "status", "captivestatus_bg", "captivestatus_bg/captivestatus_icon", "text_bg/player_bg",
-            "text_bg/player_bg/ally", "text_bg/res_bg", "text_bg/rebel_bg", "text_bg/rebel_bg/hp", "text_bg/rebel_bg/Image", "text_bg/pve_rebel_bg" })
-            Add<Image>(b + p);
-        Node(WMap + "/Build/Build").gameObject.SetActive(false);
-        Resources.Folder = Path.Combine(s.Dir, "Resources");
         Directory.CreateDirectory(Resources.Folder);
         for (int n = 0; n < 7; n++)
             File.WriteAllText(Path.Combine(Resources.Folder, "CityStatus" + n + ".prefab"), "");
@@ -197,15 +158,10 @@ end
         Assert.Equal(2, Node(WMap + "/Build").childCount); // the Build and March templates
     }
 
-    // The march scene: the world's, the March template as WarMarchData reads it, and the WarLine prefab.
+    // The marches: the world's, the warline bundle and the WarLine prefab.
     static MarchManager Marches(TestScene s)
     {
         World(s);
-        string m = WMap + "/Build/March/";
-        Add<Image>(m + "March");
-        Add<Image>(m + "March/Mask/Head");
-        Add<Image>(m + "Ship").gameObject.AddComponent<Animator>();
-        Node(WMap + "/Build/March").gameObject.SetActive(false);
         s.Bundle("warline", ("line_white.png", ""));
         File.WriteAllText(Path.Combine(Resources.Folder, "WarLine.prefab"), ": UnityEngine.RectTransform UnityEngine.UI.Image LineAnima");
         return s.GameManager.GetComponent<MarchManager>();
@@ -565,7 +521,6 @@ function go(mtype) setmarches({ march(21, 1, 5, -1000, 60000, mtype, 7, 0) }) en
         using var scene = Scene(MarchLua + @"
 function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 8, -1000, 1500, 12, 9, 0) }) end");
         MarchManager mm = Marches(scene);
-        Guide();
         scene.Bundle("atkeffect", ("AtkEffect_City.prefab", ""));
         Login(scene, 1000000);
         WorldTownData town = new WorldTownData { nX = 5, nY = 2 };
