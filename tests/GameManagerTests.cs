@@ -125,7 +125,7 @@ function clock() return gm:GetCurServerTime() end"));
     }
 
     // Settings, account, country, the officer flag and the resource reminder are kept in PlayerPrefs:
-    // Awake loads them at the next start of the program, and Lua gets the account through getuseid.
+    // Awake loads them at the next start of the program, and Lua gets the account through getuseid and GetUserAccount.
     [Fact]
     public void LocalSettingsAndAccountOutliveTheProgram()
     {
@@ -136,7 +136,7 @@ function clock() return gm:GetCurServerTime() end"));
   if not UnityEngine.PlayerPrefs.HasKey('contry') then
     gm:SetMusicOn(false); gm:SetItemOrder(true); gm:SetPhoneLevel(2); gm:SaveSeting(1); gm:SetLanguage(5)
     UnityEngine.PlayerPrefs.SetInt('newplayer', 1)
-    gm:SetLocalData('acc', 'pw', '77', '3', '4', 'fb')
+    gm:SetLocalData('acc', 'pw', '77', '3', '4', 'fb') gm:GetRecordAccount()
     gm:SetContry('cn')
     gm:SetFirstShowOfficer(false)
     gm:SetRemindResType(2, 60000)
@@ -148,17 +148,18 @@ function clock() return gm:GetCurServerTime() end"));
     print('cancelled', gm.mRemindResType, UnityEngine.PlayerPrefs.GetInt('RemindResType', 0))
   end
 end }
-function getuseid(...) print('getuseid', ...) end
+function getuseid(...) print('getuseid', gm:GetUserAccount(), ...) end
 panel_main = { set_resguide_active = function(b) print('resguide', b) end }"));
         scene.Run(2f);
         Assert.Contains("loaded\ttrue\ttrue\tfalse\t3\t3\t\ttrue\tfalse\tfalse", scene.Log);
-        Assert.Contains("getuseid\t\t\t\t\t\t\n", scene.Log);
+        Assert.Contains("getuseid\t\t\t\t\t\t\t\n", scene.Log);
+        Assert.Contains("getuseid\tacc\tacc\tpw\t77\t3\t4\tfb", scene.Log);
         Assert.Contains("resguide\ttrue", scene.Log);
         int first = scene.Log.Length;
         StartAgain(scene);
         string again = scene.Log.Substring(first);
         Assert.Contains("loaded\tfalse\ttrue\ttrue\t5\t2\tcn\tfalse\ttrue\tfalse", again);
-        Assert.Contains("getuseid\tacc\tpw\t77\t3\t4\tfb", again);
+        Assert.Contains("getuseid\tacc\tacc\tpw\t77\t3\t4\tfb", again);
         Assert.Matches("resguide\ttrue\nremind\t2\t50600\\d\\d\nresguide\tfalse\ncancelled\t-1\t-1", again);
     }
 

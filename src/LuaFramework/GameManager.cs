@@ -1308,11 +1308,10 @@ namespace LuaFramework {
         }
 
         public string GetUserAccount() {
-            return strAccount;
+            return strAccountArray[0];
         }
         #endregion
         #region 加载操作
-        private string strAccount = string.Empty;
 
         public void DBOpenSuccessCallBack() {
             mapManager.LoadSceneBuildData();
@@ -1814,7 +1813,6 @@ namespace LuaFramework {
             guicamer = null;
             bCanScale = true;
             strBuild = new StringBuilder();
-            strAccount = string.Empty;
             bInit = false;
             bFocus = true;
             nFocus = 0;
