@@ -253,12 +253,12 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         Assert.Contains(AndroidJavaClass.Calls, c => c.StartsWith("YOUR_GOOGLE_MAIN_CLASS.setGCMData " + url + "push,") && c.EndsWith(",42"));
         Assert.Matches("http GET /push/RegID\\?type=reg&RegID=standin-push-token&UID=42&zoneID=\\d+ -> 200", Requests("push").Single());
 
-        Lua("sdk:showFAQs() sdk:AutoShowFAQs()");                                  // Helpshift is never set up: nothing
-        Helpshift.HelpshiftSdk support = SDKManager._support = new Helpshift.HelpshiftSdk();
+        Helpshift.HelpshiftSdk support = SDKManager._support;                       // set up by InitSDK
+        int shown = support.FAQsShown;
         Lua("sdk:showFAQs()");
-        Assert.Equal(("42", "bob", 1), (support.Name, support.Email, support.FAQsShown));
+        Assert.Equal(("42", "bob", shown + 1), (support.Name, support.Email, support.FAQsShown));
         Lua("sdk:AutoShowFAQs()");
-        Assert.Equal(("1", "guest", 2), (support.Name, support.Email, support.FAQsShown));
+        Assert.Equal(("1", "guest", shown + 2), (support.Name, support.Email, support.FAQsShown));
 
         Lua("sdk:LoginFB()");
         Assert.Contains("FB Init Success", scene.Log);

@@ -123,6 +123,7 @@ namespace LuaFramework
                     // This is set before the Android lookups, so it stays true even if those throw
                     // below.
                     bInitSdk = true;
+                    _support = Helpshift.HelpshiftSdk.getInstance();
 
                     AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                     if (unityPlayerClass != null)

@@ -73,6 +73,8 @@ namespace Helpshift
 {
     public class HelpshiftSdk
     {
+        static readonly HelpshiftSdk instance = new HelpshiftSdk();
+        public static HelpshiftSdk getInstance() { return instance; }
         public string Name, Email;
         public int FAQsShown;
         public void setNameAndEmail(string name, string email) { Name = name; Email = email; }
