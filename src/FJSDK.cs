@@ -344,7 +344,7 @@ public class FJSDK : channelSDK
 				if (go != null) {
 					go.name = "panel_account";
 					go.transform.SetParent(Util.Get<Transform>(gamemager.GUIRoot, "Canvas2"), false);
-					m_Root = Util.Get<Transform> (gamemager.GUIRoot, "Canvas2/panel_account");
+					m_Root = go.transform;
 					InitChooseLoginMode ();
 					InitLogin ();
 					InitRegister ();

@@ -16,22 +16,21 @@ using Object = UnityEngine.Object;
 
 // Issue 9: SDKManager and the channel SDKs from the start (AppConst.bUseVelroZoSDK on, nLoginType per channel),
 // driven by the test's own Lua as the game's Lua drives them, against the stand-in server (stubs/Server) and the
-// SDK, Android and billing stand-ins. The login UI (bundle panel_account) is art: its placeholder is blank, so the
-// test lays out the panel the code reads (Canvas2/panel_account/...) as the art would.
+// SDK, Android and billing stand-ins. The login UI (bundle panel_account) is art: the test's bundle holds the tree
+// of the panel the code reads, as the art would.
 public class SdkTests : IDisposable
 {
     static readonly string[] Panel = {
         "ChooseLoginMode/AccountLoginBtn", "ChooseLoginMode/GuestLoginBtn", "Login/LoginBtn", "Login/CloseBtn",
-        "Login/ForgetPasswordBtn", "Login/RegisterBtn", "Login/InputFieldName:I", "Login/InputFieldPassword:I",
-        "Register/RegisterBtn", "Register/CloseBtn", "Register/UserAgreementBtn", "Register/InputFieldName:I",
-        "Register/InputFieldPassword:I", "Register/InputFieldPassword2:I", "Register/UserAgreementToggle:T",
-        "UserAgreement/ConfirmBtn", "ForgetPasswordTip/ConfirmBtn", "PopupTip/Text:X", "Pay/WeChat", "Pay/Alipay", "Pay/CloseBtn" };
+        "Login/ForgetPasswordBtn", "Login/RegisterBtn", "Login/InputFieldName:InputField", "Login/InputFieldPassword:InputField",
+        "Register/RegisterBtn", "Register/CloseBtn", "Register/UserAgreementBtn", "Register/InputFieldName:InputField",
+        "Register/InputFieldPassword:InputField", "Register/InputFieldPassword2:InputField", "Register/UserAgreementToggle:Toggle",
+        "UserAgreement/ConfirmBtn", "ForgetPasswordTip/ConfirmBtn", "PopupTip/Text:Text", "Pay/WeChat", "Pay/Alipay", "Pay/CloseBtn" };
     const string Key = "YOUR_PUBLIC_KEY";
 
     readonly Server.Ports ports;
     readonly string url;
     TestScene scene;
-    Transform panel;
 
     public SdkTests()
     {
@@ -69,23 +68,14 @@ function ValvoRioURLs() return LOGIN, URL, URL .. 'wx_notify', URL .. 'ali_notif
 function ValvoRioLogin(id, token) print('ValvoRioLogin ' .. id .. ' ' .. token) end
 panel_gift_pack = { closeUI = function() print('closeUI') end }
 " + lua + "\nload_first = { startload = function() print('startload') if started then started() end end }"));
-        scene.Bundle("panel_account", ("panel_account.prefab", ""));
-        panel = Make(GameObject.Find("GUIRoot").transform, "Canvas2/panel_account");
-        foreach (string[] p in Panel.Select(p => p.Split(':')))
-        {
-            GameObject go = Make(panel, p[0]).gameObject;
-            if (p.Length == 1) go.AddComponent<Button>();
-            else if (p[1] == "I") go.AddComponent<InputField>();
-            else if (p[1] == "T") go.AddComponent<Toggle>();
-            else go.AddComponent<Text>();
-        }
-        Until(() => scene.Log.Contains("startload") && (Panels == 2 || !(scene.GameManager.GetComponent<SDKManager>().getChannelSDK() is FJSDK)));
+        scene.Bundle("panel_account", ("panel_account.prefab", string.Join("\n", Panel.Select(p => (p.Contains(':') ? p : p + ":Button").Replace(":", ": UnityEngine.UI.")))));
+        Until(() => scene.Log.Contains("startload") && (Panels == 1 || !(scene.GameManager.GetComponent<SDKManager>().getChannelSDK() is FJSDK)));
     }
 
-    // The panel_account objects under Canvas2: the test's, and one more each time FJSDK.InitUI has loaded the bundle.
-    int Panels => panel.parent.GetComponentsInChildren<Transform>(true).Count(t => t.name == "panel_account");
-
-    static Transform Make(Transform t, string path) => Start.Add<Transform>(t.gameObject, path);
+    // The panel_account objects under Canvas2, one more each time FJSDK.InitUI has loaded the bundle; the newest.
+    Transform[] PanelsNow => GameObject.Find("GUIRoot").transform.Find("Canvas2").GetComponentsInChildren<Transform>(true).Where(t => t.name == "panel_account").ToArray();
+    int Panels => PanelsNow.Length;
+    Transform panel => PanelsNow.Last();
 
     // Frames until done (the stand-in server answers on its own threads), at most a few real seconds.
     static void Until(Func<bool> done, float seconds = 8)
@@ -296,7 +286,7 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
     }
 
     // Job 5b: account register and login through the panels, kept in the DB and used by the next start; logout
-    // stores type "2" and restarts to the choose panel.
+    // stores type "2" and restarts to the choose panel, where one tap signs in once.
     [Fact]
     public void AccountRegisterSignInAndLogout()
     {
@@ -332,6 +322,11 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         Assert.True(Shown("ChooseLoginMode"));
         Assert.Equal("2", Db("ValvoRioPrevLoginType"));
         Assert.Equal(2, Requests("user/login").Length);
+        Click("ChooseLoginMode/GuestLoginBtn");
+        Until(() => TestScene.Count(scene.Log, "ValvoRioLogin") == 3);
+        TestScene.FramesWithServer(0.3f);
+        Assert.Equal((2, 3, 3), (Requests("user/register").Length, Requests("user/login").Length, TestScene.Count(scene.Log, "ValvoRioLogin")));
+        Assert.Single(scene.GameManager.GetComponentsInChildren<FJSDK>());
     }
 
     // Job 5c: what the panels refuse before sending, and a server that cannot be reached: the tip, no result.

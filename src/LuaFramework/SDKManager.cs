@@ -876,6 +876,7 @@ namespace LuaFramework
         {
             curActivity = null;
             curclass = null;
+            Destroy(SDKScr);
             SDKScr = null;
             MissionStartList = new List<string>();
             MissionCompleteList = new List<string>();
