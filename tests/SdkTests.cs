@@ -40,7 +40,7 @@ public class SdkTests : IDisposable
         AppConst.strWeChatOrderURL = url + "pay/unifiedorder";
         AppConst.bUseVelroZoSDK = true;
         Server.Record.Clear();
-        foreach (var l in new[] { TalkingDataGA.Calls, ReYunTrack.Calls, AndroidJavaClass.Calls, Facebook.Unity.FB.Calls, LocalNotification.Pending })
+        foreach (var l in new[] { TalkingDataGA.Calls, ReYunTrack.Calls, TuneSdk.Calls, AndroidJavaClass.Calls, Facebook.Unity.FB.Calls, LocalNotification.Pending })
             l.Clear();
     }
 
@@ -256,7 +256,7 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
     }
 
     // Job 5a: guest sign-in from the choose panel: signed register then login, the result to Lua, the guest kept
-    // in the DB, and the next start signs in on its own.
+    // in the DB, the game's login reported to TUNE, and the next start signs in on its own.
     [Fact]
     public void GuestSignInReachesLuaAndTheNextStartSignsInAlone()
     {
@@ -277,6 +277,8 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         Assert.Contains("ValvoRioLogin open-" + device + " token-" + device, scene.Log);
         Assert.False(Shown("ChooseLoginMode"));
         Assert.Equal(("0", device + ":" + pass), (Db("ValvoRioPrevLoginType"), Db("ValvoRioGusetAccount")));
+        Lua("gm:SetHash({ id = 42, name = 'bob', national_flag = 1 }) sdk:LoginSuccess()");
+        Assert.Equal(new[] { "Login 42" }, TuneSdk.Calls);
 
         Restart();
         Lua("sdk:LoginToServer()");

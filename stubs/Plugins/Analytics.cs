@@ -1,4 +1,4 @@
-// Stand-in for the analytics, support and notification SDKs (TalkingData Game Analytics, ReYun tracking, Helpshift,
+// Stand-in for the analytics, support and notification SDKs (TalkingData Game Analytics, ReYun tracking, TUNE, Helpshift,
 // the Facebook Unity SDK, the local-notification plugin): each keeps what it is told in the process, in a static
 // list of call lines, and sends nothing out.
 using System.Collections.Generic;
@@ -56,6 +56,17 @@ public static class ReYunTrack
     public static void setEvent(string name) { Calls.Add("event " + name); }
     public static void exitSdk() { Calls.Add("exit"); }
     public static void setPrintLog(bool print) { Calls.Add("printLog " + print); }
+}
+
+public static class TuneSdk
+{
+    public static readonly List<string> Calls = new List<string>();
+    public static void Login(string uid, string s1, string s2, string s3, string s4, string s5, string s6, int n1, int n2, int n3, int n4) { Calls.Add("Login " + uid); }
+    public static void Registration(string uid, string s1, string s2, string s3, string s4, string s5, string s6, int n1, int n2, int n3, int n4) { Calls.Add("Registration " + uid); }
+    public static void Purchase(string priceId, float revenue, int count, string orderId, float price, string currency, string uid, string s1, string s2, string s3, int n1, int n2, int n3)
+    {
+        Calls.Add("Purchase " + priceId + " " + revenue + " " + count + " " + orderId + " " + price + " " + currency + " " + uid);
+    }
 }
 
 /// <summary>Notifications that were asked for and not cleared, in the order sent.</summary>

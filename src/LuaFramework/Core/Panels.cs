@@ -46,24 +46,6 @@ public class SelServerUI : MonoBehaviour
 }
 
 /// <summary>
-/// TUNE attribution. Like AdjustSdk, the calls do nothing outside the device build.
-/// </summary>
-public class TuneSdk
-{
-    public static void Login(string uid, string s1, string s2, string s3, string s4, string s5, string s6, int n1, int n2, int n3, int n4)
-    {
-    }
-
-    public static void Registration(string uid, string s1, string s2, string s3, string s4, string s5, string s6, int n1, int n2, int n3, int n4)
-    {
-    }
-
-    public static void Purchase(string priceId, float revenue, int count, string orderId, float price, string currency, string uid, string s1, string s2, string s3, int n1, int n2, int n3)
-    {
-    }
-}
-
-/// <summary>
 /// iOS in-app purchase; the iOS path is not built (channelSDK's iOS hooks are empty).
 /// </summary>
 public class IAPiOS
