@@ -39,8 +39,8 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
     /// <summary>Response for a purchase nothing has paid for (the plugin's "item unavailable").</summary>
     const int UnpaidResponse = 4;
 
-    /// <summary>Set by a test only: the answer to the next Purchase, instead of the unpaid failure.</summary>
-    public static BillingResult NextPurchaseResult;
+    /// <summary>Set by a test only (internal, visible to the tests' assembly): the answer to the next Purchase, instead of the unpaid failure.</summary>
+    internal static BillingResult NextPurchaseResult;
 
     public static event Action<BillingResult> ActionBillingSetupFinished;
     public static event Action<BillingResult> ActionRetrieveProducsFinished;
