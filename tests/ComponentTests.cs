@@ -136,10 +136,11 @@ load_first = { startload = function() end }
     // TypeWriteText types a page (a colour run letter by letter in its own tags) after the start delay,
     // moves to the next page on its own and calls back; the first page sizes the back image; with
     // bAuto off, clicks on the box finish the page, then turn it, then call back; an empty script
-    // hides the box.
+    // hides the box; the log stays free of exceptions.
     [Fact]
     public void TypeWriteTextTypesPagesAndClicksSkip()
     {
+        using var scene = Scene();
         Transform box = new GameObject("Msg").transform;
         Text name = Make<Text>("Text", Make<RectTransform>("name", box).transform);
         Button image = Make<Button>("Image", box);
@@ -174,6 +175,7 @@ load_first = { startload = function() end }
         Assert.Equal(2, calls);
         tw.SetText("");
         Assert.False(box.gameObject.activeSelf);
+        Assert.DoesNotContain("Exception", scene.Log);
         UnityEngine.Object.DestroyImmediate(box.gameObject);
         UnityEngine.Object.DestroyImmediate(back.gameObject);
     }

@@ -82,7 +82,7 @@ namespace UnityEngine
                 while (stack.Count > 0 && !done)
                 {
                     var top = stack.Peek();
-                    if (!top.MoveNext()) { stack.Pop(); continue; }
+                    if (!top.MoveNext()) { if (!done) stack.Pop(); continue; }
                     wait = top.Current;
                     if (wait is IEnumerator e) { stack.Push(e); continue; }
                     if (wait is WaitForSeconds w) until = Time.time + w.seconds;
