@@ -41,7 +41,7 @@ public static class DelegateFactory
 
     static object First(object[] results, Type t)
     {
-        object r = results.Length > 0 ? results[0] : null;
+        object r = results != null && results.Length > 0 ? results[0] : null;
         if (r == null || t.IsInstanceOfType(r))
         {
             return r == null && t.IsValueType ? Activator.CreateInstance(t) : r;

@@ -16,7 +16,7 @@ function rec(m) return setmetatable({}, { __index = function(_, k) return functi
   local t = { m .. '.' .. k } for i = 1, select('#', ...) do t[#t + 1] = tostring((select(i, ...))) end
   print('LUA ' .. table.concat(t, ' ')) end end }) end
 noviceguide = rec('noviceguide') panel_shop = rec('panel_shop') onlink = rec('g').onlink
-function getStringTranslation(id) return 'tr_' .. id end
+function getStringTranslation(id) if id ~= 'none' then return 'tr_' .. id end end
 load_first = { startload = function() end }
 ";
 
@@ -214,7 +214,7 @@ load_first = { startload = function() end }
     // SuperLinkText underlines its content (underscores as wide as the text) with a button that calls
     // the panel's Lua handler, or a global one without a panel, with the stored parameters;
     // CloseSuperLink hides it. UIAdaptText sizes the rects to the text height plus the offsets.
-    // TranslateText puts getStringTranslation's answer into the cutscene text.
+    // TranslateText puts getStringTranslation's answer into the cutscene text; with no answer it keeps the text.
     [Fact]
     public void LinkAdaptAndTranslatedTexts()
     {
@@ -250,10 +250,14 @@ load_first = { startload = function() end }
         GameObject cut = new GameObject("cut");
         var ev = cut.AddComponent<CinemaDirector.TextGenerationEvent>();
         ev.textValue = "raw";
-        var translate = (MonoBehaviour)cut.AddComponent(typeof(Util).Assembly.GetType("Assets.LuaFramework.TranslateText"));
-        translate.GetType().GetField("textID").SetValue(translate, "hello");
-        Player.Frame(1f / 30f);
-        Assert.Equal("tr_hello", ev.textValue);
+        foreach (string id in new[] { "hello", "none" })
+        {
+            var translate = (MonoBehaviour)cut.AddComponent(typeof(Util).Assembly.GetType("Assets.LuaFramework.TranslateText"));
+            translate.GetType().GetField("textID").SetValue(translate, id);
+            Player.Frame(1f / 30f);
+            Assert.Equal("tr_hello", ev.textValue);
+        }
+        Assert.DoesNotContain("Exception", scene.Log);
         foreach (GameObject go in new[] { content.gameObject, link.gameObject, bg.gameObject, cut })
             UnityEngine.Object.DestroyImmediate(go);
     }

@@ -28,7 +28,7 @@ namespace LuaInterface
     {
         internal LuaFunction(LuaState state, int reference) : base(state, reference) { }
 
-        // Calls the function with the arguments and returns all its results.
+        // Calls the function with the arguments and returns all its results, or null when it returns none (as tolua does).
         public object[] Call(params object[] args)
         {
             LuaState st = state;
@@ -46,7 +46,7 @@ namespace LuaInterface
                     throw new LuaException(ToLua.ToStr(l, -1) ?? "error object is not a string");
                 object[] r = new object[l.GetTop() - top - 1];
                 for (int i = 0; i < r.Length; i++) r[i] = ToLua.ToObject(st, l, top + 2 + i);
-                return r;
+                return r.Length == 0 ? null : r;
             }
             finally
             {
