@@ -46,8 +46,7 @@ public static class Start
     static void Set(string setting)
     {
         string[] kv = setting.Split('=', 2);
-        FieldInfo field = typeof(AppConst).GetField(kv[0], BindingFlags.Public | BindingFlags.Static)
-            ?? throw new ArgumentException("AppConst has no setting " + kv[0]);
+        FieldInfo field = typeof(AppConst).GetField(kv[0], BindingFlags.Public | BindingFlags.Static);
         field.SetValue(null, Convert.ChangeType(kv[1], field.FieldType, CultureInfo.InvariantCulture));
     }
 

@@ -195,8 +195,7 @@ load_first = { startload = function() end }
     public void GuideCityAttackEndsInEndCityAnima()
     {
         using var scene = Scene();
-        Directory.CreateDirectory(Path.Combine(scene.Dir, "Resources"));
-        File.WriteAllText(Path.Combine(scene.Dir, "Resources", "CityAtk.prefab"), ": CityAtkCtr");
+        File.WriteAllText(Path.Combine(Resources.Folder, "CityAtk.prefab"), ": CityAtkCtr");
         Transform map = GameObject.Find("GUIRoot").transform.Find("Canvas/ScrollView/Viewport/Content/Map");
         GameManager gm = scene.GameManager.GetComponent<GameManager>();
         NoviceGuideCtr guide = Guide();

@@ -8,7 +8,8 @@ using UnityEngine;
 using Xunit;
 
 // The start's scene (example/Program.cs) in a fresh folder, with the Lua scripts a test gives as its
-// own input (name -> code, written to DIR/Lua), the log captured; Dispose destroys the scene.
+// own input (name -> code, written to DIR/Lua), an empty DIR/Resources for its prefabs, the log captured;
+// Dispose destroys the scene.
 public sealed class TestScene : IDisposable
 {
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "scene-" + Guid.NewGuid().ToString("N"));
@@ -19,6 +20,7 @@ public sealed class TestScene : IDisposable
     public TestScene(params (string name, string code)[] lua)
     {
         Directory.CreateDirectory(Path.Combine(Dir, "Lua"));
+        Directory.CreateDirectory(Path.Combine(Dir, "Resources"));
         foreach (var (name, code) in lua)
             File.WriteAllText(Path.Combine(Dir, "Lua", name + ".lua"), code);
         Console.SetOut(log);

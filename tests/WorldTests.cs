@@ -109,7 +109,6 @@ load_first = { startload = function() print('startload') end }
     // The world: the city-status effect prefabs in Resources.
     static MapManager World(TestScene s)
     {
-        Directory.CreateDirectory(Resources.Folder);
         for (int n = 0; n < 7; n++)
             File.WriteAllText(Path.Combine(Resources.Folder, "CityStatus" + n + ".prefab"), "");
         return s.GameManager.GetComponent<MapManager>();
