@@ -624,16 +624,18 @@ function go() setmarches({ march(31, 1, 5, -1000, 1500, 12, 7, 0), march(32, 1, 
 
     // Job 2 and 4, fingers: two fingers moving apart zoom both maps by their distance ratio around
     // their midpoint; on the zoomed-out world a double tap glides and zooms in to 0.7 around the tap.
+    // The canvases are camera canvases, at a world scale of 0.5.
     [Fact]
     public void FingersPinchAndDoubleTap()
     {
         using var scene = Scene();
         City(scene);
         MapManager map = World(scene);
-        Add<Camera>("Canvas/GuiCamera").orthographicSize = 640;
-        Add<Camera>("Canvas3/MapCamera").orthographicSize = 640;
+        Add<Camera>("Canvas/GuiCamera").orthographicSize = 320;
+        Add<Camera>("Canvas3/MapCamera").orthographicSize = 320;
         foreach (string c in new[] { "Canvas", "Canvas3" })
         {
+            Node(c).localScale = new Vector3(0.5f, 0.5f, 1);
             RectTransform content = Add<RectTransform>(c + "/ScrollView/Viewport/Content");
             content.sizeDelta = new Vector2(100000, 100000);
             content.anchoredPosition = new Vector2(-5000, 5000);

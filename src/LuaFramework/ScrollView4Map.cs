@@ -223,7 +223,7 @@ namespace LuaFramework
             // 调整当前位置
             Vector2 curTileCoord = ConvertScreenToTilePoint(midPoint);
             Vector2 offset = (curTileCoord - preTileCoord) * scale;
-            targetRect.position += new Vector3(offset.x, offset.y, 0);
+            targetRect.localPosition += new Vector3(offset.x, offset.y, 0);
             CheckOutOfBoundary();
         }
 

@@ -194,7 +194,7 @@ namespace LuaFramework
                 t.localScale = new Vector3(scale, scale, t.localScale.z);
                 Vector2 revised = ConvertScreenToTilePoint(midPoint);
                 Vector2 realDelta = (revised - original) * scale;
-                t.position = t.position + new Vector3(realDelta.x, realDelta.y, 0);
+                t.localPosition = t.localPosition + new Vector3(realDelta.x, realDelta.y, 0);
                 CheckOutOfBoundary();
             }
         }
