@@ -844,10 +844,10 @@ namespace LuaFramework
                 fundata.anima = AtkList[i].anima;
                 int nodir = MathScr.GetDir(fundata.anima.transform.localPosition, vLocSol);
 
-                // Directions above 5 are turned into a mirrored direction and played with the
+                // Directions 5 and above are turned into a mirrored direction and played with the
                 // matching run animation.
-                int ncurdir = nodir > 5 ? nodir - 5 : nodir;
-                if (nodir > 5)
+                int ncurdir = nodir >= 5 ? nodir - 5 : nodir;
+                if (nodir >= 5)
                 {
                     fundata.anima.transform.localEulerAngles = new Vector3(0, 180, 0);
                     nodir = nodir - 5;
