@@ -51,9 +51,9 @@ public class LineAnima : MonoBehaviour
             return;
 
         LuaFramework.MusicManager musicmager = AppFacade.Instance.GetManager<LuaFramework.MusicManager>("MusicManager");
-        // The prefab is loaded once from the "atkeffect" bundle and kept in AtkEffect, so later
-        // calls only instantiate it.
-        if (AtkEffect == null)
+        // The prefab is loaded from the "atkeffect" bundle and kept in AtkEffect, so later calls for
+        // the same effect only instantiate it.
+        if (AtkEffect == null || AtkEffect.name != name)
         {
             LuaFramework.DBManager dbMager = AppFacade.Instance.GetManager<LuaFramework.DBManager>("DBManager");
             dbMager.SetDBCtr(DBCtrlType.Type_Get, "atkeffect", null, null, delegate (AssetBundle ab)
@@ -301,6 +301,7 @@ public class LineAnima : MonoBehaviour
             MarchList[i].DestroyMe();
         }
         MarchList.Clear();
+        GameObject.Destroy(CurMaterial);
         GameObject.Destroy(gameObject);
     }
 
@@ -438,9 +439,7 @@ public class LineAnima : MonoBehaviour
         Vector3 vec2 = Vector3.left;
 
         fLineAngle = Mathf.Acos(Vector3.Dot(vec.normalized, vec2));
-        // Uses 3.14 rather than Mathf.PI, so the degrees come out slightly large (a half turn
-        // gives about 180.05).
-        fLineAngle = fLineAngle / 3.14f * 180f;
+        fLineAngle = fLineAngle * Mathf.Rad2Deg;
         if (vDestLocal.y > vSrcLocal.y)
         {
             fLineAngle = -fLineAngle;

@@ -137,7 +137,7 @@ public class PlaneRender : MonoBehaviour
                     vIndices.Add(idx++);
 
                     GameObject obj = new GameObject();
-                    obj.name = idx.ToString();
+                    obj.name = (idx - 1).ToString();
                     obj.transform.parent = trans;
                     obj.transform.position = ver;
 

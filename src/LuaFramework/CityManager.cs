@@ -958,6 +958,10 @@ namespace LuaFramework
                 return;
             }
             sel = GetRoot(nSel);
+            if (sel == null)
+            {
+                return;
+            }
             int nId = 0;
             // The preview always uses the level 1 size key, for example type 5 gives 501.
             nId = nType * 100 + 1;

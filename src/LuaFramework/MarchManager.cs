@@ -132,7 +132,13 @@ namespace LuaFramework
          
          public Vector2[] GetCameraRect(float foffset = 1)
         {
-            return mapManager.GetCameraRect();
+            // The corners are moved out from the centre by foffset, e.g. 1.5 gives a rectangle
+            // half as wide and high again.
+            Vector2[] rect = mapManager.GetCameraRect();
+            Vector2 centre = (rect[0] + rect[2]) / 2;
+            for (int i = 0; i < rect.Length; i++)
+                rect[i] = centre + (rect[i] - centre) * foffset;
+            return rect;
         }
 
          public long GetCurServerTime()
@@ -597,15 +603,18 @@ namespace LuaFramework
             {
             
             yield return new WaitForSeconds(2.0f);
+            Material flash = null;
             if (data != null && data.BuildPic != null)
             {
-                data.BuildPic.material = new Material(Shader.Find("Sprites/FlashColor"));
+                flash = new Material(Shader.Find("Sprites/FlashColor"));
+                data.BuildPic.material = flash;
             }
                 yield return new WaitForSeconds(2.0f);
                if (data != null && data.BuildPic != null)
                 {
                     data.BuildPic.material = null;
                 }
+            Destroy(flash);
          }
            
                     
