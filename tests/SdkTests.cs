@@ -438,6 +438,12 @@ function GetGoldByGiftPack(pack) return 60 end");
         TestScene.FramesWithServer(0.5f);
         Assert.Equal(2, Regex(scene.Log, "sendPorductToServer e30= sku1 7 1").Length);   // the stored pack and count
         Assert.DoesNotContain(TalkingDataGA.Calls, c => c.StartsWith("OnChargeSuccess"));
+
+        // With the SDK off there is no channel: a purchase from the shop does nothing.
+        AppConst.bUseVelroZoSDK = false;
+        Restart();
+        Lua("sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0)");
+        Assert.DoesNotContain("NullReferenceException", scene.Log);
     }
 
     static string[] Regex(string text, string pattern) => System.Text.RegularExpressions.Regex.Matches(text, pattern).Select(m => m.Value).ToArray();

@@ -608,7 +608,10 @@ namespace LuaFramework
         /// <param name="nReciveID"></param>
         public void BuyFromShop(string strBuy, int packageId, int count, string strPackageName, string strPriceBySDK, int nSDKPackID, long nReciveID)
         {
-            SDKScr.ProcessBuy(gamemager.GetServerID(), packageId, strPackageName, count, strBuy, strPriceBySDK, nSDKPackID, nReciveID);
+            if (SDKScr != null)
+            {
+                SDKScr.ProcessBuy(gamemager.GetServerID(), packageId, strPackageName, count, strBuy, strPriceBySDK, nSDKPackID, nReciveID);
+            }
         }
 
         /// <summary>
