@@ -475,6 +475,7 @@ public class FJSDK : channelSDK
 		if (www.error != null) {
 			Debuger.Log("error is login:" + www.error + "  " + sign);
 			ShowTip(www.error, 1.5f);
+			LoginResultFail (FAIL);
 		} else {
 			Debuger.Log("request ok login");
 			loginBackMsg login = JsonUtility.FromJson<loginBackMsg> (www.text);
@@ -527,6 +528,7 @@ public class FJSDK : channelSDK
 		if (www.error != null) {
 			Debuger.Log("error is login:" + www.error + "  " + sign );
 			ShowTip(www.error, 1.5f);
+			LoginResultFail (FAIL);
 		} else {
 			Debuger.Log("request ok login");
 			loginBackMsg login = JsonUtility.FromJson<loginBackMsg> (www.text);

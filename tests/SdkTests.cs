@@ -366,6 +366,19 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         Assert.True(Shown("PopupTip"));
         Assert.DoesNotContain("ValvoRioLogin", scene.Log);
         Assert.Null(Db("ValvoRioPrevLoginType"));
+
+        // An account saved by an earlier start signs in on its own; unreachable, each LoginToServer shows the tip
+        // and the choose panel, and the next one tries again.
+        DBManager db = AppFacade.Instance.GetManager<DBManager>("DBManager");
+        db.SetDBCtr(DBCtrlType.Type_Updata, "ValvoRioAccount", Encoding.UTF8.GetBytes("player1:pw123"));
+        db.SetDBCtr(DBCtrlType.Type_Updata, "ValvoRioPrevLoginType", Encoding.UTF8.GetBytes("1"));
+        for (int tries = 2; tries <= 3; tries++)
+        {
+            Lua("sdk:LoginToServer()");
+            Until(() => TestScene.Count(scene.Log, "error is login") == tries);
+            Assert.Equal(tries, TestScene.Count(scene.Log, "error is login"));
+            Assert.True(Shown("ChooseLoginMode") && !Shown("Login"));
+        }
     }
 
     // Job 6a: an FJ purchase: the pay chooser, a signed order from the pay server, then WeChat (the stand-in
