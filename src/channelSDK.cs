@@ -132,8 +132,8 @@ public class channelSDK : Base
 
 
 	/// <summary>
-	/// Stores the Android activity, makes this object the static instance used by the billing
-	/// callbacks, then connects to Google Play billing.
+	/// Stores the Android activity and makes this object the static instance used by the billing
+	/// callbacks; billing connects once LoadOrderInfoInLocal has read the saved orders.
 	/// </summary>
 	public virtual void InitSDK(AndroidJavaObject obj, AndroidJavaClass cur)
     {
@@ -145,7 +145,6 @@ public class channelSDK : Base
         {
             Util.Log("************************************************************************************Init SDK instance is null", true,false,"<color=#ffffff>");
         }
-        InitGoogleIAP();
 
     }
     public virtual void InitUI()
@@ -655,10 +654,8 @@ public class channelSDK : Base
     //这个函数在initGoogle时会自动检查到当前账号有未发出去的订单。
     public static void OnRetrieveProductsFinised(BillingResult result)
     {
-        // The handler removes itself, so only the first inventory query after a connect is
-        // processed; CheckGoogleConnect adds it back only when the connection is down.
-        AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveProductsFinised;
-        
+        // The handler stays registered, so the queries made by OnProductConsumed and by a
+        // response 7 are processed too.
         if (result.IsSuccess)
         {
             // Only the first purchase is handled because of the break; after it is consumed,

@@ -415,9 +415,9 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         Assert.DoesNotContain(ReYunTrack.Calls, c => c.StartsWith("payment"));
     }
 
-    // Job 6b: a Google purchase (the base channel): billing answers unpaid, so it ends in BuyFail and nothing is
-    // delivered; only the test's own paid answer keeps the order in the DB, and a later start reloads it and
-    // resends it when Google says the item is still owned.
+    // Job 6b: a Google purchase (the base channel, billing connected by the city's entry): billing answers unpaid,
+    // so it ends in BuyFail and nothing is delivered; only the test's own paid answer keeps the order in the DB, and
+    // a later start reloads it and resends it each time Google says the item is still owned.
     [Fact]
     public void GooglePurchaseStaysUnpaidAndAPaidOrderIsKeptAndReloaded()
     {
@@ -425,7 +425,9 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
 function sendPorductToServer(json, sku, token, sig, pack, count, to) print('sendPorductToServer ' .. json .. ' ' .. sku .. ' ' .. pack .. ' ' .. count) end
 function call_message_box(kind, text) print('message_box ' .. text) end
 function GetGoldByGiftPack(pack) return 60 end");
-        Lua("gm:SetHash({ id = 42, name = 'bob', national_flag = 1 }) sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0) sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0)");
+        Lua("gm:SetHash({ id = 42, name = 'bob', national_flag = 1 }) sdk:getChannelSDK():LoadOrderInfoInLocal()");   // the city's entry connects billing
+        Until(() => AndroidInAppPurchaseManager.Client.IsConnected);
+        Lua("sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0) sdk:BuyFromShop('sku1', 7, 1, 'Gift', '0.99', 0, 0)");
         Assert.Contains("message_box 当前订单未完成，请稍后！", scene.Log);
         Assert.Single(TalkingDataGA.Calls, c => c.StartsWith("OnChargeRequest 42-") && c.Contains(" sku1 0.99") && c.EndsWith(" CNY 60 GOOGLE"));
         TestScene.FramesWithServer(0.2f);
@@ -451,6 +453,21 @@ function GetGoldByGiftPack(pack) return 60 end");
         TestScene.FramesWithServer(0.5f);
         Assert.Equal(2, Regex(scene.Log, "sendPorductToServer e30= sku1 7 1").Length);   // the stored pack and count
         Assert.DoesNotContain(TalkingDataGA.Calls, c => c.StartsWith("OnChargeSuccess"));
+        AndroidInAppPurchaseManager.NextPurchaseResult = new BillingResult(7, "Item already owned.");   // owned, asked again
+        Lua("sdk:BuyFromShop('sku1', 9, 3, 'Other', '1.99', 0, 0)");
+        TestScene.FramesWithServer(0.5f);
+        Assert.Equal(3, Regex(scene.Log, "sendPorductToServer e30= sku1 7 1").Length);
+
+        // The next start of the program (a new billing plugin) with the purchase still owned: not consumed at the
+        // boot, it is resent once the city has loaded the saved orders.
+        Object.DestroyImmediate(GameObject.Find("AndroidInAppPurchaseManager"));
+        AndroidInAppPurchaseManager.Client.Inventory.Purchases.Add(paid);
+        Restart();
+        TestScene.FramesWithServer(0.3f);
+        Assert.Single(AndroidInAppPurchaseManager.Client.Inventory.Purchases);
+        Lua("gm:SetHash({ id = 42, name = 'bob', national_flag = 1 }) sdk:getChannelSDK():LoadOrderInfoInLocal()");
+        Until(() => Regex(scene.Log, "sendPorductToServer e30= sku1 7 1").Length == 4);
+        Assert.Equal(4, Regex(scene.Log, "sendPorductToServer e30= sku1 7 1").Length);
 
         // With the SDK off there is no channel: a purchase from the shop does nothing.
         AppConst.bUseVelroZoSDK = false;
