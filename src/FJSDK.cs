@@ -1112,8 +1112,8 @@ public class FJSDK : channelSDK
 		} else {
 			Debuger.Log("request ok send receipt: " + www.text);
 			sendReceiptBackMsg back = JsonUtility.FromJson<sendReceiptBackMsg> (www.text);
-			BuyFinished(platformTransID);
 			if (back.rs == SUCCESS) {
+				BuyFinished(platformTransID);
 			} else {
 				ShowErrorTip(back.rs);
 			}
