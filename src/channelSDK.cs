@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using System.Xml.Serialization;
 using LuaFramework;
 
@@ -304,8 +305,8 @@ public class channelSDK : Base
         curSid = sid;
         curPriceID = priceID;
         // If the price text does not parse, curPrice becomes 0 and that value is used for payment
-        // and analytics.
-        double.TryParse(priceBySDK, out curPrice);
+        // and analytics. The text is read with '.' as the decimal point whatever the device's locale.
+        double.TryParse(priceBySDK, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out curPrice);
         curGiftPackageID = giftPackageID;
         curGiftPackageName = giftPackageName;
         curToUserID = toUser;
@@ -364,7 +365,7 @@ public class channelSDK : Base
         
         // Passes server, pack, buyer and recipient to Alipay as one comma-joined string.
         string spareParam = curSid + "," + curGiftPackageID + "," + curUserID + "," + curToUserID;//备用参数
-        AlipaySdk.Pay(transID, curGiftPackageName == null ? "礼包订单:" + transID : curGiftPackageName, "购买礼包", curPrice.ToString(), m_AliPayURL, spareParam);
+        AlipaySdk.Pay(transID, curGiftPackageName == null ? "礼包订单:" + transID : curGiftPackageName, "购买礼包", curPrice.ToString(CultureInfo.InvariantCulture), m_AliPayURL, spareParam);
         isPurchasing = false;
     }
     protected virtual void WeChatPay(string transID)
@@ -513,7 +514,7 @@ public class channelSDK : Base
         
         curOrderId = thirdOrderID;
         curPriceID = priceID;
-        curPrice = double.Parse(price);
+        curPrice = double.Parse(price, CultureInfo.InvariantCulture);
         curGiftPackageID = int.Parse(giftPackage);
         curCount = int.Parse(count);
         curToUserID = long.Parse(toUser);
@@ -726,7 +727,7 @@ public class channelSDK : Base
             }
             // Saves the order before sending it to the server so it can be resent after a restart
             // if the server never confirms it.
-            instance.AddOrderInfoToList(googleOrderID, instance.curOrderId, instance.curUserID, instance.curPriceID, instance.curPrice.ToString(), 
+            instance.AddOrderInfoToList(googleOrderID, instance.curOrderId, instance.curUserID, instance.curPriceID, instance.curPrice.ToString(CultureInfo.InvariantCulture), 
                 instance.curGiftPackageID.ToString(), instance.curCount.ToString(), instance.curToUserID.ToString());
             instance.GooglePayCompleted(googleOrderID, sgJson, sSku, sgToken,sgSignature);
             unconsumedProducts++;

@@ -413,6 +413,21 @@ panel_chat = { setinputh = function(h) print('setinputh ' .. h) end }");
         Assert.Matches("^com.squid.platformsdk.Alipay.payV2 order-\\d+\\|6\\|Gift\\|购买礼包\\|" + url + "ali_notify\\|\\d+,7,42,0,", AndroidJavaClass.Calls.Last());
         Assert.DoesNotContain(AndroidJavaClass.Calls, c => c.Contains("WeChat.pay"));
         Assert.DoesNotContain(ReYunTrack.Calls, c => c.StartsWith("payment"));
+
+        // On a device whose locale writes 6,5 the shop's price 6.5 is still 6.5 (it was read as 65).
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Lua("sdk:BuyFromShop('gift_6', 7, 1, 'Gift', '6.5', 0, 0)");
+            Click("Pay/Alipay");
+            Until(() => AndroidJavaClass.Calls.Count(c => c.Contains("payV2")) == 2);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Matches("^com.squid.platformsdk.Alipay.payV2 order-\\d+\\|6.5\\|Gift\\|", AndroidJavaClass.Calls.Last());
     }
 
     // Job 6b: a Google purchase (the base channel, billing connected by the city's entry): billing answers unpaid,
