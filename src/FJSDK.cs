@@ -394,8 +394,9 @@ public class FJSDK : channelSDK
 						{
 							string acc = Encoding.UTF8.GetString(dataUser.ByteData);
 							string[] accArr = acc.Split(new char[]{':'});
-							this.m_Username = accArr[0];
-							this.m_Password = accArr[1];
+							// The password has letters and digits only, so the name is all before the last ':'.
+							this.m_Username = string.Join(":", accArr, 0, accArr.Length - 1);
+							this.m_Password = accArr[accArr.Length - 1];
 							StartCoroutine(PostLogin (m_Username, m_Password));
 						}
 					}, null, false);
@@ -624,8 +625,9 @@ public class FJSDK : channelSDK
 				{
 					string acc = Encoding.UTF8.GetString(dataUser.ByteData);
 					string[] accArr = acc.Split(new char[]{':'});
-					this.m_Username = accArr[0];
-					this.m_Password = accArr[1];
+					// The password has letters and digits only, so the name is all before the last ':'.
+					this.m_Username = string.Join(":", accArr, 0, accArr.Length - 1);
+					this.m_Password = accArr[accArr.Length - 1];
 					m_LoginName.text = m_Username;
 					m_LoginPassword.text = m_Password;
 				}
