@@ -716,6 +716,9 @@ namespace LuaFramework
                 // Example: base B, token abc, user 42, zone 3 gives
                 // B/RegID?type=reg&RegID=abc&UID=42&zoneID=3.
                 string urlstr = strURL + "/RegID?type=reg&RegID=" + strRegID + "&UID=" + strUserID + "&zoneID=" + gamemager.GetServerID();
+                // On the repeated retry SendMsgToServer has not handed the native side its data yet.
+                if (IsInvoking("SendGCM"))
+                    SetGCMDataToAnroid(strURL);
                 WWW myData = new WWW(urlstr);
 
                 Util.Log("send gcm to server success");
@@ -872,8 +875,8 @@ namespace LuaFramework
         }
 
         /// <summary>
-        /// This drops the Android handles, channel component, mission records and cached id. It
-        /// does not touch the cached user name, bInitSdk or strDomainUrl.
+        /// This drops the Android handles, channel component, mission records and cached id and
+        /// name. It does not touch bInitSdk or strDomainUrl.
         /// </summary>
         public override void Reset()
         {
@@ -886,6 +889,7 @@ namespace LuaFramework
             MissionFailtList = new List<string>();
             _support = null;
             strCurID = string.Empty;
+            struser = string.Empty;
         }
 
     }
