@@ -1497,8 +1497,9 @@ namespace LuaFramework {
                 int nIndex = 0;
                 foreach (DictionaryEntry info in hash) {
                     Hashtable dic = (Hashtable)info.Value;
+                    int nPanel = nIndex;
                     Panelmager.CreatePanelObj((string)dic["name"], System.Convert.ToInt32(dic["fun"]), () => {
-                        UpdateMager.RefreshProcess((int)(70 + fValue * nIndex), 100);
+                        UpdateMager.RefreshProcess((int)(70 + fValue * nPanel), 100);
                     });
                     nIndex += 1;
                 }
