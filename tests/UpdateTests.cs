@@ -113,7 +113,8 @@ end", 0, ("update_ver.txt", T("VER = 7 --" + new string('-', 120))), ("version/a
     }
 
     // A gateway of the test's own that answers each connection as told: a 3-byte reply, a header that
-    // promises 10 bytes and sends 4 before closing, a reset.
+    // promises 10 bytes and sends 4 before closing, a reset, an answer that closes at the next request
+    // (keep), a close with no answer.
     static int FakeGate(params string[] answers)
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
@@ -129,7 +130,12 @@ end", 0, ("update_ver.txt", T("VER = 7 --" + new string('-', 120))), ("version/a
                     s.Send(new byte[] { 0, 7, 0, 0 });
                 else if (a == "cut")
                     s.Send(new byte[] { 0, 14, 0, 0, 0, 10, 1, 2, 3, 4 });
-                else
+                else if (a == "keep")
+                {
+                    s.Send(new byte[] { 0, 7, 0, 0, 0, 3, 118, 61, 56 });
+                    s.Receive(new byte[1024]);
+                }
+                else if (a == "reset")
                     s.LingerState = new LingerOption(true, 0);
                 if (a == "short")
                     keep.Add(s);
@@ -144,24 +150,27 @@ end", 0, ("update_ver.txt", T("VER = 7 --" + new string('-', 120))), ("version/a
 
     // Job 2, error paths: refused on both ports gives connect_error; refused on the first port goes on to
     // the domain's; a short header gives len_error, a cut body read_error2, a reset read_error, and the next
-    // request after the reset connects again.
+    // request after the reset connects again. A kept connection that the gateway closed is tried once more
+    // on a new one; a new one that the gateway closes gives read_error at once.
     [Fact]
     public void GatewayErrorsGiveTheirCodes()
     {
         int closed = TestScene.ClosedPort();
-        int fake = FakeGate("short", "cut", "reset");
+        int fake = FakeGate("short", "cut", "reset"), fake2 = FakeGate("keep", "keep", "close", "close", "close");
         Boot(@"function get(p, p2) print('got', um:GetDataFromGate('version', '127.0.0.1', p, 'localhost', p2, 'android', nil)) end
 function update_check.connectserver(s)
   get(CLOSED, CLOSED) get(CLOSED, GATE) um:CloseGateWaySocket()
   get(FAKE, FAKE) um:CloseGateWaySocket() get(FAKE, FAKE) um:CloseGateWaySocket() get(FAKE, FAKE) get(GATE, GATE)
-end".Replace("CLOSED", closed.ToString()).Replace("FAKE", fake.ToString()), 0, ("version/android", T("v=7")));
+  um:CloseGateWaySocket() get(FAKE2, FAKE2) get(FAKE2, FAKE2) um:CloseGateWaySocket() get(FAKE2, FAKE2)
+end".Replace("CLOSED", closed.ToString()).Replace("FAKE2", fake2.ToString()).Replace("FAKE", fake.ToString()), 0, ("version/android", T("v=7")));
         string s = Log;
-        string[] codes = { "connect_error", "ok", "len_error", "read_error2", "read_error", "ok" };
+        string[] codes = { "connect_error", "ok", "len_error", "read_error2", "read_error", "ok", "ok", "ok", "read_error" };
         int at = 0;
         foreach (string code in codes)
             Assert.True((at = s.IndexOf("download " + code + "\n", at) + 1) > 0, code);
-        Assert.Equal(4, TestScene.Count(s, "got\tfalse"));
-        Assert.Equal(4, TestScene.Count(s, "connectgatefail"));
+        Assert.Equal(5, TestScene.Count(s, "got\tfalse"));
+        Assert.Equal(5, TestScene.Count(s, "connectgatefail"));
+        Assert.Equal(8, TestScene.Count(s, "delay "));
     }
 
     // Job 3: parallel HTTP gateway requests; onGatewayReqFinish once all are done; GetGatewayReq gives the

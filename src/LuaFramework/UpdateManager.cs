@@ -688,7 +688,9 @@ namespace LuaFramework {
         }
         public string getGaywayFile(string strcmd, string ip, int port, string domain, int port2, string name, ref byte[] ret)
         {
-
+            // A kept connection that fails is closed and the request tried once more on a new one; a
+            // new connection that fails ends the request.
+            bool bKept = m_gateWaySock != null;
             if (!ConnectGateWay(ip, port, domain, port2))
             {
                 return "connect_error";
@@ -717,13 +719,13 @@ namespace LuaFramework {
                 if (haswrite <= 0)
                 {
                     CloseGateWaySocket();
-                    return getGaywayFile(strcmd, ip, port, domain,port2, name, ref ret);
+                    return bKept ? getGaywayFile(strcmd, ip, port, domain,port2, name, ref ret) : "connect_error";
                 }
             }
             catch (SocketException)
             {
                 CloseGateWaySocket();
-                return getGaywayFile(strcmd, ip, port, domain, port2, name, ref ret);
+                return bKept ? getGaywayFile(strcmd, ip, port, domain, port2, name, ref ret) : "connect_error";
             }
             int readnum = 0;
             byte[] readbyte = new byte[6];
@@ -738,10 +740,11 @@ namespace LuaFramework {
             if (readnum == 0)
             {
                 CloseGateWaySocket();
-                return getGaywayFile(strcmd, ip, port, domain, port2, name, ref ret);
+                return bKept ? getGaywayFile(strcmd, ip, port, domain, port2, name, ref ret) : "read_error";
             }
             if (readnum != 6)
             {
+                CloseGateWaySocket();
                 return "len_error";
             }
             int textlen = readbyte[4] * 256 + readbyte[5];
