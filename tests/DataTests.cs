@@ -93,7 +93,8 @@ end }"));
     // Job 2: the first run copies the shipped DB into a persistentDataPath with capitals and opens that
     // file; a restart with the same DB version opens the kept DB as it is; a DB-version change deletes
     // the DB and the bundles, copies it again and records the version. After each restart the orders
-    // run on one coroutine again (a burst all succeeds).
+    // run on one coroutine again (a burst all succeeds). A shipped DB that cannot be read leaves no DB
+    // and no recorded version behind.
     [Fact]
     public void DbIsCopiedOnFirstRunKeptAndReplacedOnVersionChange()
     {
@@ -120,6 +121,13 @@ end }"));
         Assert.Equal(12, Results(scene).Count(r => r.StartsWith("r k") && r.EndsWith("true v" + r[3])));
         Assert.False(Directory.Exists(Path.Combine(persistent, "Assetbundles")));
         Assert.Equal(AppConst.strDBVersion, PlayerPrefs.GetString("set_dbversion"));
+
+        PlayerPrefs.SetString("set_dbversion", "0");
+        Start.Configure(persistent, Path.Combine(scene.Dir, "nostreaming"), scene.Dir);
+        AppFacade.RestartApp();
+        scene.Run(3f);
+        Assert.False(File.Exists(Path.Combine(persistent, "DataFile.db")));
+        Assert.NotEqual(AppConst.strDBVersion, PlayerPrefs.GetString("set_dbversion"));
     }
 
     static void Bundle(string folder, string name, string text)

@@ -279,13 +279,16 @@ namespace LuaFramework
             WWW www = new WWW(strPath);
             yield return www;
 
-            // An error is logged but does not stop the code. When isDone is true, the copy still
-            // proceeds with whatever bytes the request returned.
+            // A failed read stops here: nothing is written or opened and the DB version is not
+            // recorded, so the next start copies again.
             if (www.error != null)
             {
                 Util.Log(www.error);
                 Util.Log("转移DB 失败!"+strPath);
                 Logmager.AddTalkingDataGAEvent("MoveDBFail");
+                www.Dispose();
+                gamemager.OpenMsg("DB Order is error \nPlease restart game.", MsgType.None);
+                yield break;
             }
 
             if (www.isDone)
