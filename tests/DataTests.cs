@@ -65,7 +65,8 @@ end }"));
     }
 
     // Close, a failed open (every order then comes back failed), and a second open of the right file:
-    // one processing coroutine uses the handle again, so a burst of orders all succeed.
+    // one processing coroutine uses the handle again, so a burst of orders all succeed. After a close,
+    // InitDataByEdit opens the shipped DB in streamingAssetsPath, where a write succeeds.
     [Fact]
     public void FailedOpenFailsOrdersAndReopenWorks()
     {
@@ -88,6 +89,19 @@ end }"));
         for (int i = 1; i <= 5; i++)
             Assert.Contains("r k" + i + " true v" + i, r);
         Assert.Equal(14, r.Length);
+
+        string shipped = Path.Combine(scene.Dir, "streaming", "DataFolder");
+        Directory.CreateDirectory(shipped);
+        File.Copy(Path.Combine(Application.streamingAssetsPath, "DataFolder", "DataFile.db"), Path.Combine(shipped, "DataFile.db"));
+        Application.streamingAssetsPath = Path.GetDirectoryName(shipped);
+        DBManager db = AppFacade.Instance.GetManager<DBManager>("DBManager");
+        db.SetDBCtr(DBCtrlType.Type_Close, "");
+        scene.Run(0.5f);
+        db.InitDataByEdit();
+        bool wrote = false;
+        db.SetDBCtr(DBCtrlType.Type_Updata, "edit", new byte[] { 1 }, d => wrote = d.bSucces);
+        scene.Run(0.5f);
+        Assert.True(wrote);
     }
 
     // Job 2: the first run copies the shipped DB into a persistentDataPath with capitals and opens that

@@ -255,7 +255,7 @@ namespace LuaFramework
                 return;
             }
 
-            SetDBCtr(DBCtrlType.Type_Open, string.Empty, null, delegate(DBCtrData data)
+            SetDBCtr(DBCtrlType.Type_Open, original_data_path, null, delegate(DBCtrData data)
             {
             }, null , false);
         }
