@@ -435,9 +435,10 @@ namespace LuaFramework
                         WWW_RunningList.Add(data.strKey);
 
                         // This overwrites the shared strPath field that the database copy also
-                        // uses.
+                        // uses. The persistent folder is a plain path, which WWW reads only as a
+                        // file:// URL (on Android, streamingAssetsPath is a URL already).
                         strPath = Application.persistentDataPath + "/Assetbundles/" + data.strKey;
-                        www = new WWW(strPath);
+                        www = new WWW("file://" + strPath);
 
                         yield return www;
 
