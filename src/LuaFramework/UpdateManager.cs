@@ -386,6 +386,7 @@ namespace LuaFramework {
                     {
                         ErrorList.Add(strFile, nFolder);
                     }
+                    temp.Dispose();
                     continue;
                 }
                 if (temp.isDone)
