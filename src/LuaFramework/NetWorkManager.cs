@@ -318,7 +318,8 @@ namespace LuaFramework
             {
                 Util.Log("The " + nReconnectTime + "  time", true, false, "<color=#ffffff>");
                 nReconnectTime++;
-                
+                if (ClientSock != null)
+                    ClientSock.Close();
                 ClientSock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 IAsyncResult result = ClientSock.BeginConnect(SeverIP, new AsyncCallback(connectCallback), ClientSock);
                 Util.Log("connectIP:" + SeverIP.ToString(), true, false, "<color=#ffffff>");
@@ -464,6 +465,9 @@ namespace LuaFramework
                     send_start_tm = Time.time;
                     SocketError send_err;
                     IAsyncResult async_result = ClientSock.BeginSend(send_bytes, 0, send_bytes.Length, SocketFlags.None,out send_err, new AsyncCallback(sendCallback), ClientSock);
+                    // A send that fails at once has no callback, so the next one may start.
+                    if (async_result == null)
+                        bSendComplated = true;
                 }
                 else
                 {
@@ -491,19 +495,27 @@ namespace LuaFramework
         private void sendCallback(IAsyncResult asyncSend)
         {
 
-            // This runs on a thread-pool thread. If the socket was closed or replaced meanwhile,
-            // ClientSock may be null or a different socket than the one the send started on.
-            int sendLen = ClientSock.EndSend(asyncSend);
+            // This runs on a thread-pool thread. The send ends on the socket it started on, which may
+            // have been closed meanwhile (ClientSock then null or a new socket); the packet is taken
+            // before the flag lets the next send replace it, and formatted in a builder of its own.
+            try
+            {
+                int sendLen = ((Socket)asyncSend.AsyncState).EndSend(asyncSend);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            byte[] sent = msg;
             bSendComplated = true;
             if (!AppConst.bPostInfoToServer)
                 return;
-            sendoutinfo.Length = 0;
-            if(msg == null || msg.Length == 0)
+            StringBuilder sendoutinfo = new StringBuilder();
+            if(sent == null || sent.Length == 0)
             {
             }
             else
             {
-                foreach(byte p in msg)
+                foreach(byte p in sent)
                 {
                     sendoutinfo.Append(string.Format("{0:X2}",p));
                 }
