@@ -148,8 +148,8 @@ end", 0, ("update_ver.txt", T("VER = 7 --" + new string('-', 120))), ("version/a
         return ((IPEndPoint)l.LocalEndpoint).Port;
     }
 
-    // Job 2, error paths: refused on both ports gives connect_error; refused on the first port goes on to
-    // the domain's; a short header gives len_error, a cut body read_error2, a reset read_error, and the next
+    // Job 2, error paths: refused on both ports, or on the first port with a domain that does not
+    // resolve, gives connect_error; refused on the first port goes on to the domain's; a short header gives len_error, a cut body read_error2, a reset read_error, and the next
     // request after the reset connects again. A kept connection that the gateway closed is tried once more
     // on a new one; a new one that the gateway closes gives read_error at once.
     [Fact]
@@ -157,19 +157,19 @@ end", 0, ("update_ver.txt", T("VER = 7 --" + new string('-', 120))), ("version/a
     {
         int closed = TestScene.ClosedPort();
         int fake = FakeGate("short", "cut", "reset"), fake2 = FakeGate("keep", "keep", "close", "close", "close");
-        Boot(@"function get(p, p2) print('got', um:GetDataFromGate('version', '127.0.0.1', p, 'localhost', p2, 'android', nil)) end
+        Boot(@"function get(p, p2, d) print('got', um:GetDataFromGate('version', '127.0.0.1', p, d or 'localhost', p2, 'android', nil)) end
 function update_check.connectserver(s)
-  get(CLOSED, CLOSED) get(CLOSED, GATE) um:CloseGateWaySocket()
+  get(CLOSED, CLOSED, 'nohost.invalid') get(CLOSED, CLOSED) get(CLOSED, GATE) um:CloseGateWaySocket()
   get(FAKE, FAKE) um:CloseGateWaySocket() get(FAKE, FAKE) um:CloseGateWaySocket() get(FAKE, FAKE) get(GATE, GATE)
   um:CloseGateWaySocket() get(FAKE2, FAKE2) get(FAKE2, FAKE2) um:CloseGateWaySocket() get(FAKE2, FAKE2)
 end".Replace("CLOSED", closed.ToString()).Replace("FAKE2", fake2.ToString()).Replace("FAKE", fake.ToString()), 0, ("version/android", T("v=7")));
         string s = Log;
-        string[] codes = { "connect_error", "ok", "len_error", "read_error2", "read_error", "ok", "ok", "ok", "read_error" };
+        string[] codes = { "connect_error", "connect_error", "ok", "len_error", "read_error2", "read_error", "ok", "ok", "ok", "read_error" };
         int at = 0;
         foreach (string code in codes)
             Assert.True((at = s.IndexOf("download " + code + "\n", at) + 1) > 0, code);
-        Assert.Equal(5, TestScene.Count(s, "got\tfalse"));
-        Assert.Equal(5, TestScene.Count(s, "connectgatefail"));
+        Assert.Equal(6, TestScene.Count(s, "got\tfalse"));
+        Assert.Equal(6, TestScene.Count(s, "connectgatefail"));
         Assert.Equal(8, TestScene.Count(s, "delay "));
     }
 

@@ -666,7 +666,9 @@ namespace LuaFramework {
                             Logmager.AddDataToCache("connecttime" + connectIdx, delay.ToString("F4"));
                             Logmager.AddDataToCache("connectcdn", domain);
                         }
-                        catch (SocketException)
+                        // A domain that does not resolve leaves realip null, which Connect refuses
+                        // with an ArgumentNullException.
+                        catch (Exception)
                         {
                             if (m_gateWaySock != null)
                             {
