@@ -97,10 +97,11 @@ internal class iTweenRunner : MonoBehaviour
     void Begin(Tween t)
     {
         t.started = true;
-        // A new tween of the same kind replaces a running one, as iTween's conflict check does.
+        // A new tween of the same kind replaces a running one, as iTween's conflict check does; that
+        // check leaves value tweens out, so ValueTo tweens run side by side.
         string group = t.kind == "moveby" ? "move" : t.kind;
         foreach (Tween o in tweens.ToArray())
-            if (o != t && o.started && !o.stopped && (o.kind == "moveby" ? "move" : o.kind) == group) { o.stopped = true; tweens.Remove(o); }
+            if (o != t && o.started && !o.stopped && group != "value" && (o.kind == "moveby" ? "move" : o.kind) == group) { o.stopped = true; tweens.Remove(o); }
         Hashtable a = t.args;
         t.local = a.Contains("islocal") && Convert.ToBoolean(a["islocal"]);
         switch (t.kind)
