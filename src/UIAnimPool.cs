@@ -112,6 +112,7 @@ public class UIAnima1 : UIAnimCommpont
 
         // Stops any running open animation so the close tweens do not fight it.
         iTween.Stop(Uiobj);
+        bClose = true;
         UiGroup.alpha = 1;
         trans.localScale = Vector3.one;
         iTween.ValueTo(Uiobj, iTween.Hash(
@@ -129,9 +130,13 @@ public class UIAnima1 : UIAnimCommpont
         ));
 
         // The second scale step starts when the first ends, timed by the timer manager rather than
-        // chained through iTween.
+        // chained through iTween; a PlayAnima in between cancels it.
         timeager.Add(fScaleTimeByClose, p =>
         {
+            if (!bClose)
+            {
+                return;
+            }
             iTween.ScaleTo(Uiobj, iTween.Hash(
                 "scale", vCloseScale,
                 "islocal", true,
@@ -168,6 +173,7 @@ public class UIAnima1 : UIAnimCommpont
         }
 
         iTween.Stop(Uiobj);
+        bClose = false;
         Uiobj.SetActive(true);
         trans.localScale = vOrignalScale;
         UiGroup.alpha = 0;
@@ -496,12 +502,16 @@ public class UIAnima3 : UIAnimCommpont
             return;
         }
 
-        bPlayAnima = false;
+        bPlayAnima = true;
         for (int i = 0; i < ChildAnima.Count; i++)
         {
             ChildAnima[i].StartAnima(fChildMove);
         }
 
+        // A show during a hide takes over: the hide's fade stops, so HideComplete does not
+        // deactivate the panel.
+        iTween.Stop(Uiobj);
+        bHideAnima = false;
         UiGroup.alpha = 0;
         iTween.ValueTo(Uiobj, iTween.Hash(
             "onupdate", "ValueChange",
@@ -515,6 +525,7 @@ public class UIAnima3 : UIAnimCommpont
     public override void HideAnima()
     {
         Init();
+        bPlayAnima = false;
         // Skips if already hiding or the panel is inactive, since an inactive object cannot run
         // the tween.
         if (bHideAnima || !Uiobj.activeSelf)

@@ -263,7 +263,8 @@ load_first = { startload = function() end }
     }
     // A panel's LuaBehaviour plays its UIAnima1 child by name (scale 0.9 -> 1.05 -> 1, alpha 0 -> 1),
     // Disable hides it (alpha to 0, then inactive at scale 1) and Enable shows it again; UIAnima3
-    // fades while its ChildMoveAnima children move in from their offset and back out.
+    // fades while its ChildMoveAnima children move in from their offset and back out, and a show
+    // during its hide keeps it shown.
     [Fact]
     public void PanelAnimationsShowAndHide()
     {
@@ -310,6 +311,12 @@ load_first = { startload = function() end }
         Assert.Equal(-50f, child.transform.localPosition.y);
         Frames(0.4f);
         Assert.Equal(50f, child.transform.localPosition.y);
+        Assert.Equal(1f, p3.GetComponent<CanvasGroup>().alpha);
+        a3.HideAnima();
+        Frames(0.1f);
+        a3.PlayAnima();
+        Frames(0.4f);
+        Assert.True(p3.activeSelf);
         Assert.Equal(1f, p3.GetComponent<CanvasGroup>().alpha);
         a3.HideAnima();
         Frames(0.4f);
