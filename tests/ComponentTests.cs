@@ -47,8 +47,9 @@ load_first = { startload = function() end }
     static readonly PointerEventData Pointer = new PointerEventData(null);
 
     // UIButton3: a press sinks the button and its followers and swaps the pressed sprite; the release
-    // clicks, plays the up sound, logs, hides the guide finger and, when still over the button, logs
-    // again once the recovery tween ends; a release after leaving the button logs once.
+    // clicks, plays the up sound and, once the recovery tween ends, logs and hides the guide finger;
+    // a release after leaving the button, or a drag of the list that starts on it, logs at once and
+    // does not click.
     [Fact]
     public void UIButton3PressMovesFollowersAndReleaseClicksAndLogs()
     {
@@ -83,17 +84,19 @@ load_first = { startload = function() end }
         string log = scene.Log.Substring(from);
         Assert.Equal(0f, btn.transform.localPosition.y, 3);
         Assert.Equal(5f, icon.transform.localPosition.y, 3);
-        Assert.Equal(2, TestScene.Count(log, "LogManager :Buy:Shop/Buy"));
-        Assert.Equal(2, TestScene.Count(log, "LUA noviceguide.showfingerobj false"));
+        Assert.Equal(1, TestScene.Count(log, "LogManager :Buy:Shop/Buy"));
+        Assert.Equal(1, TestScene.Count(log, "LUA noviceguide.showfingerobj false"));
 
         from = scene.Log.Length;
         btn.OnPointerDown(Pointer);
         Frames(0.2f);
         btn.OnPointerExit(Pointer);
         btn.OnPointerUp(Pointer);
+        btn.OnPointerDown(Pointer);
+        btn.OnPointerUp(new PointerEventData(null) { dragging = true });
         Frames(0.3f);
-        Assert.Equal(2, clicks);
-        Assert.Equal(1, TestScene.Count(scene.Log.Substring(from), "LogManager :Buy:Shop/Buy"));
+        Assert.Equal(1, clicks);
+        Assert.Equal(2, TestScene.Count(scene.Log.Substring(from), "LogManager :Buy:Shop/Buy"));
         UnityEngine.Object.DestroyImmediate(root.gameObject);
     }
 

@@ -194,11 +194,19 @@ namespace UnityEngine.UI
 
         public override void OnPointerUp(PointerEventData eventData)
         {
+            // A drag that starts on the button (the scroll list moving) ends the press as leaving
+            // the button does.
+            if (eventData.dragging)
+            {
+                bEnterBtn = false;
+            }
             ButtonAnima(eventData);
 
-            // The click is raised on every pointer release, even when the pointer has left the
-            // button.
-            base.OnPointerClick(eventData);
+            // The click is raised only for a release over the button.
+            if (bEnterBtn)
+            {
+                base.OnPointerClick(eventData);
+            }
 
             if (strUpSound != string.Empty)
             {
@@ -206,8 +214,12 @@ namespace UnityEngine.UI
             }
 
 
-            // Logging here and again in AnimaCompleteCall means a release over the button logs
-            // twice.
+            // A release over the button logs and hides the hint in AnimaCompleteCall; any other
+            // release does it here.
+            if (bEnterBtn)
+            {
+                return;
+            }
             string strName = string.Empty;
             string strPath = MathScr.GetPath(this.transform, out strName);
             if(logmager != null)

@@ -22,5 +22,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public int pointerId { get; set; }
         public Vector2 delta { get; set; }
+        public bool dragging { get; set; }
     }
 }
