@@ -58,9 +58,7 @@ public class UIBindChild_TmText : UIBindChild_Text
                 // total divides by zero.
                 Processpic.fillAmount = (1.0f - leftTime / (mTotalTm * 0.001f));
             }
-            // The int cast can wrap when more than about 24 days remain, and the gap then reads as
-            // expired.
-            if ((int)(mEndTm - curTm) <= 0) //倒计时完后 填充值
+            if (mEndTm - curTm <= 0) //倒计时完后 填充值
             {
                 // Cleared before the callback so the callback only ever fires once per UpdateData.
                 bStart = false;

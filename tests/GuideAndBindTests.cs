@@ -270,15 +270,16 @@ function panel_bind.GetBindData()
   for i = 1, panel_bind.n do rows[i] = { prog = { cur = i, max = 4 }, btn = { param1 = 'r' .. i, state = i < 3 and 'on' or 'off', group_name = 'g' } } end
   local now = LuaFramework.LuaHelper.GetGameManager():GetCurServerTime()
   return H({ title = 'Hello', note = { content = 'n' .. panel_bind.n, hide = panel_bind.n == 3 }, tg = { param1 = 'p', init = true }, tree = { x = 'b' }, rows = rows,
-    icon = { ab = 'icons', pic = 'sword' }, fx = { play = true, ab = 'fx', effect = 'glow' }, tm = { startTm = now, endTm = now + 2000 } })
+    icon = { ab = 'icons', pic = 'sword' }, fx = { play = true, ab = 'fx', effect = 'glow' }, tm = { startTm = now, endTm = now + (panel_bind.n == 1 and 30 * 86400000 or 2000) } })
 end
 function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():UpdatePanel('panel_bind') end
 ";
 
     // Lua's UpdatePanel fills each bound child of the panel by its key: text, hidden text, toggle,
-    // tree, image and effect (from their bundles), countdown (calls Lua at its end); the list makes
-    // a row from its template for each data row, each row's children bind and ask for their field;
-    // a click calls Lua with the row's params and sets its group; fewer rows delete the rest.
+    // tree, image and effect (from their bundles), countdown (calls Lua at its end, not before when
+    // 30 days are left); the list makes a row from its template for each data row, each row's
+    // children bind and ask for their field; a click calls Lua with the row's params and sets its
+    // group; fewer rows delete the rest.
     [Fact]
     public void UpdatePanelBindsChildrenAndListRows()
     {
@@ -341,6 +342,8 @@ function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():Upda
         Assert.Equal(1, TestScene.Count(scene.Log, "LUA panel_bind.done"));
 
         lua.CallFunction("update", 1);
+        TestScene.Frames(1.5f);
+        Assert.Equal(1, TestScene.Count(scene.Log, "LUA panel_bind.done"));
         Assert.True(note.gameObject.activeSelf && note.text == "n1" && toggle.isOn);
         Assert.True(list.GetChild(0).gameObject.activeSelf && !list.GetChild(1).gameObject.activeSelf && !list.GetChild(2).gameObject.activeSelf);
     }
