@@ -168,9 +168,9 @@ public class UIBindListChild_Button : UIBindChildBase
         if (o.Length > 2)
         {
             int index;
-            // Falls back to o[3] when o[2] is not a number; if neither parses, the index is 0 and
-            // -1 is sent.
-            if (!int.TryParse((string)o[2], out index))
+            // Falls back to o[3], if given, when o[2] is not a number; if none parses, the index
+            // is 0 and -1 is sent.
+            if (!int.TryParse((string)o[2], out index) && o.Length > 3)
             {
                 int.TryParse((string)o[3], out index);
             }

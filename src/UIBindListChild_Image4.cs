@@ -9,12 +9,12 @@ public class UIBindListChild_Image4 : UIBindChild_Image4
     {
         mBaseParent = o[0] as Transform;
         mNodeParent = o[1] as Transform;
-        // Extra index strings are 1-based and take priority over the sibling index; o[3] is read
-        // only when o[2] does not parse.
+        // Extra index strings are 1-based and take priority over the sibling index; o[3], if
+        // given, is read only when o[2] does not parse.
         if (o.Length > 2)
         {
             int index;
-            if (!int.TryParse((string)o[2], out index))
+            if (!int.TryParse((string)o[2], out index) && o.Length > 3)
             {
                 int.TryParse((string)o[3], out index);
             }

@@ -278,8 +278,8 @@ function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():Upda
     // Lua's UpdatePanel fills each bound child of the panel by its key: text, hidden text, toggle,
     // tree, image and effect (from their bundles), countdown (calls Lua at its end, not before when
     // 30 days are left); the list makes a row from its template for each data row, each row's
-    // children bind and ask for their field; a click calls Lua with the row's params and sets its
-    // group; fewer rows delete the rest.
+    // children bind and ask for their field (one index string that is not a number is no fault);
+    // a click calls Lua with the row's params and sets its group; fewer rows delete the rest.
     [Fact]
     public void UpdatePanelBindsChildrenAndListRows()
     {
@@ -346,6 +346,13 @@ function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():Upda
         Assert.Equal(1, TestScene.Count(scene.Log, "LUA panel_bind.done"));
         Assert.True(note.gameObject.activeSelf && note.text == "n1" && toggle.isOn);
         Assert.True(list.GetChild(0).gameObject.activeSelf && !list.GetChild(1).gameObject.activeSelf && !list.GetChild(2).gameObject.activeSelf);
+
+        GameObject x = new GameObject("x");
+        foreach (System.Type t in new[] { typeof(UIBindListChild_Button), typeof(UIBindListChild_Image2), typeof(UIBindListChild_Image3), typeof(UIBindListChild_Image4) })
+            x.AddComponent(t);
+        x.SendMessage("Bind", new object[] { list, list.GetChild(0), "x" });
+        Assert.DoesNotContain("IndexOutOfRange", scene.Log);
+        UnityEngine.Object.DestroyImmediate(x);
     }
 
     // A bound list on a SpecialList under a UIScrollRect: rows are made only while the last one is in
