@@ -47,7 +47,8 @@ function fail() error('lua fault') end"));
     }
 
     // A panel made by LoadingFirst carries a LuaBehaviour that hands Awake, Start, its button clicks,
-    // slider changes and OnDestroy to the Lua module of the panel's name; RemoveClick unbinds a button.
+    // slider changes and OnDestroy to the Lua module of the panel's name; RemoveClick unbinds a button;
+    // SetEffect puts the named effect under a parent.
     [Fact]
     public void LuaBehaviourForwardsPanelEventsToItsModule()
     {
@@ -70,12 +71,15 @@ end
 function panel_login.Start()
   print('Start', lb:GetUIType())
   lb:addSliderChange('panel_login/vol', function(o, v) print('slide', o.name, v) end)
+  lb:SetEffect('fx_star', lb.transform)
 end
 function panel_login.clearUI() print('clearUI') end
 function panel_login.unbind() lb:RemoveClick(lb.transform:Find('ok').gameObject) end"), ("Main", "function Main() lb:Enable() end"));
         scene.Bundle("panel_login", ("panel_login.prefab", ""));
+        File.WriteAllText(Path.Combine(scene.Dir, "Resources", "fx_star.prefab"), "spark: UnityEngine.Transform");
         scene.Run(2f);
         GameObject panel = GameObject.Find("GUIRoot/Canvas1/GuiCamera1/MainRoot/panel_login");
+        Assert.NotNull(panel.transform.Find("fx_star(Clone)/spark"));
         Button ok = panel.transform.Find("ok").GetComponent<Button>();
         ok.onClick.Invoke();
         panel.transform.Find("vol").GetComponent<Slider>().value = 0.5f;

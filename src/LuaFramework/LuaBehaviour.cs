@@ -63,7 +63,7 @@ namespace LuaFramework
             }
             else
             {
-                var temp2 = Resources.Load("Level up") as GameObject;
+                var temp2 = Resources.Load(strName) as GameObject;
 
                 go = GameObject.Instantiate(temp2);
                 EffectList.Add(strName, go);
@@ -216,9 +216,11 @@ namespace LuaFramework
                 return null;
             }
 
-            // Add throws on a path already registered. The entry is stored before the Slider
-            // check, so it stays until ClearClick even if that check fails.
-            Sliders.Add(path, luafunc);
+            // A path registered again takes the new function in place of its listeners, as AddClick
+            // does. The entry is stored before the Slider check, so it stays until ClearClick even
+            // if that check fails.
+            bool again = Sliders.ContainsKey(path);
+            Sliders[path] = luafunc;
 
             Slider scr = go.GetComponent<Slider>();
 
@@ -227,6 +229,10 @@ namespace LuaFramework
                 return null;
             }
 
+            if (again)
+            {
+                scr.onValueChanged.RemoveAllListeners();
+            }
             scr.onValueChanged.AddListener((v) => { luafunc.Call(go, v); });
 
             return go;
