@@ -1,5 +1,6 @@
 using System.Timers;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
@@ -214,7 +215,7 @@ public class UIBindChild_Text : UIBindChildBase
     {
         Text Text = transform.GetComponent<Text>();
         float value = fValue;
-        string strshowvalue = value.ToString("f1"); //保留1位小数点
+        string strshowvalue = value.ToString("f1", CultureInfo.InvariantCulture); //保留1位小数点
         // Reuses the trailing letter of the target, so animating 10.0 to "12.5K" shows frames such
         // as "11.3K"; str must be non-empty here.
         string str_tuwei = str.Substring(str.Length-1, 1); //取存储尾部关键字
@@ -259,9 +260,10 @@ public class UIBindChild_Text : UIBindChildBase
     {
         iTween.Stop(this.gameObject);
         iTween.ScaleTo(this.gameObject, iTween.Hash("scale", new Vector3(1.5f, 1.5f, 1.5f), "islocal", true, "delay", 0.1f, "time", 0.2f, "easetype", iTween.EaseType.linear));
-        // float.Parse throws if the text still holds something other than digits once letters are
-        // removed, for example "1,000" or an empty string.
-        iTween.ValueTo(this.gameObject, iTween.Hash("from", float.Parse(start), "to", float.Parse(end), "delay", 0.3f, "time", 0.5f, "onupdate", "JumpResouse", "onupdatetarget", this.gameObject, "oncomplete", "JumpEnd", "oncompleteparams", "end", "oncompletetarget", this.gameObject));
+        // float.Parse reads the point as the decimal mark whatever the device's locale, and throws
+        // if the text still holds something other than a number once letters are removed, for
+        // example an empty string.
+        iTween.ValueTo(this.gameObject, iTween.Hash("from", float.Parse(start, CultureInfo.InvariantCulture), "to", float.Parse(end, CultureInfo.InvariantCulture), "delay", 0.3f, "time", 0.5f, "onupdate", "JumpResouse", "onupdatetarget", this.gameObject, "oncomplete", "JumpEnd", "oncompleteparams", "end", "oncompletetarget", this.gameObject));
     }
     /// <summary>
     /// Snaps to the exact target string, which may carry a suffix the animation frames rounded,

@@ -132,10 +132,10 @@ public class UIBindEffectCtrl : UIBindChildBase
         {
             return;
         }
-        loadLock = true;
         DBManager dbMgr = LuaHelper.GetDBManager();
         if (dbMgr != null)
         {
+            loadLock = true;
             dbMgr.SetDBCtr(DBCtrlType.Type_Get, abName, null, null, delegate(AssetBundle ab)
             {
                 GameObject go = ab.LoadAsset<GameObject>(effectName);

@@ -152,6 +152,7 @@ public class UIBindListChild_Button : UIBindChildBase
                         {
                             Util.CallGlobalMethod(button_groups[i].call_back, param1, param2, param3, param4, param5, param6, param7, param8);
                         }
+                        break;
                     }
                 }
             }

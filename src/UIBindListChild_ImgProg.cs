@@ -28,8 +28,8 @@ public class UIBindListChild_ImgProg : UIBindListChild_Image
         if (img != null)
         {
             // For example cur 30 with max 120 gives 0.25. Image.fillAmount is clamped to the 0 to
-            // 1 range, and a zero max gives infinity or NaN.
-            img.fillAmount = (float)(cur / max);
+            // 1 range, so a zero max fills the bar, or leaves it empty when cur is 0 too.
+            img.fillAmount = cur == 0 ? 0f : (float)(cur / max);
         }
     }
 }
