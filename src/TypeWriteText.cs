@@ -130,7 +130,7 @@ public class TypeWriteText : MonoBehaviour
     public void StartShow()
     {
         if (this.gameObject.activeInHierarchy)
-            this.StartCoroutine("ShowText");
+            this.StartCoroutine("ShowText", true);
     }
     public void StopShow()
     {

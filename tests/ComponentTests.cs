@@ -176,16 +176,47 @@ load_first = { startload = function() end }
         Assert.Equal(1, calls);
         image.onClick.Invoke();
         Assert.Equal(2, calls);
+
+        // A click while a page types finishes it, and the page then waits for the next click with
+        // its completion fired once; a new script while one types replaces it; StopShow stops the
+        // typing; StartShow types a script that was set while the box was hidden.
+        int done = 0;
+        tw.SetText("abcdefgh|ij", "", 0.2f, 0.05f, null, null, 0.3f, true, () => done++);
+        Frames(0.4f);
+        image.onClick.Invoke();
+        Frames(1f);
+        Assert.Equal("abcdefgh", body.text);
+        Assert.Equal(1, done);
+        tw.SetText("abcdefgh", "", 0.2f, 0.05f);
+        Frames(0.4f);
+        tw.SetText("klmnopqrst", "", 0.2f, 0.05f);
+        Frames(1f);
+        Assert.Equal("klmnopqrst", body.text);
+        tw.SetText("abcdefgh", "", 0.2f, 0.05f);
+        Frames(0.4f);
+        tw.StopShow();
+        string stopped = body.text;
+        Frames(1f);
+        Assert.Equal(stopped, body.text);
+        Transform holder = new GameObject("holder").transform;
+        box.SetParent(holder);
+        holder.gameObject.SetActive(false);
+        tw.SetText("xy", "", 0.2f, 0.05f);
+        holder.gameObject.SetActive(true);
+        tw.StartShow();
+        Frames(0.5f);
+        Assert.Equal("xy", body.text);
+
         tw.SetText("");
         Assert.False(box.gameObject.activeSelf);
         Assert.DoesNotContain("Exception", scene.Log);
-        UnityEngine.Object.DestroyImmediate(box.gameObject);
+        UnityEngine.Object.DestroyImmediate(holder.gameObject);
         UnityEngine.Object.DestroyImmediate(back.gameObject);
     }
 
     // UITypeWriterText starts typing delayTime after its text is set, one letter a step with colour
     // runs in tags; preferredHeight measures the whole text; SetTextAllShow finishes at once; a disable
-    // before the start cancels it.
+    // before the start holds it until the object is enabled again.
     [Fact]
     public void UITypeWriterTextTypesAfterItsDelay()
     {

@@ -25,6 +25,12 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
             var mi = Messages.Find(GetType(), methodName, value);
+            // As in Unity, a method that takes a parameter is not started without a value.
+            if (mi != null && value == null && mi.GetParameters().Length == 1)
+            {
+                Debug.LogError("Failed to call function " + methodName + " of class " + GetType().Name + "\nCalling function " + methodName + " with no parameters but the function requires 1.");
+                return null;
+            }
             return mi == null ? null : StartCoroutine((IEnumerator)mi.Invoke(this, mi.GetParameters().Length == 0 ? null : new[] { value }), methodName);
         }
         Coroutine StartCoroutine(IEnumerator routine, string method)
