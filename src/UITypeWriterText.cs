@@ -47,7 +47,9 @@ public class UITypeWriterText : Text
         }
         set
         {
-
+            // A new text ends the typing, or the pending start, of the one before.
+            StopAllCoroutines();
+            CancelInvoke("DelayShowText");
             allText = value;
             strBuilder.Length = 0;
             base.text = string.Empty;
@@ -95,8 +97,10 @@ public class UITypeWriterText : Text
     /// </summary>
     protected override void OnDisable()
     {
-        // Cancels a pending start so typing does not begin while disabled.
+        // Cancels a pending start so typing does not begin while disabled; a text not yet shown
+        // whole is set again, so it types from its start once enabled.
         CancelInvoke("DelayShowText");
+        if (!isDone) text = allText;
         base.OnDisable();
     }
 
@@ -125,6 +129,8 @@ public class UITypeWriterText : Text
     public void SetTextAllShow()
     {
         StopAllCoroutines();
+        CancelInvoke("DelayShowText");
+        bStartShow = false;
         base.text = allText;
         isDone = true;
     }

@@ -233,13 +233,27 @@ load_first = { startload = function() end }
         Frames(0.3f);
         Assert.Equal("hi\n<color=#0f0>g</color><color=#0f0>o</color>", t.text);
         Assert.True(t.IsShowDone());
+        // A text set while another types replaces it; SetTextAllShow during the typing or its
+        // delay keeps the whole text.
+        t.text = "abcdefgh";
+        Frames(0.2f);
+        t.text = "klmnopqrst";
+        Frames(0.6f);
+        Assert.Equal("klmnopqrst", t.text);
+        t.text = "abcdefgh";
+        Frames(0.2f);
+        t.SetTextAllShow();
+        Player.Frame(1f / 30f);
+        Assert.Equal("abcdefgh", t.text);
+        t.text = "whole text";
+        t.SetTextAllShow();
+        Frames(0.2f);
+        Assert.Equal("whole text", t.text);
         t.text = "later";
         Player.Frame(1f / 30f);
         t.gameObject.SetActive(false);
         t.gameObject.SetActive(true);
-        Frames(0.3f);
-        Assert.Equal("", t.text);
-        t.SetTextAllShow();
+        Frames(0.4f);
         Assert.Equal("later", t.text);
         Assert.True(t.IsShowDone());
         UnityEngine.Object.DestroyImmediate(t.gameObject);
