@@ -133,7 +133,15 @@ public class TextList : MonoBehaviour
 		}
 		
 		vPos.y -= size.y * 0.5f + fSpace;
-		BgTrans.SetParent(trans);
+		// During a slide the previous line sits under MoveObj, so the new line joins it there and
+		// MoveComplete brings it back with the others.
+		if (bAnimaing)
+		{
+			Child.SetParent(MoveObj.transform);
+			MoveChildList.Add(Child);
+			MoveChildList.Insert(0, BgTrans);
+		}
+		BgTrans.SetParent(Child.parent);
 		// The background becomes the first sibling, so it draws behind the texts.
 		BgTrans.SetAsFirstSibling();
 		Child.localPosition = vPos;
@@ -162,6 +170,9 @@ public class TextList : MonoBehaviour
                 // The last line has nothing below it, so nothing slides.
                 if (i == nCount - 1)
                 {
+                    vMeSize = MeRect.sizeDelta;
+                    vMeSize.y -= member.fHeigth + fSpace;
+                    MeRect.sizeDelta = vMeSize;
                     member.TextTrans = null;
                     BackUpList.Add(member);
                     return;

@@ -399,7 +399,8 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
     // Chat: Lua hands UIChatList its rows (a Lua table keyed 1..n); UIScrollRect1 shows the rows in
     // view through their UiChatMember and tells Lua the view mode; the chat poll calls Lua until
     // cancelled. SpecialList wraps rows of 100 wide children in a 400 wide list. TextList lifts the
-    // lines below a removed one into its place.
+    // lines below a removed one into its place, with a line added meanwhile below them, and shrinks
+    // when its last line goes.
     [Fact]
     public void ChatRowsWrappedListAndTextList()
     {
@@ -449,22 +450,31 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
         Make<Transform>(panel, "texts/MoveObj");
         TextList list = Make<TextList>(panel, "texts/list");
         TestScene.Frames(0.1f);
-        Transform[] lines = new Transform[3];
-        for (int i = 0; i < 3; i++)
+        Transform[] lines = new Transform[4];
+        System.Action<int> add = i =>
         {
             RectTransform bg = Make<RectTransform>(panel, "bg" + i);
             Make<RectTransform>(bg, "t").sizeDelta = new Vector2(300, 40);
             lines[i] = bg.Find("t");
             list.AddChildByText(bg);
-        }
-        float[] ys = lines.Select(l => l.position.y).ToArray();
+        };
+        for (int i = 0; i < 3; i++)
+            add(i);
+        float[] ys = lines.Take(3).Select(l => l.position.y).ToArray();
         Assert.True(ys[0] > ys[1] && ys[1] > ys[2]);
+        float height = ((RectTransform)list.transform).sizeDelta.y;
         list.RemoveChild(lines[0]);
+        // A line added during the slide comes under the last one, where the third was.
+        add(3);
         TestScene.Frames(0.6f);
         Assert.False(lines[0].gameObject.activeSelf);
         Assert.Equal(ys[0], lines[1].position.y, 2);
         Assert.Equal(ys[1], lines[2].position.y, 2);
-        Assert.Equal(list.transform, lines[2].parent);
+        Assert.Equal(ys[2], lines[3].position.y, 2);
+        Assert.True(lines[2].parent == list.transform && lines[3].parent == list.transform);
+        // Removing the last line shrinks the list by its height and spacing.
+        list.RemoveChild(lines[3]);
+        Assert.Equal(height - 50f, ((RectTransform)list.transform).sizeDelta.y);
     }
 
     const string CityLua = @"
