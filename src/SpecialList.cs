@@ -296,11 +296,12 @@ public class SpecialList : UnityEngine.MonoBehaviour
         float fW = CacluateChildW();
 
         float fFirstPosW = -fMyW * 0.5f;        //最左边的位置.
-        // If everything fits on one line, the start is shifted to center the line. For width 400
-        // and content 200: -200 + 100 = -100.
+        // If everything fits on one line, the start is shifted to center the line; the first child
+        // begins one spacing after the start. For width 400, content 200 and spacing 10:
+        // -200 + 100 - 10 = -110, so the line spans -100..100.
         if (fW <= fMyW)
         {
-            fFirstPosW += (fMyW - fW) * 0.5f;
+            fFirstPosW += (fMyW - fW) * 0.5f - vSpace.x;
         }
 
         vPos.x = fFirstPosW + vSpace.x;
