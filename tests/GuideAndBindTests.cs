@@ -356,7 +356,7 @@ function update(n) panel_bind.n = n LuaFramework.LuaHelper.GetGameManager():Upda
     }
 
     // A bound list on a SpecialList under a UIScrollRect: rows are made only while the last one is in
-    // view, laid out top-down (topHeight 10, spacing 10); scrolling hides the rows above and below
+    // view or its 100 margin, laid out top-down (topHeight 10, spacing 10); scrolling hides the rows above and below
     // the view and makes the next row as the last one comes in.
     [Fact]
     public void BoundListUnderScrollViewMakesRowsAsTheyComeIntoView()
@@ -380,15 +380,15 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
         TestScene.Frames(0.1f);
 
         scene.GameManager.GetComponent<GameManager>().UpdatePanel("panel_list");
-        // The scroll view puts row i at 10 + 110 i: rows 0..2 begin inside the 300 high view, so
-        // the fourth is made and no more.
-        Assert.Equal(4, content.childCount);
+        // The scroll view puts row i at 10 + 110 i: rows 0..3 begin inside the 300 high view or its
+        // 100 margin below, so the fifth is made and no more.
+        Assert.Equal(5, content.childCount);
         Assert.Equal(new[] { -70f, -180f, -290f }, new[] { 0, 1, 2 }.Select(i => ((RectTransform)content.GetChild(i)).anchoredPosition.y));
-        Assert.Equal(20 + 4 * 110f, content.sizeDelta.y);
+        Assert.Equal(20 + 5 * 110f, content.sizeDelta.y);
         Assert.Equal(0.3f, content.GetChild(2).Find("p").GetComponent<Image>().fillAmount, 3);
         content.anchoredPosition = new Vector2(0, 600);
         scr.ValueChange(Vector2.zero);
-        // The view now spans 500..900 (with its margins): row 9 (at 1000) is the one made past it.
+        // The view now spans 500..1000 (with its margins): row 9 (at 1000) is the one made past it.
         Assert.Equal(10, content.childCount);
         Assert.Equal(0.8f, content.GetChild(7).Find("p").GetComponent<Image>().fillAmount, 3);
         Assert.True(!content.GetChild(3).gameObject.activeSelf && !content.GetChild(9).gameObject.activeSelf);
@@ -421,10 +421,10 @@ function panel_list.GetBindData() local h, r = System.Collections.Hashtable(), S
         System.Func<string> shown = () => string.Concat(Enumerable.Range(0, 10).Select(i => chat.GetChild(i).gameObject.activeSelf ? "1" : "0"));
 
         scene.GameManager.GetComponent<LuaManager>().CallFunction("chat_fill", chat);
-        Assert.Equal("1100000000", shown());
+        Assert.Equal("1110000000", shown());
         chat.anchoredPosition = new Vector2(0, 500);
         view.GetComponent<UIScrollRect1>().ValueChange(Vector2.zero);
-        Assert.Equal("0000111000", shown());
+        Assert.Equal("0000111100", shown());
         Assert.Contains("LUA chat_uilist.SetViewChatMode true", scene.Log);
         chat.anchoredPosition = new Vector2(0, 820);
         view.GetComponent<UIScrollRect1>().ValueChange(Vector2.zero);

@@ -109,7 +109,7 @@ namespace UnityEngine.UI
             // 100 units of margin above and below the visible area keep rows just off screen
             // active; with y 500 and height 800, rows between 400 and 1400 stay on.
             float fUIUP = content.anchoredPosition.y - 100f;
-            float fUIDown = fUIUP + fUIHeitht + 100f;
+            float fUIDown = content.anchoredPosition.y + fUIHeitht + 100f;
 
             float fHeight = fSpace;
             float fTemp = 0f;

@@ -26,7 +26,7 @@ namespace UnityEngine.UI
             }
             
             float fUIUP = content.anchoredPosition.y - 100f;
-            float fUIDown = fUIUP + fUIHeitht + 100f;
+            float fUIDown = content.anchoredPosition.y + fUIHeitht + 100f;
 
             float fHeight = fSpace;
             float fTemp = 0f;
