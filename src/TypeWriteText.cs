@@ -130,7 +130,12 @@ public class TypeWriteText : MonoBehaviour
     public void StartShow()
     {
         if (this.gameObject.activeInHierarchy)
+        {
+            // The page types again from its start, so a page stopped by StopShow is not doubled.
+            UIText.text = string.Empty;
+            this.strBuilder.Length = 0;
             this.StartCoroutine("ShowText", true);
+        }
     }
     public void StopShow()
     {

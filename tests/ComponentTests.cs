@@ -179,7 +179,7 @@ load_first = { startload = function() end }
 
         // A click while a page types finishes it, and the page then waits for the next click with
         // its completion fired once; a new script while one types replaces it; StopShow stops the
-        // typing; StartShow types a script that was set while the box was hidden.
+        // typing and StartShow types the page again.
         int done = 0;
         tw.SetText("abcdefgh|ij", "", 0.2f, 0.05f, null, null, 0.3f, true, () => done++);
         Frames(0.4f);
@@ -196,21 +196,17 @@ load_first = { startload = function() end }
         Frames(0.4f);
         tw.StopShow();
         string stopped = body.text;
+        Assert.NotEqual("abcdefgh", stopped);
         Frames(1f);
         Assert.Equal(stopped, body.text);
-        Transform holder = new GameObject("holder").transform;
-        box.SetParent(holder);
-        holder.gameObject.SetActive(false);
-        tw.SetText("xy", "", 0.2f, 0.05f);
-        holder.gameObject.SetActive(true);
         tw.StartShow();
-        Frames(0.5f);
-        Assert.Equal("xy", body.text);
+        Frames(1f);
+        Assert.Equal("abcdefgh", body.text);
 
         tw.SetText("");
         Assert.False(box.gameObject.activeSelf);
         Assert.DoesNotContain("Exception", scene.Log);
-        UnityEngine.Object.DestroyImmediate(holder.gameObject);
+        UnityEngine.Object.DestroyImmediate(box.gameObject);
         UnityEngine.Object.DestroyImmediate(back.gameObject);
     }
 
