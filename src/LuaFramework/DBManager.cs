@@ -927,7 +927,9 @@ namespace LuaFramework
             StopCoroutine("ProcessDBOrder");
             if (DBHandle != null)
             {
-                StartCoroutine(SQLiteExt.SQLiteCloseDatabase(this, DBHandle));
+                // Run to its end here: an object being destroyed is inactive and starts no coroutine.
+                IEnumerator close = SQLiteExt.SQLiteCloseDatabase(this, DBHandle);
+                while (close.MoveNext()) { }
             }
             DBHandle = null;
             ClearBundle();
