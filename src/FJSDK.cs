@@ -436,7 +436,7 @@ public class FJSDK : channelSDK
 	private void initGuestAccount()
 	{
 		m_GuestUsername = gamemager.MobileID;
-		m_GuestPassword = gamemager.MobileID.Substring (0, Math.Min(NO_CHANGE, gamemager.MobileID.Length));
+		m_GuestPassword = gamemager.MobileID.Substring (0, Math.Min(10, gamemager.MobileID.Length));
 	}
 
 	#region security 
