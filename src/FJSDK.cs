@@ -453,9 +453,8 @@ public class FJSDK : channelSDK
 
 	public static string MD5Encrypt32(string password)
 	{
-		string cl = password;
 		MD5 md5 = new MD5CryptoServiceProvider ();
-		byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+		byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(password));
 		StringBuilder sb = new StringBuilder ();
 		foreach (byte b in s) {
 			sb.AppendFormat ("{0:x2}", b);

@@ -98,11 +98,10 @@ namespace LuaFramework {
         }
 
         public void PlayVideo(string file) {
-            string strFullname = file;
             if (bUseSmallPic) {
                 return;
             }
-            Handheld.PlayFullScreenMovie(strFullname, Color.black, FullScreenMovieControlMode.Hidden, FullScreenMovieScalingMode.Fill);
+            Handheld.PlayFullScreenMovie(file, Color.black, FullScreenMovieControlMode.Hidden, FullScreenMovieScalingMode.Fill);
         }
 
 
