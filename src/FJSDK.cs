@@ -454,9 +454,9 @@ public class FJSDK : channelSDK
 	public static string MD5Encrypt32(string password)
 	{
 		MD5 md5 = new MD5CryptoServiceProvider ();
-		byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(password));
+		byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(password));
 		StringBuilder sb = new StringBuilder ();
-		foreach (byte b in s) {
+		foreach (byte b in hash) {
 			sb.AppendFormat ("{0:x2}", b);
 		}
 		return sb.ToString();
