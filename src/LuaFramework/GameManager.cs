@@ -207,13 +207,13 @@ namespace LuaFramework {
         }
         #endregion
 
-        private Transform canvas3trans = null;
+        private Transform canvas2trans = null;
         public Transform TopLayerTrans {
             get {
-                if (canvas3trans == null) {
-                    canvas3trans = Util.Get<Transform>(GUIRoot, "Canvas2");
+                if (canvas2trans == null) {
+                    canvas2trans = Util.Get<Transform>(GUIRoot, "Canvas2");
                 }
-                return canvas3trans;
+                return canvas2trans;
             }
         }
 
@@ -1157,9 +1157,9 @@ namespace LuaFramework {
             fScreenW = 720.0f / ScreenW;
             fScreenH = 1280.0f / ScreenH;
             float fScreenHeight = 0.0f;
-            float fScreenWidth = 0.5625f;
+            float fDesignWHRate = 0.5625f;
             float fScreenWHRate = (float)ScreenW / ScreenH;
-            if (Mathf.Abs(fScreenWidth - fScreenWHRate) < 0.1f) {
+            if (Mathf.Abs(fDesignWHRate - fScreenWHRate) < 0.1f) {
                 return;
             }
             float fRX = 0.0f;
@@ -1173,7 +1173,7 @@ namespace LuaFramework {
             else {
                 fScreenHeight = ScreenH;
             }
-            float fScreenWidthN = fScreenHeight * fScreenWidth;
+            float fScreenWidthN = fScreenHeight * fDesignWHRate;
             Util.Log("Cur Screen W " + fScreenWidthN.ToString("f3") + "H " + fScreenHeight.ToString("f1"), true);
             if (fScreenWidthN < ScreenW) {
                 fRX = (ScreenW - fScreenWidthN) * 0.5f / ScreenW;
@@ -1433,31 +1433,23 @@ namespace LuaFramework {
         }
 
         public void SetTGTS(Hashtable hash) {
-            string str = hash["event"].ToString();
-            if (str == "trackEnterScene") {
+            string strEvent = hash["event"].ToString();
+            if (strEvent == "trackEnterScene") {
                 string sceneName = hash["param1"].ToString();
             }
-            else if (str == "trackBeginPay") {
+            else if (strEvent == "trackBeginPay") {
                 string orderIdentifier = hash["param1"].ToString();
                 string iapId = hash["param2"].ToString();
                 double currencyAmount = System.Convert.ToDouble(hash["param3"]);
                 int virtualCurrencyAmount = System.Convert.ToInt32(hash["param4"]);
             }
-            else if (str == "trackCancelPay") {
+            else if (strEvent == "trackCancelPay") {
                 string orderIdentifier = hash["param1"].ToString();
                 string iapId = hash["param2"].ToString();
                 double currencyAmount = System.Convert.ToDouble(hash["param3"]);
                 int virtualCurrencyAmount = System.Convert.ToInt32(hash["param4"]);
             }
-            else if (str == "trackEndPayStore") {
-                string orderIdentifier = hash["param1"].ToString();
-                string iapId = hash["param2"].ToString();
-                double currencyAmount = System.Convert.ToDouble(hash["param3"]);
-                int virtualCurrencyAmount = System.Convert.ToInt32(hash["param4"]);
-                string note = hash["param5"].ToString();
-                bool success = System.Convert.ToBoolean(hash["param6"]);
-            }
-            else if (str == "trackEndPay") {
+            else if (strEvent == "trackEndPayStore") {
                 string orderIdentifier = hash["param1"].ToString();
                 string iapId = hash["param2"].ToString();
                 double currencyAmount = System.Convert.ToDouble(hash["param3"]);
@@ -1465,7 +1457,15 @@ namespace LuaFramework {
                 string note = hash["param5"].ToString();
                 bool success = System.Convert.ToBoolean(hash["param6"]);
             }
-            else if (str == "trackEvent") {
+            else if (strEvent == "trackEndPay") {
+                string orderIdentifier = hash["param1"].ToString();
+                string iapId = hash["param2"].ToString();
+                double currencyAmount = System.Convert.ToDouble(hash["param3"]);
+                int virtualCurrencyAmount = System.Convert.ToInt32(hash["param4"]);
+                string note = hash["param5"].ToString();
+                bool success = System.Convert.ToBoolean(hash["param6"]);
+            }
+            else if (strEvent == "trackEvent") {
                 string eventName = hash["eventName"].ToString();
                 Dictionary<string, string> evenParams = new Dictionary<string, string>();
                 Hashtable param = (Hashtable)hash["params"];
@@ -1785,7 +1785,7 @@ namespace LuaFramework {
             strContry = string.Empty;
             UserHash = null;
             nUserID = 0;
-            canvas3trans = null;
+            canvas2trans = null;
             up = null;
             down = null;
             UIParent = null;
