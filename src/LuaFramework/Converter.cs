@@ -111,11 +111,10 @@ namespace LuaFramework
             // The >> on int is arithmetic, so each term is masked to drop copied sign bits. The
             // last mask is long, which widens that term before the cast back. Example: 0x80000001
             // gives 0x01000080.
-            var val = (int)(value >> 24 & 0xFF |
+            return (int)(value >> 24 & 0xFF |
                    value >> 8 & 0xFF00 |
                    value << 8 & 0xFF0000 |
                    value << 24 & (long)0xffffffff);
-            return val;
 
         }
 
@@ -124,7 +123,7 @@ namespace LuaFramework
             // Shifting as ulong keeps the right shifts logical, so no sign bits leak into the low
             // bytes.
             ulong shu = (ulong)value;
-            ulong t = (shu >> 56 & 0xFF |
+            return (long)(shu >> 56 & 0xFF |
                   shu >> 40 & 0xFF00 |
                   shu >> 24 & 0xFF0000 |
                   shu >> 8 & 0xFF000000 |
@@ -132,7 +131,6 @@ namespace LuaFramework
                   shu << 24 & ((ulong)0xFF << 40) |
                   shu << 40 & ((ulong)0xFF << 48) |
                   shu << 56);
-            return (long)t;
 
         }
 

@@ -729,7 +729,7 @@ namespace LuaFramework
                                 case DBCtrlType.Type_Updata:
 
                                     DBHandle.Query.Bind(data.strKey);
-                                    yield return StartCoroutine(SQLiteExt.SQLiteStep((DBManager)this, DBHandle));
+                                    yield return StartCoroutine(SQLiteExt.SQLiteStep(this, DBHandle));
 
                                     // Success from the select step means a row with this key
                                     // exists, so it is deleted before the new row is inserted.
@@ -901,8 +901,7 @@ namespace LuaFramework
             {
                 return null;
             }
-            SQLiteQuery query = DBUtil<T>.SelectData(ref DB, data);
-            return query;
+            return DBUtil<T>.SelectData(ref DB, data);
         }
 
         public void ClearBundle()

@@ -220,8 +220,7 @@ namespace LuaFramework
             // value is read.
             if (objs != null && objs.Length > 1)
             {
-                bool b = System.Convert.ToBoolean(objs[0]);
-                if (!b)
+                if (!System.Convert.ToBoolean(objs[0]))
                 {
                     //检测FAQ检查
                     SDKMager.AutoShowFAQs();
@@ -274,18 +273,17 @@ namespace LuaFramework
             {
                 gamemager.IpText.transform.parent.gameObject.SetActive(true);
             }
-            bool b=false;
             // This blocks the main thread for up to nWaitTime ms (10 s by default) while the
             // connect completes. A false result only shows the failure message and returns false.
-            b = result.AsyncWaitHandle.WaitOne(nWaitTime, bWait);
-            if (b == false)
+            bool bCompleted = result.AsyncWaitHandle.WaitOne(nWaitTime, bWait);
+            if (bCompleted == false)
             {
                 Util.Log("connect Time out",true,false,"<color=#ffffff>");
                 object[] objs = Util.CallGlobalMethod("getStringTranslation", "T_110000");
                 gamemager.OpenMsg(Convert.ToString(objs[0]), MsgType.Type_ConnectFail);
             
             }
-            return b;
+            return bCompleted;
         }
 
 

@@ -610,9 +610,7 @@ namespace LuaFramework {
         }
         public string GetCurPlatform()
         {
-            string strPlatform = string.Empty;
-            strPlatform = "android/";
-            return strPlatform;
+            return "android/";
         }
         public bool ParseProtoCol(int i)
         {
