@@ -379,7 +379,7 @@ namespace LuaFramework
 
                     // Receive fills the shared 4096-byte buffer, so a single read never exceeds
                     // 4096 bytes. That matches the MemPool block size set in Awake.
-                    reciveLen = (SocketList[i] as Socket).Receive(bytes);
+                    reciveLen = (SocketList[i] as Socket).Receive(recvBuffer);
                 }
                 catch (SocketException err)
                 {
@@ -409,7 +409,7 @@ namespace LuaFramework
                 {
                     MemBlock mb = m_msgPool.getMemBlock();
                     mb.setLength(reciveLen);
-                    Array.Copy(bytes, 0, mb.m_data, 0, reciveLen);
+                    Array.Copy(recvBuffer, 0, mb.m_data, 0, reciveLen);
                     MsgList.Add(mb);
                     
                     bReciveFlag = true;
@@ -428,7 +428,7 @@ namespace LuaFramework
             }
             MsgSend();
         }
-        byte[] bytes = new byte[4096];
+        byte[] recvBuffer = new byte[4096];
         StringBuilder sendoutinfo = new StringBuilder();
         public string byteToHexStr(byte[] bytes,int nlen)
         {
@@ -555,7 +555,7 @@ namespace LuaFramework
                 // the whole request. Callers must retry after the next gs_recv.
                 if (len < nLen) return null;
 
-                byte[] src = new byte[nLen];
+                byte[] result = new byte[nLen];
 
                 len = 0;
                 for (int i = 0; i < MsgList.Count; i++)
@@ -565,28 +565,28 @@ namespace LuaFramework
                     // the next block.
                     if (mb == null) { MsgList.RemoveAt(i--); continue; }
 
-                    int templen = nLen - len;
+                    int needLen = nLen - len;
                     // A block shorter than what is still needed is consumed whole and returned to
                     // the pool. A block that is equal or longer goes to the split branch, so an
                     // exact fit leaves a zero-length block at the head.
-                    if (mb.getLength() < templen)
+                    if (mb.getLength() < needLen)
                     {
-                        Array.Copy(mb.m_data, 0, src, len, mb.getLength());
+                        Array.Copy(mb.m_data, 0, result, len, mb.getLength());
                         len += mb.getLength();
                         m_msgPool.recycleMemBlock(mb);
                         MsgList.RemoveAt(i--);
                     }
                     else
                     {
-                        Array.Copy(mb.m_data, 0, src, len, templen); //copy src
+                        Array.Copy(mb.m_data, 0, result, len, needLen); //copy result
                         
 						//创立一个新的替换原数据
 						MemBlock new_mb = m_msgPool.getMemBlock();
 						// The unread tail moves to the start of a fresh block so later reads
 						// always begin at offset 0. For example, with a 100-byte block and 30
 						// bytes still needed, 70 bytes move over.
-						Array.Copy(mb.m_data, templen ,new_mb.m_data, 0, mb.getLength() - templen); //copy new MemBlock
-						new_mb.setLength(mb.getLength() - templen);
+						Array.Copy(mb.m_data, needLen ,new_mb.m_data, 0, mb.getLength() - needLen); //copy new MemBlock
+						new_mb.setLength(mb.getLength() - needLen);
 
                         //重新设置mb原始地址的数据。
                         m_msgPool.recycleMemBlock(mb);
@@ -594,7 +594,7 @@ namespace LuaFramework
                         break; 
                     }
                 }
-                return src;
+                return result;
             }
         }
         /// <summary>
