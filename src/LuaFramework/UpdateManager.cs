@@ -547,7 +547,7 @@ namespace LuaFramework {
             }
             if(gatewayReqStart)
             {
-                bool bstate = true;
+                bool bAllDone = true;
                 if (gatewayReq.Count > 0)
                 {
                     for (int i = 0;i < gatewayReq.Count; i++)
@@ -555,11 +555,11 @@ namespace LuaFramework {
                         WWW temp = gatewayReq[i];
                         if(!temp.isDone)
                         {
-                            bstate = false;
+                            bAllDone = false;
                         }
                     }
                 }
-                if (bstate)
+                if (bAllDone)
                 {
                     gatewayReqStart = false;
                     Util.CallMethod("update_check", "onGatewayReqFinish");
@@ -698,8 +698,8 @@ namespace LuaFramework {
 
             byte len = Convert.ToByte(sendcmd.Length);
             byte send_len = Convert.ToByte(len + 4);
-            byte send_len2 = Convert.ToByte(len + 6);
-            byte[] bytes = new byte[send_len2];
+            byte packet_len = Convert.ToByte(len + 6);
+            byte[] bytes = new byte[packet_len];
             for (int i = 0; i < bytes.Length; i++)
             {
                 bytes[i] = 0x00;
