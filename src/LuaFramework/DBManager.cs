@@ -161,7 +161,7 @@ namespace LuaFramework
 
             string[] strLine = null;
             int i = 0;
-            int num = 0;
+            int nVersion = 0;
             string[] sArray = strData.Split('\n');
 
             if (sArray.Length == 0)
@@ -213,11 +213,11 @@ namespace LuaFramework
                     continue;
                 }
                 strLine = sArray[i].Split(new char[1] { ',' });
-                num = 0;
+                nVersion = 0;
                 // A line without a comma throws IndexOutOfRange here. A name that appears twice
                 // throws in Add.
-                int.TryParse(strLine[1], out num);
-                vData.FileVersion.Add(strLine[0], num);
+                int.TryParse(strLine[1], out nVersion);
+                vData.FileVersion.Add(strLine[0], nVersion);
             }
             return vData;
         }
@@ -347,11 +347,11 @@ namespace LuaFramework
             if (File.Exists(strPath))
                 File.Delete(strPath);
             Stream sw;
-            FileInfo t = new FileInfo(strPath);
+            FileInfo fileInfo = new FileInfo(strPath);
             Debuger.Log(strPath);
-            if (!t.Exists)
+            if (!fileInfo.Exists)
             {
-                sw = t.Create();
+                sw = fileInfo.Create();
             }
             else
             {
@@ -523,14 +523,14 @@ namespace LuaFramework
                 DBCtrData data = WWW_ResultDataList.Dequeue();
                 if (WWW_WaitResultList.ContainsKey(data.strKey))
                 {
-                    Queue<DBCtrData> temp = WWW_WaitResultList[data.strKey];
+                    Queue<DBCtrData> waiters = WWW_WaitResultList[data.strKey];
 
-                    while (temp.Count > 0)
+                    while (waiters.Count > 0)
                     {
-                        DBCtrData temp_data = temp.Dequeue();
-                        if (temp_data.act2 != null)
+                        DBCtrData waiter = waiters.Dequeue();
+                        if (waiter.act2 != null)
                         {
-                            temp_data.act2(data.ab);
+                            waiter.act2(data.ab);
                         }
                     }
 
