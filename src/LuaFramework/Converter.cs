@@ -122,15 +122,15 @@ namespace LuaFramework
         {
             // Shifting as ulong keeps the right shifts logical, so no sign bits leak into the low
             // bytes.
-            ulong shu = (ulong)value;
-            return (long)(shu >> 56 & 0xFF |
-                  shu >> 40 & 0xFF00 |
-                  shu >> 24 & 0xFF0000 |
-                  shu >> 8 & 0xFF000000 |
-                  shu << 8 & ((ulong)0xFF << 32) |
-                  shu << 24 & ((ulong)0xFF << 40) |
-                  shu << 40 & ((ulong)0xFF << 48) |
-                  shu << 56);
+            ulong bits = (ulong)value;
+            return (long)(bits >> 56 & 0xFF |
+                  bits >> 40 & 0xFF00 |
+                  bits >> 24 & 0xFF0000 |
+                  bits >> 8 & 0xFF000000 |
+                  bits << 8 & ((ulong)0xFF << 32) |
+                  bits << 24 & ((ulong)0xFF << 40) |
+                  bits << 40 & ((ulong)0xFF << 48) |
+                  bits << 56);
 
         }
 
