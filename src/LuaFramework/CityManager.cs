@@ -59,10 +59,10 @@ namespace LuaFramework
             return MoveScr;
         }
 
-        public void SetSoundCount(int nValue, int nValue1)
+        public void SetSoundCount(int nCount, int nDelay)
         {
-            nSoundCount = nValue;
-            nSoundDelay = nValue1;
+            nSoundCount = nCount;
+            nSoundDelay = nDelay;
         }
 
         public Hashtable GetBuildHash()
@@ -490,7 +490,7 @@ namespace LuaFramework
                     RemoveBuildAnima(nPos);
                     Util.CallMethod("panel_cityeffect", "CloseRepairClick");
                 break;
-                case 3:
+                case (int)ActionState.Upgrade:
                     AddBuildAnima(nPos);
                 break;
             }
@@ -549,8 +549,8 @@ namespace LuaFramework
             string strAsset = "build_" + root.nBuildType + "_1";
             if (root.nBuildType == (int)ArchitectureId.Officer)
             {
-                int nroot = UnityEngine.Random.Range(0, 2); 
-                switch (nroot)
+                int nVariant = UnityEngine.Random.Range(0, 2); 
+                switch (nVariant)
                 {
                     case 0:
                         strAsset += "_1";
@@ -574,8 +574,8 @@ namespace LuaFramework
                     strAsset = "build_" + root.nBuildType + "_1";
                     if (root.nBuildType == (int)ArchitectureId.Officer)
                     {
-                        int nroot = UnityEngine.Random.Range(0, 2);
-                        switch (nroot)
+                        int nVariant = UnityEngine.Random.Range(0, 2);
+                        switch (nVariant)
                         {
                             case 0:
                                 strAsset += "_1";
@@ -926,10 +926,10 @@ namespace LuaFramework
                 return;
             fBuildCallTime = Time.time;
 
-            Transform emptyImage = obj.transform.FindChild("Image0");
+            Transform firstImage = obj.transform.FindChild("Image0");
             // The press pulse plays only when the plot's first image is visible, meaning a
             // building is shown there.
-            if (emptyImage.gameObject.activeSelf)
+            if (firstImage.gameObject.activeSelf)
             {
                 ClickBuildAnima(obj);
             }
