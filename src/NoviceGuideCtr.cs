@@ -138,8 +138,8 @@ public class NoviceGuideCtr : MonoBehaviour
 
 		//2016年11月21日 v2.2
         Text TextCtr = Util.Get<Text>(ExitBtn, "Text");
-		object[] nReturnValue = Util.CallGlobalMethod ("getStringTranslation", "T_7249");
-		TextCtr.text = Convert.ToString(nReturnValue[0]);
+		object[] retValue = Util.CallGlobalMethod ("getStringTranslation", "T_7249");
+		TextCtr.text = Convert.ToString(retValue[0]);
     }
 
 
@@ -516,10 +516,10 @@ public class NoviceGuideCtr : MonoBehaviour
             ctr.ActTrans.localPosition = ctr.vOrignalPos;
             // ResumeCity also clears the building image's raycast flag and destroys any Button on
             // the object, which ResumeUI does not do.
-            Button temp = ctr.ActTrans.GetComponent<Button>();
-            if (temp != null)
+            Button button = ctr.ActTrans.GetComponent<Button>();
+            if (button != null)
             {
-                Destroy(temp);
+                Destroy(button);
             }
             ctr.Clear();
         }
@@ -714,7 +714,7 @@ public class NoviceGuideCtr : MonoBehaviour
             Vector3 vPos = Trans.position;
             if (bWorld)
             {
-                // WorldCamera is never assigned in the shown code, so a world target here depends
+                // WorldCamera is never assigned in this class, so a world target here depends
                 // on it being set elsewhere.
                 vPos -= WorldCamera.position;
             }
@@ -1183,11 +1183,11 @@ public class NoviceGuideCtr : MonoBehaviour
     }
 
     #region  扒线用到的检查指引时间点
-    public void SetValueToGuideGame(bool bValue, bool bValue1)
+    public void SetValueToGuideGame(bool bIsGuiding, bool bIsGuideGame)
     {
         Init();
-        bGuiding = bValue;
-        bGuideGame = bValue1;
+        bGuiding = bIsGuiding;
+        bGuideGame = bIsGuideGame;
         fRecordStart = Time.time;
 
         // 为了记录下有些指引跳转是按的退出按钮
@@ -1196,9 +1196,9 @@ public class NoviceGuideCtr : MonoBehaviour
             SetExitGuideBtnAct(false);
         }
 
-        // The 5-second checkui poll starts only once (IsInvoking guard), and only while the level
-        // returned by GetBuildLV(10) is below 10.
-        if (bGuideGame && !IsInvoking("checkui") && citymager.GetBuildLV(10) < 10)
+        // The 5-second checkui poll starts only once (IsInvoking guard), and only while the
+        // temple's level is below 10.
+        if (bGuideGame && !IsInvoking("checkui") && citymager.GetBuildLV((int)ArchitectureId.Temple) < 10)
         {
             bGuideToCheck = true;
             InvokeRepeating("checkui", 1f, 5f);        // 保护封死不能操作死，没有点击
@@ -1409,7 +1409,7 @@ public class NoviceGuideCtr : MonoBehaviour
     {
         // Restarting is limited by the same guards as in SetValueToGuideGame: it must have been
         // armed once, not already running, and the level must be below 10.
-        if (bGuideToCheck && !IsInvoking(strFun) && citymager.GetBuildLV(10) < 10)
+        if (bGuideToCheck && !IsInvoking(strFun) && citymager.GetBuildLV((int)ArchitectureId.Temple) < 10)
         {
             InvokeRepeating(strFun, 1f, 5f);        // 保护封死不能操作死，没有点击
         }
