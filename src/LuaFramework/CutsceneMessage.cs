@@ -50,28 +50,28 @@ namespace LuaFramework
         public void DealMessage(string msg)
         {
             // PlayMusic: back_sunniness
-            string[] strList = msg.Split('|');
+            string[] strCommands = msg.Split('|');
             // Commands are separated by '|', and each one has the form "name:argument". Names are
             // not case-sensitive, and unknown names are skipped. Only the text up to a second ':'
             // is used as the argument.
-            for (int t = 0; t < strList.Length; t++)
+            for (int t = 0; t < strCommands.Length; t++)
             {
-                string[] strList2 = strList[t].Split(':');
-                switch (strList2[0].ToLower())
+                string[] strParts = strCommands[t].Split(':');
+                switch (strParts[0].ToLower())
                 {
                     case "playmusic":
                         // playmusic, playsfx and playvideo need a ':' followed by an argument, or
                         // this indexing throws. stopmusic takes no argument.
-                        MusicMgr.PlayBacksound(strList2[1]);
+                        MusicMgr.PlayBacksound(strParts[1]);
                         break;
                     case "stopmusic":
                         MusicMgr.StopCurMusic();
                         break;
                     case "playsfx":
-                        MusicMgr.Playsound(strList2[1], Vector3.zero);
+                        MusicMgr.Playsound(strParts[1], Vector3.zero);
                         break;
                     case "playvideo":                //视频播放
-                        GameMgr.PlayVideo(strList2[1]);
+                        GameMgr.PlayVideo(strParts[1]);
                         break;
                 }
             }
