@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Security.Cryptography;
 using UnityEngine;
 using CinemaDirector;
 using LuaInterface;
@@ -88,9 +87,9 @@ namespace LuaFramework {
             if (ab == null)
                 yield break;
 
-            GameObject temp = ab.LoadAsset<GameObject>(name);
+            GameObject prefab = ab.LoadAsset<GameObject>(name);
             yield return 1;
-            GameObject cutsceneObj = GameObject.Instantiate(temp) as GameObject;
+            GameObject cutsceneObj = GameObject.Instantiate(prefab);
             yield return 1;
 
             // The name is reset to the lookup key so the finished handlers can find the guide
