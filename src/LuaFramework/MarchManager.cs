@@ -279,8 +279,8 @@ namespace LuaFramework
         /// </summary>
         private bool IsInView(Vector3 vSrc,Vector3 vDest)
         {
-            Vector3[] array = null;
-            int nCrossCnt = MathScr.GetCrossPt(this.GetCameraRect(1), vSrc, vDest, out array);
+            Vector3[] crossPts = null;
+            int nCrossCnt = MathScr.GetCrossPt(this.GetCameraRect(1), vSrc, vDest, out crossPts);
             switch (nCrossCnt)
             {
                 case 0:
@@ -361,20 +361,20 @@ namespace LuaFramework
             LineList.Clear();
              Util.Log("MarchList.count " + this.MarchHash.Count);
 
-             Vector3[] array = null;
+             Vector3[] crossPts = null;
             float fdelay = 0;
              foreach (DictionaryEntry de in MarchHash)
             {
                 Hashtable hash = (Hashtable)de.Value;
 
-                 int nscry = Convert.ToInt32(hash["src_y"]); 
-                int nscrx = Convert.ToInt32(hash["src_x"]);  
+                 int nsrcy = Convert.ToInt32(hash["src_y"]); 
+                int nsrcx = Convert.ToInt32(hash["src_x"]);  
                int ntargety = Convert.ToInt32(hash["dst_y"]); 
                 int ntargetx = Convert.ToInt32(hash["dst_x"]);
                             
-                Vector3 srcVect = MathScr.CacluateVectorByBuild(nscrx, nscry);
+                Vector3 srcVect = MathScr.CacluateVectorByBuild(nsrcx, nsrcy);
                 Vector3 tarVect = MathScr.CacluateVectorByBuild(ntargetx, ntargety); 
-                   int nCrossCnt = MathScr.GetCrossPt(this.GetCameraRect(1.5f), srcVect, tarVect, out array);
+                   int nCrossCnt = MathScr.GetCrossPt(this.GetCameraRect(1.5f), srcVect, tarVect, out crossPts);
                 // Only marches crossing the enlarged camera rectangle more than twice are skipped;
                 // zero, one or two crossings still get a line.
                 if (nCrossCnt > 2) { continue; }
@@ -406,7 +406,7 @@ namespace LuaFramework
 
 
 
-                Util.Log("Scr" + nscrx + "," + nscry + "Dest" + ntargetx + "," + ntargety + "type" + type + "own" + owner + "   " + this.nrefreshcount++, true, false, "<color=#ff0000>");
+                Util.Log("Scr" + nsrcx + "," + nsrcy + "Dest" + ntargetx + "," + ntargety + "type" + type + "own" + owner + "   " + this.nrefreshcount++, true, false, "<color=#ff0000>");
 
                 WarLineData scr = null;
 
@@ -429,8 +429,8 @@ namespace LuaFramework
                         }
                     }
                 }
-                Util.Log(" march! " + nscrx + "_" + nscry + " To " + ntargetx + "_" + ntargety);
-                scr = GetWarLine(nscrx, nscry, ntargetx, ntargety);
+                Util.Log(" march! " + nsrcx + "_" + nsrcy + " To " + ntargetx + "_" + ntargety);
+                scr = GetWarLine(nsrcx, nsrcy, ntargetx, ntargety);
                 if (scr != null)
                 {
                     scr.CreateNewMarchObj(hash, gamemager.GetCurServerTime(), MarchParent, MarchPre);
@@ -438,12 +438,12 @@ namespace LuaFramework
                 else
                 {
 
-                    scr = GetFreeWarLine(nscrx, nscry, ntargetx, ntargety);
+                    scr = GetFreeWarLine(nsrcx, nsrcy, ntargetx, ntargety);
                     // The alliance entry is read only when a new line is needed; it sets the line
                     // colour type from GetLineType.
                     int nAllianceID = Convert.ToInt32(((Hashtable)hash["alliance"])["id"]);
-                    scr.nSrcX = nscrx;
-                    scr.nSrcY = nscry;
+                    scr.nSrcX = nsrcx;
+                    scr.nSrcY = nsrcy;
                     scr.nDestX = ntargetx;
                     scr.nDestY = ntargety;
                     scr.vSrcPos = srcVect;
@@ -681,74 +681,74 @@ namespace LuaFramework
             anima.Add(cur);
         }
         /// <summary>
-        /// Builds up to three rows of offsets, one per entry in array, each holding that many
+        /// Builds up to three rows of offsets, one per entry in rowSizes, each holding that many
         /// slots. Slot 0 is the row centre, and the other slots alternate on either side along pos1
         /// at 25 units per step, e.g. a count of 5 gives 0, +25, -25, +50, -50. The second row is
         /// moved 50 along pos2 and the third 100, and the third row uses twice the spacing.
         /// </summary>
-        private void SetPos(int nDir, params int[] array)
+        private void SetPos(int nDir, params int[] rowSizes)
         {
 
             Vector3 pos1 = Vector3.zero;
             Vector3 pos2 = Vector3.zero;
             MathScr.GetChildDir(nDir, out pos1, out pos2);
             PosList.Clear();
-            Vector3[] array1 = null;
+            Vector3[] row = null;
             int ncreasecount = 1;
-            if (array.Length > 0)
+            if (rowSizes.Length > 0)
             {
-                array1 = new Vector3[array[0]];
-                 array1[0] = Vector3.zero;
+                row = new Vector3[rowSizes[0]];
+                 row[0] = Vector3.zero;
                 
-                for (int i = 1; i < array[0]; i=i+2)
+                for (int i = 1; i < rowSizes[0]; i=i+2)
                 {
-                    array1[i] = array1[0] + pos1.normalized * 25.0f * ncreasecount;
+                    row[i] = row[0] + pos1.normalized * 25.0f * ncreasecount;
                     // With an even count the last odd slot is the final one, so the loop stops
                     // before writing past the end.
-                    if (i > array[0] - 2)
+                    if (i > rowSizes[0] - 2)
                     {
                         break;
                     }
-                     array1[i + 1] = array1[0] - pos1.normalized * 25.0f * ncreasecount;
+                     row[i + 1] = row[0] - pos1.normalized * 25.0f * ncreasecount;
                     ncreasecount++;
                 }
-                 PosList.Add(array1);
+                 PosList.Add(row);
             }
-            if (array.Length > 1)
+            if (rowSizes.Length > 1)
             {
-                array1 = new Vector3[array[1]];
-                array1[0] = Vector3.zero + pos2 * 50;
+                row = new Vector3[rowSizes[1]];
+                row[0] = Vector3.zero + pos2 * 50;
                 ncreasecount = 1;
-                for (int i = 1; i < array[1]; i=i+2)
+                for (int i = 1; i < rowSizes[1]; i=i+2)
                 {
-                    array1[i] = array1[0] + pos1.normalized * 25.0f * ncreasecount;
-                    if (i > array[1] - 2)
+                    row[i] = row[0] + pos1.normalized * 25.0f * ncreasecount;
+                    if (i > rowSizes[1] - 2)
                     {
                         break;
                     }
                     
-                    array1[i + 1] = array1[0] - pos1.normalized * 25.0f * ncreasecount;
+                    row[i + 1] = row[0] - pos1.normalized * 25.0f * ncreasecount;
                     ncreasecount++;
                 }
-                PosList.Add(array1);
+                PosList.Add(row);
             }
-            if (array.Length > 2)
+            if (rowSizes.Length > 2)
             {
-                array1 = new Vector3[array[2]];
-                array1[0] = Vector3.zero + pos2 * 100;
+                row = new Vector3[rowSizes[2]];
+                row[0] = Vector3.zero + pos2 * 100;
                 ncreasecount = 1;
-                for (int i = 1; i < array[2]; i=i+2)
+                for (int i = 1; i < rowSizes[2]; i=i+2)
                 {
-                    array1[i] = array1[0] + pos1.normalized * 25.0f * ncreasecount* 2.0f;
-                    if (i > array[2] - 2)
+                    row[i] = row[0] + pos1.normalized * 25.0f * ncreasecount* 2.0f;
+                    if (i > rowSizes[2] - 2)
                     {
                         break;
                     }
                   
-                    array1[i + 1] = array1[0] - pos1.normalized * 25.0f * ncreasecount* 2.0f;
+                    row[i + 1] = row[0] - pos1.normalized * 25.0f * ncreasecount* 2.0f;
                     ncreasecount++;
                 }
-                PosList.Add(array1);
+                PosList.Add(row);
             }
         }
         /// <summary>
@@ -1043,12 +1043,12 @@ namespace LuaFramework
 
              });
             GameObject head = Util.Get<Transform>(img_warline.transform, "Mask/Head").gameObject;
-                Image img2 = head.transform.GetComponent<Image>();
+                Image headImg = head.transform.GetComponent<Image>();
             int nshiptype = GetBattleshipType();
             GameObject shipobj = Util.Get<Transform>(this.MarchObj.transform, "Ship").gameObject;
-            Image img3 = shipobj.transform.GetComponent<Image>();
+            Image shipImg = shipobj.transform.GetComponent<Image>();
 
-            marchmager.GetImageMager().LoadImage2("heroicon", "head_" + nIcon.ToString(), img2, (obj) =>
+            marchmager.GetImageMager().LoadImage2("heroicon", "head_" + nIcon.ToString(), headImg, (obj) =>
             {
                 Vector3 vloc = Vector3.zero;
                 vloc.z = fangle;
@@ -1068,19 +1068,19 @@ namespace LuaFramework
             });
               
           }
-        IEnumerator DelayActObj(List<GameObject[]> array, MarchManager marchmager, int nDir)
+        IEnumerator DelayActObj(List<GameObject[]> rows, MarchManager marchmager, int nDir)
         {
-            for (int i = 0; i < array.Count; ++i)
+            for (int i = 0; i < rows.Count; ++i)
             {
-                for (int j = 0; j < array[i].Length; ++j)
+                for (int j = 0; j < rows[i].Length; ++j)
                 {
-                    if (array[i][j] == null)
+                    if (rows[i][j] == null)
                     {
                         Util.Log("null");
                     }
                     else
                     {
-                        array[i][j].SetActive(true);
+                        rows[i][j].SetActive(true);
                         yield return new WaitForSeconds(0.1f);
                     }
                 }
