@@ -182,15 +182,15 @@ namespace LuaFramework
             }
             else if (data.animatype == AnimaType.CavalryMarch)
             {
-                MarchObjCtr Cctr = data.anima.transform.GetComponent<MarchObjCtr>();
-                Cctr.HideAnima(AnimaType.AllDefult);
+                MarchObjCtr marchCtr = data.anima.transform.GetComponent<MarchObjCtr>();
+                marchCtr.HideAnima(AnimaType.AllDefult);
                 nCurNormalDir = data.nDir;
                 nCurFillDir = data.nDir;
                 // Directions above 5 fold back onto 1-4 so the same attack clip serves both sides;
                 // the sprite is mirrored below instead.
                 nCurFillDir = nCurFillDir > 5 ? nCurFillDir - 5 : nCurFillDir;
                 data.anima.Play(MathScr.AtkAnimaArray[nCurFillDir], 0);
-                Cctr.StartAnima(1, nCurFillDir, marchmager.GetKnife());
+                marchCtr.StartAnima(1, nCurFillDir, marchmager.GetKnife());
             }
 
             SoilderData NewData = new SoilderData();
@@ -253,7 +253,7 @@ namespace LuaFramework
 
             var BombTrans = Util.Get<Transform>(obj.transform, "Bomb");
 
-            var ChildList = BombTrans.GetComponentsInChildren<Animator>() as Animator[];
+            var ChildList = BombTrans.GetComponentsInChildren<Animator>();
 
             List<int> ActList = new List<int>();
 
