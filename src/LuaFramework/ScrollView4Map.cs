@@ -162,22 +162,22 @@ namespace LuaFramework
                     // 鼠标点击
                     if (1 == Input.touchCount || Input.GetMouseButtonDown(0))
                     {
-                        bool bFlag = false; Vector2 pos = Vector2.zero;
+                        bool bTapped = false; Vector2 pos = Vector2.zero;
                         if (Input.touchCount == 1)  // 触摸屏
                         {
                             Touch t = Input.GetTouch(0);
                             if (t.phase == TouchPhase.Ended)
                             {
                                 pos = t.position;
-                                bFlag = true;
+                                bTapped = true;
                             }
                         }
                         else
                         {
                             pos = Input.mousePosition;
-                            bFlag = true;
+                            bTapped = true;
                         }
-                        if (bFlag)
+                        if (bTapped)
                         {
                             double curTime = Time.realtimeSinceStartup;
                             // The second tap must fall within 50 px and 0.5 s of the first. The

@@ -134,11 +134,11 @@ namespace LuaFramework
                 else if (t0.phase == TouchPhase.Moved || t1.phase == TouchPhase.Moved)
                 {
                     //以原图大小计算距离差
-                    float realDeltaChange = curDistance * content.localScale.x / _preDistance;
+                    float scale = curDistance * content.localScale.x / _preDistance;
                     // The target scale is the current scale times the per-frame distance ratio.
                     // For example, scale 1.0 with fingers moving from 200 px to 220 px apart gives
                     // 1.1.
-                    HandleScale(realDeltaChange, (p0 + p1) / 2);
+                    HandleScale(scale, (p0 + p1) / 2);
                 }
                 // Updated every frame, so the ratio above covers one frame, not the whole pinch.
                 _preDistance = curDistance;
@@ -259,17 +259,17 @@ namespace LuaFramework
                 _autoScaleAccumulatedTime = Mathf.Min(_autoScaleAccumulatedTime + dt, _autoScaleTime);
                 // Scale follows start + v0*t + a*t²/2, clamped so it never passes the bound it is
                 // heading for.
-                float deltaS = _autoScaleInitSpd * _autoScaleAccumulatedTime + 0.5f * _autoScaleAccSpd * _autoScaleAccumulatedTime * _autoScaleAccumulatedTime;
-                deltaS += _autoScaleInitValue;
+                float scale = _autoScaleInitSpd * _autoScaleAccumulatedTime + 0.5f * _autoScaleAccSpd * _autoScaleAccumulatedTime * _autoScaleAccumulatedTime;
+                scale += _autoScaleInitValue;
                 if (curScale > _autoScaleUpper)
                 {
-                    deltaS = Mathf.Max(deltaS, _autoScaleUpper);
+                    scale = Mathf.Max(scale, _autoScaleUpper);
                 }
                 if (curScale < _autoScaleLower)
                 {
-                    deltaS = Mathf.Min(deltaS, _autoScaleLower);
+                    scale = Mathf.Min(scale, _autoScaleLower);
                 }
-                HandleScale(deltaS, _autoScaleCenterPoint);
+                HandleScale(scale, _autoScaleCenterPoint);
             }
             else
             {
@@ -286,30 +286,30 @@ namespace LuaFramework
         {
             if (this.bCheckOut)
             {
-                RectTransform viewport = content;
+                RectTransform contentRect = content;
                 float leftBound = -360f;
-                float rightBound = -viewport.rect.width * viewport.localScale.x + 360f;
-                float upBound = viewport.rect.height * viewport.localScale.x - 640f;
+                float rightBound = -contentRect.rect.width * contentRect.localScale.x + 360f;
+                float upBound = contentRect.rect.height * contentRect.localScale.x - 640f;
                 float downBound = 640f;
-                Vector3 v3 = viewport.anchoredPosition;
-                if (v3.x > leftBound)
+                Vector3 curPos = contentRect.anchoredPosition;
+                if (curPos.x > leftBound)
                 {
-                    v3.x = leftBound;
+                    curPos.x = leftBound;
                 }
-                else if (v3.x < rightBound)
+                else if (curPos.x < rightBound)
                 {
-                    v3.x = rightBound;
+                    curPos.x = rightBound;
                 }
 
-                if (v3.y > upBound)
+                if (curPos.y > upBound)
                 {
-                    v3.y = upBound;
+                    curPos.y = upBound;
                 }
-                else if (v3.y < downBound)
+                else if (curPos.y < downBound)
                 {
-                    v3.y = downBound;
+                    curPos.y = downBound;
                 }
-                viewport.anchoredPosition = v3;
+                contentRect.anchoredPosition = curPos;
             }
             // Always returns true.
             return true;
@@ -379,15 +379,15 @@ namespace LuaFramework
 
         /// <summary>
         /// The position is split into tile-sized cells. Rows are counted from the top in pairs
-        /// (swait), and the corner triangles outside the diamond shift the result by one column
+        /// (hIndex), and the corner triangles outside the diamond shift the result by one column
         /// and/or row.
         /// </summary>
         public Vector2 StaggeredCoordForPosition(Size mapSize, Size tileSize, Vector2 position )
         {      
 		        int inteWidth = (int)Math.Floor(position.x) % (int)tileSize.width;
                 int inteHeight = (int)Math.Floor((mapSize.height / 2 * tileSize.height + tileSize.height / 2 - position.y)) % (int)tileSize.height;
-	            int swait = (int)Math.Floor((mapSize.height / 2 * tileSize.height + tileSize.height / 2 - position.y) / tileSize.height) * 2;
-	            int count = (int)Math.Floor(position.x / (tileSize.width));
+	            int hIndex = (int)Math.Floor((mapSize.height / 2 * tileSize.height + tileSize.height / 2 - position.y) / tileSize.height) * 2;
+	            int wIndex = (int)Math.Floor(position.x / (tileSize.width));
 	            float slope = tileSize.height/tileSize.width;
 		
 		        int outx = 0;
@@ -424,7 +424,7 @@ namespace LuaFramework
 			        }     
 		        }
 
-		        return new Vector2(count + outx, swait + outy);
+		        return new Vector2(wIndex + outx, hIndex + outy);
         }
         Vector2 _moveDestScreenPoint = Vector2.zero;
         Vector2 _moveSrcScreenPoint = Vector2.zero;
@@ -446,8 +446,8 @@ namespace LuaFramework
                 if (_moveScale != 0)
                 {
                     // Scale eases toward _moveScale by the same fraction.
-                    float deltaScale = content.localScale.x + Time.deltaTime * (_moveScale - content.localScale.x) / _moveDeltaTime;
-                    HandleScale(deltaScale, _moveSrcScreenPoint);
+                    float scale = content.localScale.x + Time.deltaTime * (_moveScale - content.localScale.x) / _moveDeltaTime;
+                    HandleScale(scale, _moveSrcScreenPoint);
                 }
                 else
                 {
