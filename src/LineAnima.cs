@@ -246,7 +246,7 @@ public class LineAnima : MonoBehaviour
     /// </summary>
     public void CaclutPos()
     {
-        long Time = marchmager.GetCurServerTime();
+        long curTime = marchmager.GetCurServerTime();
         for (int i = 0; i < MarchList.Count; ++i)
         {
             LuaFramework.WarMarchData data = MarchList[i];
@@ -264,7 +264,7 @@ public class LineAnima : MonoBehaviour
             {
                 // Position = start + direction × speed × elapsed ms × 0.001, e.g. speed 50 after
                 // 4000 ms lands 200 units along the line.
-                Vector3 vNew = vSrcLocal + vMove.normalized * data.fSpeed * (Time - data.StartTime) * 0.001f;
+                Vector3 vNew = vSrcLocal + vMove.normalized * data.fSpeed * (curTime - data.StartTime) * 0.001f;
                 data.MarchObj.transform.localPosition = vNew;
                 Vector2[] rect = marchmager.GetCameraRect(1f);
                 if (MathScr.IsInRect(rect, data.MarchObj.transform.localPosition, 1280f))
@@ -447,11 +447,11 @@ public class LineAnima : MonoBehaviour
 
         // The line's width is set to the source-destination distance so it reaches exactly to the
         // destination.
-        float fSpd = vec.magnitude;
+        float fLength = vec.magnitude;
         transform.localEulerAngles = new Vector3(0, 0, fLineAngle + 180);
         RectTransform trans = transform.GetComponent<RectTransform>();
         Vector2 sz = trans.sizeDelta;
-        sz.x = fSpd;
+        sz.x = fLength;
         trans.sizeDelta = sz;
 
         Image img = transform.GetComponent<Image>();
