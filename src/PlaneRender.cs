@@ -113,23 +113,23 @@ public class PlaneRender : MonoBehaviour
 
         vPoslist.Clear();
 
-        for (int hh = 0; hh < 36; hh++)
+        for (int row = 0; row < 36; row++)
             {
             float offset_x = 0;
-            float offset_z = -hh * ww;
+            float offset_z = -row * ww;
             // Odd rows shift left by half a diamond to fill the gaps between even rows.
-            if (hh % 2 != 0)
+            if (row % 2 != 0)
             {
                 offset_x = -w;
             }
 
-            for (int ww4 = 0; ww4 < 6; ww4++)
+            for (int col = 0; col < 6; col++)
             {
-                for (int ww6 = 0; ww6 < 6; ww6++)
+                for (int corner = 0; corner < 6; corner++)
                 {
                     Vector3 ver = Vector3.zero;
-                    ver.x = oOneDiamond[ww6].x + offset_x + ww4 * h;
-                    ver.z = oOneDiamond[ww6].z + offset_z;
+                    ver.x = oOneDiamond[corner].x + offset_x + col * h;
+                    ver.z = oOneDiamond[corner].z + offset_z;
                     vTriangle.Add(ver);
 
                     // No vertex is shared: 36 × 6 × 6 = 1296 vertices, which fits a 16-bit index
@@ -142,7 +142,7 @@ public class PlaneRender : MonoBehaviour
                     obj.transform.position = ver;
 
                     // vUV needs at least six entries, one per corner slot.
-                    vUVs.Add(vUV[ww6]);
+                    vUVs.Add(vUV[corner]);
 
                     vPoslist.Add(obj);
                 }
