@@ -21,14 +21,14 @@ public class Path_itween : MonoBehaviour {
 
 	private void complete()
 	{
-		var a = new Hashtable();
-		a.Add("y", starmove);
-		a.Add("time", 0.5);
-		a.Add("islocal", true);
-      a.Add("easetype", iTween.EaseType.easeOutBounce);
-		iTween.MoveTo(this.gameObject, a);
+		var backArgs = new Hashtable();
+		backArgs.Add("y", starmove);
+		backArgs.Add("time", 0.5);
+		backArgs.Add("islocal", true);
+      backArgs.Add("easetype", iTween.EaseType.easeOutBounce);
+		iTween.MoveTo(this.gameObject, backArgs);
 		// text receives the same y target, not an offset from its own height.
-		if(text!=null)iTween.MoveTo(this.text, a);
+		if(text!=null)iTween.MoveTo(this.text, backArgs);
 		
 
 	}
@@ -36,13 +36,13 @@ public class Path_itween : MonoBehaviour {
     {
 		// Restarts the interval now, so the random wait falls inside it.
 		runTick = Time.time;
-		float nowtime = UnityEngine.Random.Range(1f,5f);
+		float fWait = UnityEngine.Random.Range(1f,5f);
         var args = new Hashtable();
         args.Add("y", starmove+moveLen);
 		args.Add("time", 0.1);
 		args.Add("islocal", true);
         args.Add("easetype", iTween.EaseType.easeOutCirc);
-		args.Add("delay",nowtime);
+		args.Add("delay",fWait);
 		args.Add("oncomplete","complete");
 
 		args.Add("oncompleteparams","end");
