@@ -119,11 +119,11 @@ public class WorldTownData : MapBaseCacheData
         nFlag = System.Convert.ToUInt16(array[2]);
         nCityStatus = System.Convert.ToUInt16(array[3]);
         bFighting = System.Convert.ToBoolean(array[4]);
-        Hashtable list = (Hashtable)array[5];
+        Hashtable captives = (Hashtable)array[5];
         CaptiveList = null;
-        if (list.ContainsKey("list"))
+        if (captives.ContainsKey("list"))
         {
-            CaptiveList = (Hashtable)list["list"];
+            CaptiveList = (Hashtable)captives["list"];
         }
     }
 
