@@ -96,7 +96,7 @@ public class BuildData : Base
         HeroCaptiveBg = Util.Get<Image>(this.transform, "captivestatus_bg");
         HeroCaptive = Util.Get<Image>(this.transform, "captivestatus_bg/captivestatus_icon");
         // The "info/worldinfo/..." paths are resolved from this transform. They must be looked up
-        // before line 162 moves textparent away, or these lookups find nothing.
+        // before textparent is moved away below, or these lookups find nothing.
         rebelText = Util.Get<Transform>(this.transform, "info/worldinfo/rebel");
         RebelBg = Util.Get<Image>(this.Textbg, "rebel_bg");
         RebelName = Util.Get<Transform>(rebelText, "name").GetComponent<TextMesh>();
