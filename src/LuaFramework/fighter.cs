@@ -1,6 +1,5 @@
 using UnityEngine;
 using LuaInterface;
-using System.Net.Sockets;
 
 namespace LuaFramework { 
     public class SoilderData
