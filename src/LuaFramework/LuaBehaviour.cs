@@ -63,9 +63,9 @@ namespace LuaFramework
             }
             else
             {
-                var temp2 = Resources.Load(strName) as GameObject;
+                var prefab = Resources.Load(strName) as GameObject;
 
-                go = GameObject.Instantiate(temp2);
+                go = GameObject.Instantiate(prefab);
                 EffectList.Add(strName, go);
             }
 
