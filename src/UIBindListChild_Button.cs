@@ -29,7 +29,7 @@ public class UIBindListChild_Button : UIBindChildBase
     UIButton UIbtn;
     UIButton1 UIbtn1;
     UIButton2 UIbtn2;
-    UINormalButton UIbtn3;
+    UINormalButton normalBtn;
 
     public List<GroupArray> button_groups = new List<GroupArray>();
     public List<GameObject> attach = new List<GameObject>();
@@ -108,7 +108,7 @@ public class UIBindListChild_Button : UIBindChildBase
         UIbtn = transform.GetComponent<UIButton>();
         UIbtn1 = transform.GetComponent<UIButton1>();
         UIbtn2 = transform.GetComponent<UIButton2>();
-        UIbtn3 = transform.GetComponent<UINormalButton>();
+        normalBtn = transform.GetComponent<UINormalButton>();
         // Only the first button type found gets the sounds.
         if (UIbtn != null)
         {
@@ -122,9 +122,9 @@ public class UIBindListChild_Button : UIBindChildBase
         {
             UIbtn2.SetBtnSound(strDownSound, strUpSound);
         }
-        else if (UIbtn3 != null)
+        else if (normalBtn != null)
         {
-            UIbtn3.SetBtnSound(strDownSound, strUpSound);
+            normalBtn.SetBtnSound(strDownSound, strUpSound);
         }
 
     }
@@ -293,9 +293,9 @@ public class UIBindListChild_Button : UIBindChildBase
         {
             UIbtn2.SetBtnSound(strDownSound, strUpSound);
         }
-        else if (UIbtn3 != null)
+        else if (normalBtn != null)
         {
-            UIbtn3.SetBtnSound(strDownSound, strUpSound);
+            normalBtn.SetBtnSound(strDownSound, strUpSound);
         }
     }
     void Delete()
