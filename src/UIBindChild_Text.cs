@@ -218,11 +218,11 @@ public class UIBindChild_Text : UIBindChildBase
         string strshowvalue = value.ToString("f1", CultureInfo.InvariantCulture); //保留1位小数点
         // Reuses the trailing letter of the target, so animating 10.0 to "12.5K" shows frames such
         // as "11.3K"; str must be non-empty here.
-        string str_tuwei = str.Substring(str.Length-1, 1); //取存储尾部关键字
-        char[] buff = str_tuwei.ToCharArray();
+        string suffix = str.Substring(str.Length-1, 1); //取存储尾部关键字
+        char[] buff = suffix.ToCharArray();
         if (char.IsLetter(buff[0]))  //判断是否为字母
         {
-            strshowvalue += str_tuwei;
+            strshowvalue += suffix;
             Text.text = strshowvalue;
         }
         else
