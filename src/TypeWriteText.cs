@@ -157,10 +157,10 @@ public class TypeWriteText : MonoBehaviour
 
         for (int i = 0; i < this.strText.Length; i++)
         {
-            // Character 60 is '<'. A coloured run is expected as "<color=#RRGGBB>words</color>";
+            // A coloured run is expected as "<color=#RRGGBB>words</color>";
             // each non-space letter is wrapped in its own color tag so the partial text stays
             // valid rich text.
-            if (this.strText[i] == (char)60)
+            if (this.strText[i] == '<')
             {
                 int nPos = this.strText.IndexOf("#", i);
                 int nEndPos = this.strText.IndexOf(">", i);
