@@ -47,7 +47,7 @@ public class SuperLinkText : MonoBehaviour
         {
             // The copy is parented to the content text with stretched anchors, so it covers the
             // same rect and its Button takes the clicks.
-            underline = (Text)Instantiate(content);
+            underline = Instantiate(content);
             underline.name = "Underline";
             underline.transform.SetParent(content.transform);
             underline.raycastTarget = true;
