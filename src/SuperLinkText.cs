@@ -66,8 +66,8 @@ public class SuperLinkText : MonoBehaviour
         float contentWidth = content.preferredWidth;
         // Underscore count is the content width divided by one underscore's width, rounded. For
         // 120 / 8 that gives 15. At least one underscore always remains.
-        int num = (int)Mathf.Round(contentWidth / width);
-        for (int i = 1; i < num; i++)
+        int count = (int)Mathf.Round(contentWidth / width);
+        for (int i = 1; i < count; i++)
         {
             underline.text += "_";
         }
