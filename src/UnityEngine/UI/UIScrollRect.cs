@@ -112,18 +112,18 @@ namespace UnityEngine.UI
             float fUIDown = content.anchoredPosition.y + fUIHeitht + 100f;
 
             float fHeight = fSpace;
-            float fTemp = 0f;
+            float fRowEnd = 0f;
             for (int i = 0; i < ChildList.Count; i++)
             {
                 SpecialListMember data = ChildList[i];
-                fTemp = fHeight + data.fHeight + fSpace;
+                fRowEnd = fHeight + data.fHeight + fSpace;
                 // A row starting above the window is active only if its bottom reaches below the
                 // top edge; otherwise it is active if it starts above the bottom edge.
                 if (fHeight < fUIUP)
                 {
                     for(int j = 0; j < data.ChildList.Count; j++)
                     {
-                        data.ChildList[j].gameObject.SetActive(fTemp > fUIUP);
+                        data.ChildList[j].gameObject.SetActive(fRowEnd > fUIUP);
 
                     }
                 }
@@ -142,7 +142,7 @@ namespace UnityEngine.UI
                     listScript.CreateNextNode();
                 }
 
-                fHeight = fTemp;
+                fHeight = fRowEnd;
             }
 
             //如果有lua注册函数，并且可以滚动了，滚动高度超过100的时候调用lua 的函数

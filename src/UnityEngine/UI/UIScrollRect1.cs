@@ -29,11 +29,11 @@ namespace UnityEngine.UI
             float fUIDown = content.anchoredPosition.y + fUIHeitht + 100f;
 
             float fHeight = fSpace;
-            float fTemp = 0f;
+            float fRowEnd = 0f;
             for (int i = 0; i < ChildList.Count; i++)
             {
                 SpecialListMember data = ChildList[i];
-                fTemp = fHeight + data.fHeight + fSpace;    //上下偏置距离
+                fRowEnd = fHeight + data.fHeight + fSpace;    //上下偏置距离
                 if (fHeight < fUIUP)
                 {
                     // Only indexes that exist in both ChildList and ScrList are handled; extra
@@ -42,15 +42,15 @@ namespace UnityEngine.UI
                     {
                         if (data.ScrList[j] != null)
                         {
-                            ((UiChatMember)data.ScrList[j]).SetUiActive(fTemp > fUIUP);
+                            ((UiChatMember)data.ScrList[j]).SetUiActive(fRowEnd > fUIUP);
                         }
                         else if (childscr != null)
                         {
-                            childscr.SetUIAcitiveByName(data.ChildList[j].name, fTemp > fUIUP);
+                            childscr.SetUIAcitiveByName(data.ChildList[j].name, fRowEnd > fUIUP);
                         }
                         else
                         {
-                            data.ChildList[j].gameObject.SetActive(fTemp > fUIUP);
+                            data.ChildList[j].gameObject.SetActive(fRowEnd > fUIUP);
                         }
                     }
                 }
@@ -72,7 +72,7 @@ namespace UnityEngine.UI
                     }
                 }
 
-                fHeight = fTemp;
+                fHeight = fRowEnd;
             }
 
             if (childscr != null)
