@@ -49,18 +49,18 @@ public class UIChatList : MonoBehaviour
             {
                 Hashtable member = (Hashtable)(hash[nkey]);
                 SpecialListMember data = new SpecialListMember();
-                foreach (System.Collections.DictionaryEntry m2 in member)
+                foreach (System.Collections.DictionaryEntry entry in member)
                 {
-                    if ((string)m2.Key == "ChildTrans")
+                    if ((string)entry.Key == "ChildTrans")
                     {
-                        data.ChildList.Add((RectTransform)m2.Value);
-                        data.ScrList.Add(((RectTransform)m2.Value).GetComponent<UiChatMember>());
+                        data.ChildList.Add((RectTransform)entry.Value);
+                        data.ScrList.Add(((RectTransform)entry.Value).GetComponent<UiChatMember>());
                     }
-                    else if ((string)m2.Key == "fHeigth")
+                    else if ((string)entry.Key == "fHeigth")
                     {
                         // The row height key is spelled fHeigth in the data table and must match
                         // exactly.
-                        data.fHeight = (float)System.Convert.ToDouble(m2.Value);
+                        data.fHeight = (float)System.Convert.ToDouble(entry.Value);
                     }
                 }
 
