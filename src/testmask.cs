@@ -4,15 +4,14 @@ using LuaFramework;
 
 public class testmask : MonoBehaviour
 {
-    private Material obj;
+    private Material maskMaterial;
     private Vector2 voffse;
     private float fvalue;
     private bool bAdd = true;
     void Start()
     {
-        Image tempIm = this.transform.GetComponent<Image>();
-        Material tempMat = tempIm.material;
-        obj = tempMat;
+        Image image = this.transform.GetComponent<Image>();
+        maskMaterial = image.material;
         voffse = Vector2.zero;
     }
 
@@ -41,6 +40,6 @@ public class testmask : MonoBehaviour
         }
         voffse.y = fvalue;
         // Offset moves the "_MaskLayer" texture vertically between 0 and 1.
-        obj.SetTextureOffset("_MaskLayer", voffse);
+        maskMaterial.SetTextureOffset("_MaskLayer", voffse);
     }
 }
