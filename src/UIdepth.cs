@@ -11,22 +11,22 @@ public class UIdepth : MonoBehaviour {
     void Start () {
         if (isUI == true)
         {
-            Canvas cas = GetComponent<Canvas>();
-            if (cas == null)
+            Canvas canvas = GetComponent<Canvas>();
+            if (canvas == null)
             {
-                cas = gameObject.AddComponent<Canvas>();
+                canvas = gameObject.AddComponent<Canvas>();
             }
             // Overriding lets this Canvas use its own order instead of its parent canvas's.
-            cas.overrideSorting = true;
-            cas.sortingOrder = order;
+            canvas.overrideSorting = true;
+            canvas.sortingOrder = order;
         }
         else
         {
             // For non-UI objects, every child renderer gets the same order.
-            Renderer[] rans = GetComponentsInChildren<Renderer>();
-            for (int i = 0; i < rans.Length; i++)
+            Renderer[] renderers = GetComponentsInChildren<Renderer>();
+            for (int i = 0; i < renderers.Length; i++)
             {
-                rans[i].sortingOrder = order;
+                renderers[i].sortingOrder = order;
             }
         }
     }
